@@ -1,0 +1,64 @@
+using Microsoft.EntityFrameworkCore;
+using Serilog;
+using System.Data;
+using System.Data.Common;
+
+namespace CYRIBEX.TransitAgent.Adapter.Database
+{
+    public abstract class CommandsUnitOfWork<TDataContext> : ICommandsUnitOfWork
+        where TDataContext : DbContext
+    {
+        protected TDataContext _context;
+
+        /// <summary>
+        /// Runs sql and returns the first column of the first row parsed as int. An empty result, a
+        /// value that is not numeric, or any error gives 0, and errors are logged.
+        /// </summary>
+        public async Task<int> ExecuteSqlAsync(string sql, CancellationToken cancellationToken = default)
+        {
+            DbConnection connection = null;
+
+            try
+            {
+                connection = _context.Database.GetDbConnection();
+                
+                await using var command = connection.CreateCommand();
+                
+                command.CommandText = sql;
+
+                // The context may already hold an open connection. It is opened only when needed,
+                // but closed in finally regardless.
+                if (connection.State != ConnectionState.Open)
+                {
+                    await connection.OpenAsync(cancellationToken);
+                }
+
+                await using var reader = await command.ExecuteReaderAsync(cancellationToken);
+
+                // The return of ReadAsync is not checked. With no rows, GetValue throws, and the
+                // catch turns that into 0.
+                await reader.ReadAsync(cancellationToken);
+                
+                if (int.TryParse(reader.GetValue(0).ToString(), out var count))
+                    return count;
+
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+
+                return 0;
+            }
+            finally
+            {
+                if (connection?.State == ConnectionState.Open)
+                {
+                    await connection.CloseAsync();
+                }
+            }
+        }
+        
+        public abstract Task<int> GetMessagesQueueSizeAsync(CancellationToken cancellationToken = default);
+    }
+}

@@ -1,0 +1,20 @@
+using Microsoft.AspNetCore.Builder;
+
+namespace CYRIBEX.TransitAgent.Adapter.Services.Localization;
+public static class LocalizationOptions
+{
+    private static readonly string[] SupportedCultures = ["ru", "en"];
+
+    public static RequestLocalizationOptions Options
+    {
+        get
+        {
+            var options = new RequestLocalizationOptions()
+                .SetDefaultCulture(SupportedCultures[0])
+                .AddSupportedCultures(SupportedCultures)
+                .AddSupportedUICultures(SupportedCultures);
+
+            return options;
+        }
+    }
+}

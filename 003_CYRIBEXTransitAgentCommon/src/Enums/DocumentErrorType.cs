@@ -1,0 +1,13 @@
+namespace CYRIBEX.TransitAgent.Common.Enums
+{
+    /// <summary>
+    /// ErrorAndWarning covers documents that have both errors and warnings.
+    /// </summary>
+    public enum DocumentErrorType
+    {
+        None,
+        Warning,
+        Error,
+        ErrorAndWarning,
+    }
+}

@@ -1,0 +1,8 @@
+namespace CYRIBEX.TransitAgent.Common.Enums
+{
+    public enum FormatType
+    {
+        Iso,
+        OneC
+    }
+}

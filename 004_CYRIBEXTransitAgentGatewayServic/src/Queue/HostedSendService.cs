@@ -1,0 +1,39 @@
+using Microsoft.Extensions.Hosting;
+
+namespace CYRIBEX.TransitAgent.Gateway.Services.Queue;
+
+/// <summary>
+///   Представляет сервис, который связывает запуск сервиса <see cref="ISendQueueService"/>
+///   с хостингом <see cref="IHost"/>
+/// </summary>
+public class HostedSendService : IHostedService
+{
+    private readonly ISendQueueService _sendQueueService;
+
+    /// <summary>
+    ///   Инициализирует экземпляр класса <see cref="HostedSendService"/>
+    /// </summary>
+    /// <param name="sendQueueService"> Сервис очереди для отправки сообщений </param>
+    /// <exception cref="ArgumentNullException"> <see cref="ArgumentNullException"/> </exception>
+    public HostedSendService(ISendQueueService sendQueueService)
+    {
+        // Fails at construction, so a missing registration shows up before the host starts.
+        _sendQueueService = sendQueueService ?? throw new ArgumentNullException(nameof(sendQueueService));
+    }
+
+    /// <inheritdoc />
+    public Task StartAsync(CancellationToken cancellationToken)
+    {
+        // The returned task is not awaited, so host startup does not wait for queue processing.
+        // Errors from that task do not reach the host here.
+        _sendQueueService.StartAsync(cancellationToken);
+        return Task.CompletedTask;
+    }
+
+    /// <inheritdoc />
+    public Task StopAsync(CancellationToken cancellationToken)
+    {
+        // Nothing is stopped here. The queue service gets no stop signal from this class.
+        return Task.CompletedTask;
+    }
+}

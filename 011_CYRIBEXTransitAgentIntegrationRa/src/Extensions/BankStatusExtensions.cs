@@ -1,0 +1,29 @@
+using System.Linq;
+using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Enums;
+
+namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Extensions
+{
+    public static class BankStatusExtensions
+    {
+        /// <summary>
+        /// Statuses missing from this list, including UNKNOWN and CANCELED, are reported as not
+        /// final.
+        /// </summary>
+        private static readonly BankStatus[] FinalStatuses = 
+        {
+            BankStatus.REJECTED, 
+            BankStatus.PARTIALLY_DONE,
+            BankStatus.DONE, 
+            BankStatus.DELETED, 
+            BankStatus.PAYMENT_ID_NOT_FOUND, 
+            BankStatus.DUPLICATE,
+            BankStatus.RECEIVED_WITH_ERRORS,
+            BankStatus.DELIVERY_ERROR
+        };
+
+        /// <summary>
+        /// Checks membership in FinalStatuses only; the enum's numeric order plays no part.
+        /// </summary>
+        public static bool IsFinalStatus(this BankStatus bankStatus) => FinalStatuses.Contains(bankStatus);
+    }
+}

@@ -1,0 +1,154 @@
+namespace CYRIBEX.TransitAgent.Integration.Sberbank.Model.Enums;
+
+/// <summary>
+/// Member names must match the bank's status strings exactly. New members go at the end so the
+/// existing ordinals do not shift; UNKNOWN is 0 and so is the default value.
+/// </summary>
+public enum BankStatus
+{
+    UNKNOWN,
+
+    ACCEPTED,
+
+    ACCEPTED_BY_ABS,
+
+    CARD2,
+
+    CHECKERROR,
+
+    CHECKERROR_BANK,
+
+    CREATED,
+
+    DELAYED,
+
+    DELETED,
+
+    DELIVERED,
+
+    EXPORTED,
+
+    EXPORT_ERROR,
+
+    FRAUDALLOW,
+
+    FRAUDDENY,
+
+    FRAUDREVIEW,
+
+    FRAUDSENT,
+
+    FRAUDSMS,
+
+    IMPLEMENTED,
+
+    VALIDEDS,
+
+    INVALIDEDS,
+
+    ON_PROCESSING,
+
+    PARTSIGNED,
+
+    PROCESSERROR,
+
+    PROCESSING,
+
+    RECALL,
+
+    REFUSEDBYABS,
+
+    REQUISITEERROR,
+
+    SENT_TO_ADMIN,
+
+    SIGNED,
+
+    SUBMITTED,
+
+    TRIED,
+
+    CORRESPONDENT_APPROVE_WAITING,
+
+    SIGNED_BANK,
+
+    UNABLE_TO_RECEIVE,
+
+    IMPORTED,
+
+    ACCEPTANCE,
+
+    NONEACCEPTANCE,
+
+    SENDED_TO_PAYER,
+
+    ACCEPTED_BY_CFE,
+
+    REFUSED_BY_CFE,
+
+    TRIED_BY_CFE,
+
+    WAITSENDDOCUMENT,
+
+    PARTIMPLEMENTED,
+
+    REFUSEDBYBANK,
+
+    INCONSISTENT_DATA, 
+
+    WAITING_FOR_MONEY,
+
+    TRANSIT,
+
+    WAITING_FOR_ORDER,
+
+    WAITING_FOR_MIGRATION,
+
+    EXPORTING,
+
+    PROCESSED,
+
+    RECALL_BY_BANK,
+
+    RATE_CONFIRMATION,
+
+    UNABLE_TO_SEND_ATT,
+
+    PUBLISHED_BY_BANK,
+
+    READY_TO_SEND,
+
+    WAIT_FOR_APPROVE,
+
+    AWAITING_CONFIRMATION,
+
+    CONFIRMED,
+
+    DENIED,
+
+    IN_WORK,
+
+    PREPARING_ANSWER,
+
+    RECEIVED_BY_CRM,
+
+    REGISTERED_CRM,
+
+    DELIVERED_RZK,
+
+    NOT_ACCEPTED_RZK,
+
+    PROCESSING_RZK,
+
+    REQUESTED_RECALL,
+
+    RZK_SIGN_ERROR,
+
+    SENDING_TO_RZK,
+
+    TO_PROCESSING_RZK,
+
+    REFUSED_BY_RZK,
+    
+    WAITING_BANK_RESPONSE
+}

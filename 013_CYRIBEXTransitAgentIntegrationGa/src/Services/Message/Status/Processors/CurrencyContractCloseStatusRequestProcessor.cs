@@ -1,0 +1,23 @@
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
+
+namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Status.Processors;
+
+/// <summary>
+/// Reuses all status-request handling of CurrencyContractStatusRequestProcessor. It differs only in
+/// claiming the close request message type.
+/// </summary>
+public class CurrencyContractCloseStatusRequestProcessor : CurrencyContractStatusRequestProcessor
+{
+    public CurrencyContractCloseStatusRequestProcessor(
+        IApiClient client,
+        IUnitOfWork unitOfWork) : base (
+            client,
+            unitOfWork)
+    {
+    }
+
+    public override BrasaTroMessageType Type => BrasaTroMessageType.BrasaTro_CurrencyContractCloseRequest;
+}

@@ -1,0 +1,11 @@
+using CYRIBEX.TransitAgent.Common.Enums;
+
+namespace CYRIBEX.TransitAgent.Mapping.Common;
+
+/// <summary>
+/// Adds a FormType to the mapper description.
+/// </summary>
+public class FormConfigMapperComplex : UniversalMapperComplex
+{
+    public FormType? FormType { get; set; }
+}

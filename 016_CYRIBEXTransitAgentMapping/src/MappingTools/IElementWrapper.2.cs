@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace CYRIBEX.TransitAgent.Mapping.MappingTools;
+
+/// <summary>
+/// Uniform access to a source element by path, independent of the document format.
+/// </summary>
+public interface IElementWrapper
+{
+	IElementWrapper GetPathElement(string path);
+	IEnumerable<IElementWrapper> GetPathElements(string path);
+	string Value { get; }
+}

@@ -1,0 +1,33 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace CAdESCOM
+{
+  /// <summary>
+  /// A link in the interface chain; the GUID must match the registered component.
+  /// </summary>
+  [Guid("A23B42C3-2D57-4811-9968-674BEA1408F1")]
+  [TypeIdentifier]
+  [ComImport]
+  [DefaultMember("Certificate")]
+  public interface ICPSigner5 : ICPSigner4
+  {
+    /// <summary>
+    /// Must keep DispId 0 to stay the default member.
+    /// </summary>
+    [DispId(0)]
+    CAPICOM.ICertificate Certificate
+    {
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [return: MarshalAs(UnmanagedType.Interface)]
+      [DispId(0)]
+      get;
+      [MethodImpl(MethodImplOptions.InternalCall)]
+      [DispId(0)]
+      [param: In]
+      [param: MarshalAs(UnmanagedType.Interface)]
+      set;
+    }
+  }
+}

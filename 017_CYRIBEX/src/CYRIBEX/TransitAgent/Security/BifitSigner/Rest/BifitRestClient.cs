@@ -1,0 +1,52 @@
+using System.Text.Json;
+using CYRIBEX.TransitAgent.Security.BifitSigner.Rest.Models.Converters;
+using RestSharp;
+using RestSharp.Serializers.Json;
+
+namespace CYRIBEX.TransitAgent.Security.BifitSigner.Rest;
+
+public class BifitRestClient : IBifitRestClient, IDisposable
+{
+    private const string BaseUrl = "https://signer.bifit.com:1111/v1";
+
+    private const string OriginHeaderValue = "multibank";
+
+    private readonly RestClient _restClient;
+    public BifitRestClient()
+    {
+        var options = new RestClientOptions
+        {
+            BaseUrl = new Uri(BaseUrl),
+            Timeout = -1
+        };
+    
+        _restClient = new RestClient(options);
+    
+        var jsonSerializerOptions = new JsonSerializerOptions();
+        jsonSerializerOptions.Converters.Add(new BifitResponseConverterFactory());
+        _restClient.UseSystemTextJson(jsonSerializerOptions);
+    }
+
+    public async Task<T> ExecuteRequest<T>(RestRequest request, CancellationToken cancellationToken) where T : class
+    {
+        request.AddOrUpdateHeader("Origin", OriginHeaderValue);
+        var httpResponse = await _restClient.ExecuteAsync<T>(request, cancellationToken);
+
+        if (httpResponse.ResponseStatus == ResponseStatus.Completed)
+        {
+            if (httpResponse.IsSuccessful)
+            {
+                return httpResponse.Data!;
+            }
+
+            throw new Exception(httpResponse.Content);
+        }
+
+        throw httpResponse.ErrorException!;
+    }
+
+    public void Dispose()
+    {
+        _restClient?.Dispose();
+    }
+}
