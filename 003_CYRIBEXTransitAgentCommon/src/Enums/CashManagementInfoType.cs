@@ -4,6 +4,7 @@ namespace CYRIBEX.TransitAgent.Common.Enums;
 
 /// <summary>
 /// Типы входящих документов CAMT
+/// Ordinal values; add new members only at the end.
 /// </summary>
 public enum CashManagementInfoType
 {
