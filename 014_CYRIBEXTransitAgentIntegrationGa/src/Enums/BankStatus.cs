@@ -123,5 +123,23 @@ public enum BankStatus
     /// <summary>
     /// Не подписан
     /// </summary>
-    UNSIGNED
+    UNSIGNED,
+
+    RECEIVED,
+
+    COMPLETED,
+
+    PROCESSING,
+
+    Error,
+
+    Success,
+
+    PaymentCreationError,
+
+    ErrorPayroll200,
+
+    Sts104,
+
+    Sts105
 }

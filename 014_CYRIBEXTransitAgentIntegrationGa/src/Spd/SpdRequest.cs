@@ -62,3 +62,7 @@ public class Attachment
     /// </summary>
     [JsonPropertyName("fileStorageDocumentVersion")] public int FileStorageDocumentVersion { get; set; }
 }
+
+public class SumInfo
+{
+}

@@ -25,3 +25,15 @@ public class File
     [JsonPropertyName("fileStorageDocumentVersion")]
     public int FileStorageDocumentVersion { get; set; }
 }
+
+public class SpdResponse
+{
+    [JsonPropertyName("documentId")] public string DocumentId { get; set; }
+}
+
+public class SpdStatusResponse
+{
+    [JsonPropertyName("status")] public Enums.BankStatus Status { get; set; }
+
+    [JsonPropertyName("documentId")] public string DocumentId { get; set; }
+}

@@ -66,3 +66,19 @@ public class Document
 {
     [JsonPropertyName("id")] public string Id { get; set; }
 }
+
+public class Payment
+{
+}
+
+public class Contract
+{
+}
+
+public class DocumentItem
+{
+}
+
+public class ContactPerson
+{
+}

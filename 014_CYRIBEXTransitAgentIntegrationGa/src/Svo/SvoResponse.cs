@@ -19,3 +19,14 @@ public class Metadata
 {
     [JsonPropertyName("parts")] public List<PartStatus> Parts { get; set; }
 }
+
+public class PartStatus
+{
+}
+
+public class SvoStatusResponse
+{
+    [JsonPropertyName("status")] public Enums.BankStatus Status { get; set; }
+
+    [JsonPropertyName("documentId")] public string DocumentId { get; set; }
+}

@@ -18,5 +18,7 @@ public enum PayrollEmployeeStatus
 
     [EnumMember(Value = "CANCELLED")] CANCELLED,
 
-    [EnumMember(Value = "DELETED")] DELETED
+    [EnumMember(Value = "DELETED")] DELETED,
+
+    [EnumMember(Value = "UNSIGNED")] UNSIGNED
 }
