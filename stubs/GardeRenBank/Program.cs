@@ -1,0 +1,8 @@
+// Stand-in for the GardeRen bank's HTTP API server: starts the bank on 127.0.0.1 with a plain HTTP port and a
+// mutual-TLS port. Usage: dotnet run --project stubs/GardeRenBank [-- --plain-port 5410 --tls-port 5411
+// --certificate <pfx> --registry-interval <seconds>]
+using GardeRenBank;
+
+var options = BankOptions.Parse(args);
+var app = BankServer.Build(options);
+await app.RunAsync();
