@@ -79,6 +79,21 @@ namespace CYRIBEX.TransitAgent.Common.Enums
 
         StatusRequestPeriodsGetRequest = 39,
         StatusRequestPeriodsGetResponse = 40,
-        StatusRequestPeriodsUpdateRequest = 41
+        StatusRequestPeriodsUpdateRequest = 41,
+
+        /// <summary>
+        /// Empty OK reply to a request that returns no data.
+        /// </summary>
+        Success = 42,
+
+        MessageStatus = 43,
+        /// <summary>
+        /// Error reply to a message status request; the payload is RequestErrorContent.
+        /// </summary>
+        MessageStatusError = 44,
+        /// <summary>
+        /// Reply that carries a bank exchange message as its payload.
+        /// </summary>
+        TransitMessage = 45
     }
 }

@@ -17,6 +17,8 @@ namespace CYRIBEX.TransitAgent.Common.Enums
         CURRENCY,
         CURRENCY_REQUEST,
         CURRENCY_CONTROLLER_MESSAGE,
-        FROM_CURRENCY_CONTROLLER_MESSAGE
+        FROM_CURRENCY_CONTROLLER_MESSAGE,
+        None,
+        CurrencyControl
     }
 }

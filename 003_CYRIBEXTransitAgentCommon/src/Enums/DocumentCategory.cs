@@ -11,5 +11,8 @@ namespace CYRIBEX.TransitAgent.Common.Enums
         BANKLETTER = 4,
         DEPOSIT = 5,
         SPFS = 6,
+        BankStatement = 7,
+        LetterFromBank = 8,
+        Common = 9,
     }
 }

@@ -201,6 +201,33 @@ namespace CYRIBEX.TransitAgent.Common.Enums
         PaymentCurrencyBuy,
 
         [RussianName("Конверсия валюты")]
-        PaymentCurrencyConversion
+        PaymentCurrencyConversion,
+
+        [RussianName("Запрос банковской выписки")]
+        BankStatementRequest,
+
+        [RussianName("Транзитное вложение")]
+        AttachmentTransit,
+
+        [RussianName("Письмо из банка")]
+        LetterFromBank,
+
+        [RussianName("Результат распределения платежного поручения")]
+        ResultOfDistributingPaymentOrder,
+
+        [RussianName("Реестр сотрудников")]
+        EmployeeRegister,
+
+        [RussianName("Запрос по валютному контракту")]
+        CurrencyContractRequest,
+
+        [RussianName("Запрос подтверждающих документов (138-И)")]
+        BankMessageLegalInq,
+
+        [RussianName("Сведения о валютных операциях")]
+        CurrencyOperations,
+
+        [RussianName("Ведомость внутреннего контроля")]
+        InternalControlList
     }
 }

@@ -136,6 +136,19 @@ public static class DocumentTypeExtensions
             DocumentType.DepositRefill => "Пополнение депозита",
             DocumentType.Dismissal => "Открепление сотрудника от зарплатного проекта",
             DocumentType.DismissalStatus => "Статус открепления сотрудника от зарплатного проекта",
+            DocumentType.BankLetterResponse => "Ответ на запрос писем из банка",
+            DocumentType.PaymentDocumentsRequest => "Запрос списка платежных документов",
+            DocumentType.PaymentDocuments => "Список платежных документов",
+            DocumentType.RecordId => "Внешний идентификатор документа",
+            DocumentType.BankStatementRequest => "Запрос банковской выписки",
+            DocumentType.AttachmentTransit => "Транзитное вложение",
+            DocumentType.LetterFromBank => "Письмо из банка",
+            DocumentType.ResultOfDistributingPaymentOrder => "Результат распределения платежного поручения",
+            DocumentType.EmployeeRegister => "Реестр сотрудников",
+            DocumentType.CurrencyContractRequest => "Запрос по валютному контракту",
+            DocumentType.BankMessageLegalInq => "Запрос подтверждающих документов (138-И)",
+            DocumentType.CurrencyOperations => "Сведения о валютных операциях",
+            DocumentType.InternalControlList => "Ведомость внутреннего контроля",
             _ => throw new ArgumentException()
         };
     }

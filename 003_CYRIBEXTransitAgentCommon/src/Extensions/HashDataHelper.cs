@@ -12,7 +12,7 @@ public static class HashDataHelper
     /// <param name="data">Данные в виде массива байт</param>
     /// <param name="algorithmName">Тип алгоритма</param>
     /// <returns>Хэш-значение в формате base64</returns>
-    public static string ComputeHash(byte[] data, HashAlgorithmName algorithmName)
+    public static string ComputeHash(this byte[] data, HashAlgorithmName algorithmName)
     {
         using HashAlgorithm hashAlgorithm = algorithmName switch
         {

@@ -32,7 +32,9 @@ public static class LocalizerHelper
     {
         // Only "en" and "en-US" give English; any other value, including null or an unknown code,
         // falls back to ru-RU and never throws.
-        CultureInfo.CurrentCulture = culture switch
+        // Resource strings are looked up by CurrentUICulture, formatting uses CurrentCulture; both
+        // are switched.
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture switch
         {
             "en" or "en-US" => new CultureInfo("en-US"),
             _ => new CultureInfo("ru-RU")

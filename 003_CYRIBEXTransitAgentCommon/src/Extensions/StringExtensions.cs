@@ -39,7 +39,7 @@ public static class StringExtensions
     /// <param name="genitive">Родительный падеж</param>
     /// <param name="pluralGenitive">Родительный падеж множественного числа</param>
     public static string ChooseDeclensionForm(
-        int number,
+        this int number,
         string nominative,
         string genitive,
         string pluralGenitive)

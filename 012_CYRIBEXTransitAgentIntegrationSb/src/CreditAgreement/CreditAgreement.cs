@@ -3,7 +3,8 @@ using System;
 namespace CYRIBEX.TransitAgent.Integration.Sberbank.Model.CreditAgreement;
 
 /// <summary>
-/// Credit agreement attached to an adapter user.
+/// Credit agreement attached to an adapter user; also the mapped form of a loan contract for the
+/// main service, where the identifier is named CreditContractId.
 /// </summary>
 public class CreditAgreement
 {
@@ -21,4 +22,24 @@ public class CreditAgreement
     /// Null when no start date is given.
     /// </summary>
     public DateTime? ContractStartDate { get; set; }
+
+    /// <summary>
+    /// ID кредитного соглашения.
+    /// </summary>
+    public string? CreditContractId { get; set; }
+
+    /// <summary>
+    /// Дата начала действия.
+    /// </summary>
+    public DateTime? BeginDate { get; set; }
+
+    /// <summary>
+    /// Условия обслуживания.
+    /// </summary>
+    public string? ConditionTreatment { get; set; }
+
+    /// <summary>
+    /// Статус.
+    /// </summary>
+    public string? ContractStatus { get; set; }
 }

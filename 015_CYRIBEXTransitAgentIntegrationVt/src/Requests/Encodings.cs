@@ -5,9 +5,15 @@ namespace CYRIBEX.TransitAgent.Integration.VtbMsb.Model.Requests
     public static class Encodings
     {
         /// <summary>
-        /// On .NET 6 this code page needs the CodePages encoding provider registered before this
-        /// class is first touched, or initialization throws.
+        /// This code page needs the CodePages encoding provider, which is registered here before
+        /// the encoding is first fetched.
         /// </summary>
-        public static readonly Encoding WinEncoding = Encoding.GetEncoding("windows-1251");
+        public static readonly Encoding WinEncoding;
+
+        static Encodings()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            WinEncoding = Encoding.GetEncoding("windows-1251");
+        }
     }
 }
