@@ -54,6 +54,19 @@ namespace CYRIBEX.TransitAgent.Adapter.Enums
         /// <summary>
         /// Ожидает скачивания вложений под пакет
         /// </summary>
-        AwaitDownloadBfAttachments = 9
+        AwaitDownloadBfAttachments = 9,
+
+        // Statuses the bank adapters set, added after the existing numbers.
+        Processing = 10,
+        Failed = 11,
+        CreatedError = 12,
+        OnFrameStation = 13,
+        FinishedWithError = 14,
+        Success = 15,
+        Received = 16,
+        WaitingConfirmation = 17,
+        AttemptsCompleted = 18,
+        WaitingSend = 19,
+        D6 = 20
     }
 }

@@ -8,6 +8,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Enums
     {
         DefaultCredentials,
         DefaultNetworkCredentials,
-        Advanced
+        Advanced,
+        None
     }
 }

@@ -6,6 +6,12 @@ namespace CYRIBEX.TransitAgent.Adapter.Enums
     public enum RequestType
     {
         GET = 1,
-        POST = 2
+        POST = 2,
+
+        // Names the bank adapters use, added after the existing numbers.
+        Get = 3,
+        Post = 4,
+        Query = 5,
+        Command = 6
     }
 }

@@ -23,14 +23,14 @@ namespace CYRIBEX.TransitAgent.Adapter.Database.Repositories.Generic
         /// query.
         /// </summary>
         public virtual async Task<IEnumerable<TEntity>> GetEntitiesAsync(
-            Expression<Func<TEntity, bool>> filter = null,
+            Expression<Func<TEntity, bool>> predicate = null,
             Func<IQueryable<TEntity>, IOrderedQueryable<TEntity>> orderBy = null,
             int? limit = null,
             string[] includeProperties = null,
             bool asNoTracking = false,
             CancellationToken cancellationToken = default)
         {
-            return await GetQueryEntities(filter, orderBy, limit, includeProperties, asNoTracking).ToListAsync(cancellationToken);
+            return await GetQueryEntities(predicate, orderBy, limit, includeProperties, asNoTracking).ToListAsync(cancellationToken);
         }
 
         /// <summary>
@@ -38,14 +38,14 @@ namespace CYRIBEX.TransitAgent.Adapter.Database.Repositories.Generic
         /// </summary>
         public virtual async Task<IEnumerable<TResult>> GetEntitiesAsync<TResult>(
             Expression<Func<TEntity, TResult>> mapper,
-            Expression<Func<TEntity, bool>> filter = null,
+            Expression<Func<TEntity, bool>> predicate = null,
             Func<IQueryable<TEntity>, IOrderedQueryable<TEntity>> orderBy = null,
             int? limit = null,
             string[] includeProperties = null,
             bool asNoTracking = false,
             CancellationToken cancellationToken = default)
         {
-            return await GetQueryEntities(filter, orderBy, limit, includeProperties, asNoTracking).Select(mapper).ToListAsync(cancellationToken);
+            return await GetQueryEntities(predicate, orderBy, limit, includeProperties, asNoTracking).Select(mapper).ToListAsync(cancellationToken);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Database.Repositories.Generic
         /// matches.
         /// </summary>
         public virtual async Task<TEntity> GetEntityAsync(
-            Expression<Func<TEntity, bool>> expression,
+            Expression<Func<TEntity, bool>> predicate,
             string[] includeProperties = null,
             CancellationToken cancellationToken = default)
         {
@@ -68,7 +68,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Database.Repositories.Generic
                 }
             }
 
-            return await query.SingleOrDefaultAsync(expression, cancellationToken);
+            return await query.SingleOrDefaultAsync(predicate, cancellationToken);
         }
 
         public virtual async Task AddAsync(TEntity entity, CancellationToken cancellationToken = default)
