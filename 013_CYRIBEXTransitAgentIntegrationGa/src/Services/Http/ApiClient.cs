@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Client;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Security.HttpMessageSignature;
+using IHttpClientFactory = CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Client.IHttpClientFactory;
 
 namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http
 {

@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using CYRIBEX.TransitAgent.Common;
 using CYRIBEX.TransitAgent.Common.Extensions;
-using CYRIBEX.TransitAgent.Integration.Http;
-using CYRIBEX.TransitAgent.Integration.Http.HttpContent;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Exceptions;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Model;

@@ -1,7 +1,7 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
-using CYRIBEX.TransitAgent.Integration.Http;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Exceptions;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Common.Interfaces;
@@ -104,7 +104,7 @@ public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
         {
             // Runs on success and on failure alike, so every status request is stored with its
             // final status and error text; an exception thrown here replaces the one caught above.
-            await _statusService.UpdateRequestStatusAsync(requestEntity, requestStatus, error: error);
+            await _statusService.UpdateRequestStatusAsync(requestEntity, requestStatus, description: error);
             // Passes CancellationToken.None so a cancelled caller still leaves the request record
             // in place.
             await _unitOfWork.RequestMessageRepository.AddAsync(requestEntity, CancellationToken.None);

@@ -13,7 +13,7 @@ public class SpdCorrectionStatusRequestProcessor : SpdStatusRequestProcessor
     /// Only the served message type differs from the base class, which performs the whole status
     /// request.
     /// </summary>
-    public override BrasaTroMessageType Type => BrasaTroMessageType.GetRequestSpdCorrectionStatus;
+    public override BrasaTroMessageType Type => BrasaTroMessageType.BrasaTro_SpdCorrectionRequest;
 
     public SpdCorrectionStatusRequestProcessor(IApiClient client, IUnitOfWork unitOfWork) : base(client, unitOfWork)
     {

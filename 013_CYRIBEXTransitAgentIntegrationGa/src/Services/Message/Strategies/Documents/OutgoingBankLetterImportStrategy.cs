@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using CYRIBEX.TransitAgent.Adapter.AdapterModels;
 using CYRIBEX.TransitAgent.Adapter.Enums;
-using CYRIBEX.TransitAgent.Common.Exceptions;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
@@ -11,7 +9,6 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Serv
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.BankLetter;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
-using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Requests;
 using Serilog;
 using System.Text;
 
@@ -77,7 +74,7 @@ public class OutgoingBankLetterImportStrategy : IMessageImportStrategy
                    user.AccessToken,
                    user.OrganizationCredentialsId,
                    requestMessage,
-                   after: _signService.PrepareSignFields(requestMessage),
+                   signFields: _signService.PrepareSignFields(requestMessage),
                    cancellationToken: cancellationToken);
         }
         catch (HttpRequestException hre)

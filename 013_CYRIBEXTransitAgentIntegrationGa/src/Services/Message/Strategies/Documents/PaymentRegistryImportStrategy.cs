@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
-using CYRIBEX.TransitAgent.Adapter.AdapterModels;
 using CYRIBEX.TransitAgent.Adapter.Enums;
-using CYRIBEX.TransitAgent.Common.Exceptions;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
@@ -11,7 +9,6 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Serv
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Status;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
-using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Requests;
 using Serilog;
 using System.Text;
 
@@ -69,7 +66,7 @@ public class PaymentRegistryImportStrategy : IMessageImportStrategy
                 user.AccessToken,
                 user.OrganizationCredentialsId,
                 requestMessage,
-                after: _signService.PrepareSignFields(requestMessage),
+                signFields: _signService.PrepareSignFields(requestMessage),
                 cancellationToken: cancellationToken);
         }
         catch (HttpRequestException hre)

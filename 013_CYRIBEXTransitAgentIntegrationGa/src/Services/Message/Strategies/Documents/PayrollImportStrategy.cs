@@ -1,4 +1,3 @@
-using CYRIBEX.TransitAgent.Adapter.AdapterModels;
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
@@ -8,7 +7,6 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Excepti
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Status;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
-using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Requests;
 using Serilog;
 using System.Text;
 
@@ -121,7 +119,7 @@ public class PayrollImportStrategy : IMessageImportStrategy
         // Only payroll creation passes ErrorPayroll200 to the status checks; the other strategies
         // use the service default.
         await _statusService.CreateStatusRequestAsync(userId, requestMessage,
-            bankStatus: BankStatus.ErrorPayroll200,
+            currentBankStatus: BankStatus.ErrorPayroll200,
             cancellationToken: cancellationToken);
 
         // The logged id is the organization credentials id, not userId.

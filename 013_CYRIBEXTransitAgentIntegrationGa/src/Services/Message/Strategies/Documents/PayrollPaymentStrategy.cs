@@ -1,4 +1,3 @@
-using CYRIBEX.TransitAgent.Adapter.AdapterModels;
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
@@ -8,7 +7,6 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Excepti
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Status;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
-using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Requests;
 using System.Text;
 using Serilog;
 

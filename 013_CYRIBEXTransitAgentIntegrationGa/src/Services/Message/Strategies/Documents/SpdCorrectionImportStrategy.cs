@@ -1,4 +1,3 @@
-using CYRIBEX.TransitAgent.Common.Configuration;
 using CYRIBEX.TransitAgent.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
