@@ -21,4 +21,23 @@ public class CommonExtensionsTests
         Assert.DoesNotContain("name", json);
         Assert.Equal(DocumentType.Statement, blob.ToModel<Payload>().Type);
     }
+
+    [Fact]
+    public void ToModel_ThrowsOnJsonNull()
+    {
+        Assert.Throws<ArgumentException>(() => "null".ToModel<Payload>());
+    }
+
+    [Fact]
+    public void ToModelWithJwt_ReadsBase64UrlPayloadWithoutPadding()
+    {
+        // Payload {"name": "a?>~", "type": "Statement"}: base64url with '_' and two '=' cut off.
+        const string jwt = "eyJhbGciOiJub25lIn0.eyJuYW1lIjogImE_Pn4iLCAidHlwZSI6ICJTdGF0ZW1lbnQifQ.c2ln";
+
+        var model = System.Text.Encoding.UTF8.GetBytes(jwt).ToModelWithJwt<Payload>();
+
+        Assert.Equal("a?>~", model.Name);
+        Assert.Equal(DocumentType.Statement, model.Type);
+        Assert.Throws<ArgumentException>(() => "no-dots".ToModelWithJwt<Payload>());
+    }
 }
