@@ -16,6 +16,13 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
     {
         protected MapperFields Fields;
 
+        static Mapper1C()
+        {
+            // The 1C exchange format is written in windows-1251, a code page .NET serves only
+            // through this provider.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public abstract void MapTo1CFormatParallel(Stream isoDocStream, Stream outputStream);
 
         public virtual byte[] MapTo1CFormatParallel(byte[] docBytes)

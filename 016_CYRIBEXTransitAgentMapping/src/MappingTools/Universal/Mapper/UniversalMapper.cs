@@ -218,7 +218,7 @@ public class UniversalMapper
             case TailArrayMappingSchema tailArrayMappingSchema:
             {
                 writer!.BeginArray(name, tailArrayMappingSchema);
-                var length = reader.GetArrayLength(tailArrayMappingSchema.Path);
+                var length = reader.GetArrayLength(tailArrayMappingSchema.Path, Array.Empty<int>());
                 for (var i = 0; i < length; i++)
                 {
                     // Tail arrays restart the index list with only the current index, ignoring

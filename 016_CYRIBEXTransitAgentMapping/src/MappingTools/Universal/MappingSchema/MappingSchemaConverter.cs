@@ -15,6 +15,13 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.MappingSchema;
 public class MappingSchemaConverter : JsonConverter
 {
     private ScriptEngine? _scriptEngine = null;
+
+    static MappingSchemaConverter()
+    {
+        // Schemas may name code-page encodings such as windows-1251 for the 1C format.
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+    }
+
     /// <summary>
     /// The Python engine is created lazily on the first script and shared by every script schema
     /// read by this converter.
