@@ -8,13 +8,13 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Fields;
 public class ConstField : IConfigField
 {
 	[JsonProperty("Const")]
-	public string ConstValue { get; set; }
+	public string? ConstValue { get; set; }
 	public bool NewLine { get; set; }
 	public bool Optional { get; set; }
 
 	public bool TryGetValue(IElementWrapper element, out string result)
 	{
-		result = ConstValue;
+		result = ConstValue!;
 		return result is not null;
 	}
 }

@@ -8,7 +8,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Fields;
 /// </summary>
 public class PathField : IConfigField
 {
-	public string Path { get; set; }
+	public string Path { get; set; } = null!;
 	public bool NewLine { get; set; }
 	public bool Optional { get; set; }
 
@@ -21,7 +21,7 @@ public class PathField : IConfigField
 		catch (Exception)
 		{
 			// A path that selects an object or array has no text value.
-			result = null;
+			result = null!;
 		}
 
 		return result is not null;

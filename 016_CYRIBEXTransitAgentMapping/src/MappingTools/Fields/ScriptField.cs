@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Scripting;
 using Microsoft.Scripting.Hosting;
 using Serilog;
@@ -12,13 +13,13 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Fields;
 /// </summary>
 public class ScriptField : IConfigField
 {
-	public string Script { get; set; }
+	public string Script { get; set; } = null!;
 	public bool NewLine { get; set; }
 	public bool Optional { get; set; }
 
 	private static readonly ILogger Log = global::Serilog.Log.ForContext<ScriptField>();
-	private ScriptEngine _engine;
-	private CompiledCode _code;
+	private ScriptEngine _engine = null!;
+	private CompiledCode _code = null!;
 
 	public IConfigField Initialize(ScriptEngine engine)
 	{
@@ -32,21 +33,21 @@ public class ScriptField : IConfigField
 		// Payments are mapped in parallel on the shared engine, so every call gets its own scope.
 		var scope = _engine.CreateScope();
 		scope.SetVariable("element", element);
-		object value;
+		object? value;
 		try
 		{
 			value = _code.Execute(scope);
-			if (scope.TryGetVariable("result", out object variable))
+			if (scope.TryGetVariable("result", out object? variable))
 				value = variable;
 		}
 		catch (Exception e)
 		{
 			Log.Error(e, "Script field failed");
-			result = null;
+			result = null!;
 			return false;
 		}
 
-		result = value is null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+		result = value is null ? null! : Convert.ToString(value, CultureInfo.InvariantCulture)!;
 		return result is not null;
 	}
 }

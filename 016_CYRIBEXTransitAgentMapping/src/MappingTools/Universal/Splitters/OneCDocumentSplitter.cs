@@ -19,7 +19,7 @@ internal class OneCDocumentSplitter : IDocumentSplitter
     {
         var header = new Dictionary<string, string>();
         var documents = new List<IDocumentReader>();
-        Dictionary<string, string> body = null;
+        Dictionary<string, string>? body = null;
 
         using var reader = new StreamReader(source, encoding);
         while (reader.ReadLine() is { } line)

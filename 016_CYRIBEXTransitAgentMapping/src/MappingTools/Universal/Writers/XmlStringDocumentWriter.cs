@@ -120,7 +120,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Writers
             return element;
         }
 
-        private static string ToXmlString(object value, ValueType type) => value switch
+        private static string? ToXmlString(object? value, ValueType type) => value switch
         {
             null => null,
             DateTime date when type == ValueType.Date => date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),

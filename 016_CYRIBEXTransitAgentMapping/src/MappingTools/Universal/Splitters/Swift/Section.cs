@@ -11,10 +11,10 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Splitters.Swift
     {
         public string Label { get; }
         public string Value { get; }
-        public Section Parent { get; }
+        public Section? Parent { get; }
         public List<Section> Children { get; } = new();
 
-        public Section(string label, string value, Section parent = null)
+        public Section(string label, string value, Section? parent = null)
         {
             Label = label;
             Value = value;
