@@ -13,7 +13,7 @@ public class BifitSignerService : ICryptographyService
         _signer = signer;
     }
 
-    public (string? signatureAlgorithm, string? shifrAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
+    public (string signatureAlgorithm, string digestAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
     {
         throw new NotSupportedException();
     }
@@ -137,7 +137,7 @@ public class BifitSignerService : ICryptographyService
         throw new NotSupportedException();
     }
 
-    public (bool result, string[] certificates) VerifySign(string sign, string dataToVerify)
+    public (bool isValid, string[] serialNumberSigners) VerifySign(string sign, string dataToVerify)
     {
         using var session = _signer.OpenSession(CancellationToken.None).GetAwaiter().GetResult();
         var parseCmsResult = session.ParseCmsSign(sign, CancellationToken.None).GetAwaiter().GetResult();
@@ -163,7 +163,7 @@ public class BifitSignerService : ICryptographyService
         return (true, certificates);
     }
 
-    public (bool result, string[] certificates) VerifyXml(XDocument xml, string xpath = "")
+    public (bool isValid, string[] serialNumberSigners) VerifyXml(XDocument xml, string xpath = "")
     {
         throw new NotSupportedException();
     }

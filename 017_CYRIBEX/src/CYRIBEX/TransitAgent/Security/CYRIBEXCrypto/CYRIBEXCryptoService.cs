@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using System.Net.Http;
-using obnotix.common.Models;
 using CYRIBEX.TransitAgent.Security.CYRIBEXCrypto.Data;
 using Newtonsoft.Json;
 using System.Text;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using CYRIBEX.Common.Extensions;
 
 
 namespace CYRIBEX.TransitAgent.Security.CryptoPro

@@ -4,12 +4,11 @@ using System.Xml.Linq;
 using System.Text.RegularExpressions;
 
 using Newtonsoft.Json;
-using CYRIBEX.Common.Extensions;
 
 
 namespace CYRIBEX.TransitAgent.Security.CryptoPro
 {
-    public abstract class CryptoProService : CYRIBEX.TransitAgent.Security.CryptoPro.ICryptographyService
+    public abstract class CryptoProService : ICryptographyService
     {
         public const string SignAlgGost3410_2012_256 =
             @"urn:ietf:params:xml:ns:cpxmlsec:algorithms:gostr34102012-gostr34112012-256";
@@ -45,9 +44,9 @@ namespace CYRIBEX.TransitAgent.Security.CryptoPro
 
         public abstract string SignXml(SignXmlArguments signXmlArguments, string pinCode);
 
-        public abstract (bool Result, string[] Fields) VerifyXml(XDocument xml, string xpath = "");
+        public abstract (bool isValid, string[] serialNumberSigners) VerifyXml(XDocument xml, string xpath = "");
 
-        public abstract (bool Result, string[] Fields) VerifySign(string sign, string dataToVerify);
+        public abstract (bool isValid, string[] serialNumberSigners) VerifySign(string sign, string dataToVerify);
 
         public abstract string GetHexFileHash(byte[] blob, DigestAlgorithm algorithm = DigestAlgorithm.Gost_34_11_2012_512);
 
@@ -55,7 +54,7 @@ namespace CYRIBEX.TransitAgent.Security.CryptoPro
         /// Maps a certificate public-key algorithm OID to the matching XML signature and digest
         /// URIs; any other OID throws.
         /// </summary>
-        public (string SignatureAlgorithm, string DigestAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
+        public (string signatureAlgorithm, string digestAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
         {
             string signatureAlgorithm, digestAlgorithm;
 

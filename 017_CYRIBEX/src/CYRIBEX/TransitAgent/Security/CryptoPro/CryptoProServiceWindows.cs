@@ -324,7 +324,7 @@ public sealed class CryptoProServiceWindows : CryptoProService
             : Encoding.GetEncoding(declaredEncoding));
     }
 
-    public override (bool isCorrect, string[] serialNumbers) VerifyXml(XDocument xml, string xpath = "")
+    public override (bool isValid, string[] serialNumberSigners) VerifyXml(XDocument xml, string xpath = "")
     {
         using var scope = new ComScope();
 
@@ -359,7 +359,7 @@ public sealed class CryptoProServiceWindows : CryptoProService
         }
     }
 
-    public override (bool isCorrect, string[] serialNumbers) VerifySign(string sign, string dataToVerify)
+    public override (bool isValid, string[] serialNumberSigners) VerifySign(string sign, string dataToVerify)
     {
         using var scope = new ComScope();
 
@@ -374,9 +374,9 @@ public sealed class CryptoProServiceWindows : CryptoProService
             using (new CryptoOperationTimer("COM CadesSignedData.VerifyCades"))
             {
                 signedData.VerifyCades(
-                    CadesSignature: sign,
-                    SigType: CAdESCOM.CADESCOM_CADES_TYPE.CADESCOM_CADES_BES,
-                    DetachedSignature: true);
+                    SignedMessage: sign,
+                    CadesType: CAdESCOM.CADESCOM_CADES_TYPE.CADESCOM_CADES_BES,
+                    bDetached: true);
             }
 
             var signers = scope.Track(signedData.Signers);
@@ -526,7 +526,7 @@ public sealed class CryptoProServiceWindows : CryptoProService
 
         try
         {
-            var certificates = scope.Track(store.Certificates);
+            var certificates = scope.Track((CAPICOM.Certificates)store.Certificates);
 
             CAPICOM.Certificates found;
             try
@@ -739,9 +739,9 @@ public sealed class CryptoProServiceWindows : CryptoProService
             // The existing signature is verified first to load it into signedData; CoSignCades
             // then adds a signer to that loaded signature.
             signedData.VerifyCades(
-                CadesSignature: signature,
-                SigType: CAdESCOM.CADESCOM_CADES_TYPE.CADESCOM_CADES_BES,
-                DetachedSignature: true);
+                SignedMessage: signature,
+                CadesType: CAdESCOM.CADESCOM_CADES_TYPE.CADESCOM_CADES_BES,
+                bDetached: true);
         }
 
         using (new CryptoOperationTimer("COM CadesSignedData.CoSignCades"))

@@ -6,10 +6,11 @@ namespace CYRIBEX.TransitAgent.Security.DataProtection
     public static class CYRIBEXProtectedData
     {
         /// <summary>
-        /// Every call goes through the Windows implementation whatever platform the process runs
-        /// on.
+        /// Windows uses DPAPI; other platforms use the ASP.NET Core Data Protection counterpart.
         /// </summary>
-        private static readonly IProtectedData _protectedData = new ProtectedDataWindows();
+        private static readonly IProtectedData _protectedData = OperatingSystem.IsWindows()
+            ? new ProtectedDataWindows()
+            : new ProtectedDataLinux();
         
         /// <summary>
         /// Шифрует данные в памяти с помощью заданного пространства имен и возвращает зашифрованную версию данных.

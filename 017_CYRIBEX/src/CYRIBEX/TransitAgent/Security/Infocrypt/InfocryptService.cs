@@ -74,16 +74,16 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
             return sign;
         }
 
-        public (bool IsValid, string[] errors) VerifyXml(XDocument xml, string xpath = "")
+        public (bool isValid, string[] serialNumberSigners) VerifyXml(XDocument xml, string xpath = "")
             => throw new NotSupportedException();
 
-        public (bool IsValid, string[] errors) VerifySign(string sign, string dataToVerify)
+        public (bool isValid, string[] serialNumberSigners) VerifySign(string sign, string dataToVerify)
             => throw new NotSupportedException();
 
         public string SignXml(SignXmlArguments signXmlArguments, string pinCode)
         => throw new NotSupportedException();
 
-        public (string PublicKeyAlgorithm, string DigestAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
+        public (string signatureAlgorithm, string digestAlgorithm) ComputeSignatureParameters(string publicKeyAlgorithm)
             => throw new NotSupportedException();
 
         public string Encrypt(string data, params ICertificateInfo[] queries)

@@ -1,6 +1,7 @@
 using CYRIBEX.TransitAgent.Security.BifitSigner.Rest.Models;
 using CYRIBEX.TransitAgent.Security.BifitSigner.Rest.Models.Params;
 using CYRIBEX.TransitAgent.Security.BifitSigner.Rest.Models.Results;
+using RestSharp;
 using Serilog;
 
 namespace CYRIBEX.TransitAgent.Security.BifitSigner.Rest;

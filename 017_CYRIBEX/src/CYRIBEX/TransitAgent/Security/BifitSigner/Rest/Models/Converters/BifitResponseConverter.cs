@@ -32,7 +32,7 @@ public class BifitResponseConverter<T> : System.Text.Json.Serialization.JsonConv
             // skipped.
             return new BifitResponse<T>
             {
-                Error = JsonSerializer.Deserialize<Models.Results.Error>(errorElement)
+                Error = JsonSerializer.Deserialize<Error>(errorElement)
             };
         }
 
