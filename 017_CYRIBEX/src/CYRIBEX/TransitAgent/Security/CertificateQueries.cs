@@ -2,6 +2,7 @@ using System.Security.Cryptography.X509Certificates;
 using CYRIBEX.TransitAgent.Security.BifitSigner;
 using CYRIBEX.TransitAgent.Security.CryptoPro;
 using CYRIBEX.TransitAgent.Security.Infocrypt;
+using CYRIBEX.TransitAgent.Security.CYRIBEXCrypto;
 
 namespace CYRIBEX.TransitAgent.Security;
 
@@ -76,6 +77,36 @@ public static class CertificateQueries
                 KeystoreId = keystoreId,
                 KeystorePinCode = keystorePinCode
             }
+        };
+    }
+
+    /// <summary>
+    /// Ключ Bifit для подписи: по идентификатору сертификата или по псевдониму ключа
+    /// </summary>
+    public static ICertificateInfo GetBifitCertificate(int keystoreType, string keystoreId, string keystorePinCode,
+        string? certificateId, string? keyAlias = null)
+    {
+        return new CertificateQuery
+        {
+            BifitCertificate = new BifitCertificate
+            {
+                KeystoreType = keystoreType,
+                KeystoreId = keystoreId,
+                KeystorePinCode = keystorePinCode,
+                CertificateId = certificateId,
+                KeyAlias = keyAlias
+            }
+        };
+    }
+
+    /// <summary>
+    /// Сертификат CYRIBEXCrypto профиля
+    /// </summary>
+    public static ICertificateInfo GetCyribexCryptoCertificate(string profile, CryptographyType cryptographyType)
+    {
+        return new CertificateQuery
+        {
+            CYRIBEXCryptoAuth = new CYRIBEXCryptoAuth { CyribexCryptoProfile = profile, CryptographyType = cryptographyType }
         };
     }
 }

@@ -19,6 +19,8 @@ public static class DependencyInjection
 
         services.AddSingleton<ISigner, Signer>();
 
+        services.AddSingleton<BifitSigner.BifitSignerService>();
+
         return services;
     }
 }

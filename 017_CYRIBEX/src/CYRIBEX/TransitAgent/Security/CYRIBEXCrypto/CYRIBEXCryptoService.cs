@@ -39,6 +39,13 @@ public class CYRIBEXCryptoService : ICryptographyService
   /// tries again.
   /// </summary>
   private int? _port;
+
+  /// <summary>
+  /// Environment variable with the agent's gate port on 127.0.0.1; 48737 when it is not set.
+  /// </summary>
+  public const string GatePortVariable = "CYRIBEX_CRYPTO_GATE_PORT";
+
+  private static int GatePort => int.TryParse(Environment.GetEnvironmentVariable(GatePortVariable), out var port) ? port : 48737;
   
   public ICertificateContent FindCertificate(ICertificateInfo query)
   {
@@ -162,7 +169,7 @@ public class CYRIBEXCryptoService : ICryptographyService
     {
       // Asks the fixed gate port for the working port. The port number it returns becomes the base
       // of every later URL.
-      using (var response = await HttpClient.GetAsync($"{"https://127.0.0.1:"}{48737}/api/gate"))
+      using (var response = await HttpClient.GetAsync($"{"https://127.0.0.1:"}{GatePort}/api/gate"))
       {
         var content = await response.Content.ReadAsStringAsync();
         var portContainer = JsonConvert.DeserializeObject<CYRIBEXCryptoResponse<int>>(content);

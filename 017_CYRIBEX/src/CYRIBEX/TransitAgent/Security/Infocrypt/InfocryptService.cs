@@ -113,17 +113,24 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
             }
         }
 
+        /// <summary>
+        /// Environment variable naming a folder searched for sslgate.url before the drive roots.
+        /// </summary>
+        public const string SslGateFolderVariable = "INFOCRYPT_SSLGATE_DIR";
+
         private (string Url, string Sid0) FindSid0() // смотрим, что есть sslgate.url на диске
         {
-            var drive = DriveInfo.GetDrives();
-            foreach (var disk in drive)
+            var folders = DriveInfo.GetDrives().Where(disk => disk.IsReady).Select(disk => disk.RootDirectory);
+            if (Environment.GetEnvironmentVariable(SslGateFolderVariable) is { Length: > 0 } folder && Directory.Exists(folder))
             {
-                if (!disk.IsReady)
-                    continue;
+                folders = folders.Prepend(new DirectoryInfo(folder));
+            }
 
+            foreach (var root in folders)
+            {
                 // SingleOrDefault throws if one root holds several names differing only in case;
                 // the constructor catches this and disables the service.
-                var file = disk.RootDirectory.GetFiles()
+                var file = root.GetFiles()
                     .SingleOrDefault(a => String.Equals(a.Name, "sslgate.url", StringComparison.InvariantCultureIgnoreCase));
                 if (file != null)
                 {

@@ -9,6 +9,12 @@ public class BifitRestClient : IBifitRestClient, IDisposable
 {
     private const string BaseUrl = "https://signer.bifit.com:1111/v1";
 
+    /// <summary>
+    /// Environment variable that points the client at another Bifit.Signer address (for example
+    /// http://127.0.0.1:5501/v1); BaseUrl is used when it is not set.
+    /// </summary>
+    public const string BaseUrlVariable = "BIFIT_SIGNER_URL";
+
     private const string OriginHeaderValue = "multibank";
 
     private readonly RestClient _restClient;
@@ -16,7 +22,7 @@ public class BifitRestClient : IBifitRestClient, IDisposable
     {
         var options = new RestClientOptions
         {
-            BaseUrl = new Uri(BaseUrl),
+            BaseUrl = new Uri(Environment.GetEnvironmentVariable(BaseUrlVariable) is { Length: > 0 } url ? url : BaseUrl),
             Timeout = -1
         };
     
