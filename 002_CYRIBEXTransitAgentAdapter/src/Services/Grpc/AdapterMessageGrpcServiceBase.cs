@@ -15,8 +15,8 @@ namespace CYRIBEX.TransitAgent.Adapter.Services.Grpc;
 /// <summary>
 /// The adapter side of AdapterMessageService on GRPC_PORT, generic over the adapter's stored request. A message from
 /// the gateway is stored as a request (its Status set to ReceivedOnAdapter unless the adapter set one); GetMessages
-/// hands back the requests whose response is ready and not yet confirmed, with the request Id as ExternalId, and
-/// marks them SendToTerminal; SendConfirmations marks them ReceivedOnTerminal.
+/// hands back the requests whose response is ready and not yet confirmed (NotConfirmedResponses), with the request Id
+/// as ExternalId, and leaves their status as it is; SendConfirmations marks them ReceivedOnTerminal.
 /// </summary>
 public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage, TMessageType> : AdapterMessageService.AdapterMessageServiceBase
     where TUnitOfWork : IRequestMessageUnitOfWork<TRequestMessage>
@@ -88,10 +88,8 @@ public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage
                 AdapterId = ConfigurationService.AdapterId,
                 Content = ByteString.CopyFrom(CreateResponseContent(entity))
             });
-            entity.Status = MessageStatus.SendToTerminal;
         }
 
-        await UnitOfWork.SaveAsync(context.CancellationToken);
         _log.Information("Handed back {Count} responses", entities.Length);
         return response;
     }
