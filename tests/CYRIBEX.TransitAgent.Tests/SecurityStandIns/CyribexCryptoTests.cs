@@ -1,0 +1,76 @@
+using System.Security.Cryptography.X509Certificates;
+using CYRIBEX.TransitAgent.Security;
+using CYRIBEX.TransitAgent.Security.CYRIBEXCrypto;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Pkcs;
+
+namespace CYRIBEX.TransitAgent.Tests.SecurityStandIns;
+
+/// <summary>The CYRIBEXCrypto provider against stubs/CyribexCryptoAgent over HTTPS (profiles "main" of RSA and GOST), its certificate trusted for the test's user.</summary>
+public sealed class CyribexCryptoTests : IDisposable
+{
+    private readonly StandIn _agent = new("CyribexCryptoAgent", "https", "--Trust", "true");
+    private readonly CYRIBEXCryptoService _service;
+
+    public CyribexCryptoTests()
+    {
+        Environment.SetEnvironmentVariable(CYRIBEXCryptoService.GatePortVariable, _agent.Port.ToString());
+        _service = new CYRIBEXCryptoService();
+    }
+
+    private static ICertificateInfo Profile(CryptographyType type) => CertificateQueries.GetCyribexCryptoCertificate("main", type);
+
+    private Org.BouncyCastle.X509.X509Certificate Certificate(string type)
+    {
+        var store = new Pkcs12StoreBuilder().Build();
+        using (var file = File.OpenRead(Path.Combine(_agent.DataDir, type, "main.p12")))
+            store.Load(file, Array.Empty<char>());
+        return store.GetCertificate(store.Aliases.First(store.IsKeyEntry)).Certificate;
+    }
+
+    [Fact]
+    public async Task ListsProfiles()
+    {
+        var profiles = await _service.GetProfiles();
+
+        Assert.Equal(new[] { "main" }, profiles.RSA);
+        Assert.Equal(new[] { "main" }, profiles.GOST);
+    }
+
+    [Fact]
+    public void GivesTheHeadCertificate()
+    {
+        var head = _service.FindCertificate(Profile(CryptographyType.GOST));
+
+        Assert.Equal(Certificate("gost").SerialNumber.ToString(16).ToUpperInvariant(), head.SerialNumber);
+        Assert.Equal("Testov", head.SubjectName);
+    }
+
+    [Fact]
+    public void SignsAndCoSigns()
+    {
+        var data = "payment order 42"u8.ToArray();
+
+        var sign = _service.CreateSign(Convert.ToBase64String(data), Profile(CryptographyType.RSA));
+        var coSign = _service.CreateSign(Convert.ToBase64String(data), Profile(CryptographyType.GOST), signature: sign);
+
+        var signers = new CmsSignedData(new CmsProcessableByteArray(data), Convert.FromBase64String(coSign))
+            .GetSignerInfos().GetSigners().ToArray();
+        var certificates = new[] { Certificate("rsa"), Certificate("gost") };
+        Assert.Equal(2, signers.Length);
+        Assert.All(signers, signer => Assert.True(signer.Verify(
+            certificates.Single(c => c.SerialNumber.Equals(signer.SignerID.SerialNumber)))));
+        Assert.NotEqual(signers[0].SignerID.SerialNumber, signers[1].SignerID.SerialNumber);
+    }
+
+    public void Dispose()
+    {
+        var certificate = X509Certificate2.CreateFromPem(File.ReadAllText(Path.Combine(_agent.DataDir, "agent.crt")));
+        using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+        {
+            root.Open(OpenFlags.ReadWrite);
+            root.Remove(certificate);
+        }
+        _agent.Dispose();
+    }
+}
