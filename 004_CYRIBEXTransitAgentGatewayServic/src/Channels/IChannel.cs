@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using CYRIBEX.TransitAgent.Gateway.Database.Entities;
 using CYRIBEX.TransitAgent.Gateway.Model;
+using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Request;
 
 namespace CYRIBEX.TransitAgent.Gateway.Services.Channels;
 
