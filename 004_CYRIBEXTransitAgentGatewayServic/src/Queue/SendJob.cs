@@ -99,7 +99,7 @@ public class SendJob
             Content = new GatewayStatusMessage()
             {
                 ConversationId = message.ExternalId,
-                Severity = Severity.Error,
+                Severity = Severity.ERROR,
                 Message = exception.Message
             }.ToBlob()
         };

@@ -20,7 +20,7 @@ public class GatewayRepository<TEntity> : GenericRepository<GatewayDbContext, TE
     Task<IEnumerable<TEntity>> IGatewayRepository<TEntity>.GetEntitiesAsync(Expression<Func<TEntity, bool>>? filter,
         int? take, bool noTracking, bool asNoTracking, CancellationToken cancellationToken)
     {
-        return GetEntitiesAsync(filter, limit: take, asNoTracking: noTracking || asNoTracking,
+        return GetEntitiesAsync(predicate: filter, limit: take, asNoTracking: noTracking || asNoTracking,
             cancellationToken: cancellationToken);
     }
 }
