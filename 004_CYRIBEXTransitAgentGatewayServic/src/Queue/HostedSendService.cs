@@ -24,9 +24,10 @@ public class HostedSendService : IHostedService
     /// <inheritdoc />
     public Task StartAsync(CancellationToken cancellationToken)
     {
-        // The returned task is not awaited, so host startup does not wait for queue processing.
-        // Errors from that task do not reach the host here.
-        _sendQueueService.StartAsync(cancellationToken);
+        // The queue runs on the thread pool and its task is not awaited, so host startup does not wait
+        // for queue processing (its loop blocks while the queue is empty). Errors from that task do not
+        // reach the host here.
+        Task.Run(() => _sendQueueService.StartAsync(cancellationToken));
         return Task.CompletedTask;
     }
 
