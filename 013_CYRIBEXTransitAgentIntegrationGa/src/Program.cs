@@ -1,4 +1,9 @@
 using CYRIBEX.TransitAgent.Adapter;
-using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware;
 
-return await App.RunAsync(new AdapterFactory(), args);
+namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware
+{
+    internal static class Program
+    {
+        private static Task<int> Main(string[] args) => App.RunAsync(new AdapterFactory(), args);
+    }
+}

@@ -1,8 +1,9 @@
 // Stand-in for the GardeRen bank's HTTP API server: starts the bank on 127.0.0.1 with a plain HTTP port and a
 // mutual-TLS port. Usage: dotnet run --project stubs/GardeRenBank [-- --plain-port 5410 --tls-port 5411
 // --certificate <pfx> --registry-interval <seconds>]
-using GardeRenBank;
+namespace GardeRenBank;
 
-var options = BankOptions.Parse(args);
-var app = BankServer.Build(options);
-await app.RunAsync();
+internal static class Program
+{
+    private static Task Main(string[] args) => BankServer.Build(BankOptions.Parse(args)).RunAsync();
+}
