@@ -1,5 +1,5 @@
 // Stand-in for the CAPICOM type library's ICertificates interface (the provider's COM component is
-// not available here); see stubs/CryptoPro/README.md.
+// not available here): the collection a Store hands out.
 namespace CAPICOM
 {
     /// <summary>

@@ -27,7 +27,11 @@ namespace CAdESCOM
                 if (certificate.GetPublicKey() is ECPublicKeyParameters publicKey)
                 {
                     var keyGenerator = new ECKeyPairGenerator("ECDH");
-                    keyGenerator.Init(new ECKeyGenerationParameters(publicKey.Parameters, GostAlgorithms.Random));
+                    // The ephemeral key is an ECDH key on the recipient's curve (explicit parameters,
+                    // as a GOST curve has no ECDH name).
+                    var curve = publicKey.Parameters;
+                    keyGenerator.Init(new ECKeyGenerationParameters(
+                        new ECDomainParameters(curve.Curve, curve.G, curve.N, curve.H, curve.GetSeed()), GostAlgorithms.Random));
                     var ephemeral = keyGenerator.GenerateKeyPair();
                     generator.AddKeyAgreementRecipient(CmsEnvelopedGenerator.ECDHSha1Kdf, ephemeral.Private,
                         ephemeral.Public, certificate, CmsEnvelopedGenerator.Aes256Wrap);
@@ -57,7 +61,17 @@ namespace CAdESCOM
                 var certificate = candidates.FirstOrDefault(c => recipient.RecipientID.Match(c.ToBouncyCastle()));
                 if (certificate != null)
                 {
-                    Content = GostAlgorithms.Encode(recipient.GetContent(certificate.GetPrivateKey(null)), ContentEncoding);
+                    var key = certificate.GetPrivateKey(null);
+                    if (key is ECPrivateKeyParameters ec)
+                    {
+                        // The ECDH key of the GOST key, so that the originator's ECDH key is read
+                        // on the same explicit curve.
+                        var curve = ec.Parameters;
+                        key = new ECPrivateKeyParameters("EC", ec.D,
+                            new ECDomainParameters(curve.Curve, curve.G, curve.N, curve.H, curve.GetSeed()));
+                    }
+
+                    Content = GostAlgorithms.Encode(recipient.GetContent(key), ContentEncoding);
                     return;
                 }
             }

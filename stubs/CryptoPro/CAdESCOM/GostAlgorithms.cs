@@ -21,8 +21,8 @@ namespace CAdESCOM
         /// </summary>
         internal static string SignatureAlgorithm(string publicKeyOid) => publicKeyOid switch
         {
-            "1.2.643.7.1.1.1.1" => "GOST3411_2012_256WITHECGOST3410_2012_256",
-            "1.2.643.7.1.1.1.2" => "GOST3411_2012_512WITHECGOST3410_2012_512",
+            "1.2.643.7.1.1.1.1" => "GOST3411-2012-256WITHECGOST3410-2012-256",
+            "1.2.643.7.1.1.1.2" => "GOST3411-2012-512WITHECGOST3410-2012-512",
             "1.2.643.2.2.19" => "GOST3411WITHECGOST3410",
             "1.2.840.113549.1.1.1" => "SHA256WITHRSA",
             "1.2.840.10045.2.1" => "SHA256WITHECDSA",

@@ -31,14 +31,14 @@ namespace CAdESCOM
     /// <summary>
     /// A BouncyCastle key seen as an AsymmetricAlgorithm, as SignedXml takes keys.
     /// </summary>
-    internal sealed class GostKey : AsymmetricAlgorithm
+    public sealed class GostKey : AsymmetricAlgorithm
     {
         internal GostKey(AsymmetricKeyParameter key) => Key = key;
 
         internal AsymmetricKeyParameter Key { get; }
     }
 
-    internal abstract class BouncyCastleHash : HashAlgorithm
+    public abstract class BouncyCastleHash : HashAlgorithm
     {
         private readonly IDigest _digest;
 
@@ -60,17 +60,17 @@ namespace CAdESCOM
         }
     }
 
-    internal sealed class Gost3411_94Hash : BouncyCastleHash
+    public sealed class Gost3411_94Hash : BouncyCastleHash
     {
         public Gost3411_94Hash() : base(new Gost3411Digest()) { }
     }
 
-    internal sealed class Gost3411_2012_256Hash : BouncyCastleHash
+    public sealed class Gost3411_2012_256Hash : BouncyCastleHash
     {
         public Gost3411_2012_256Hash() : base(new Gost3411_2012_256Digest()) { }
     }
 
-    internal sealed class Gost3411_2012_512Hash : BouncyCastleHash
+    public sealed class Gost3411_2012_512Hash : BouncyCastleHash
     {
         public Gost3411_2012_512Hash() : base(new Gost3411_2012_512Digest()) { }
     }
@@ -78,8 +78,14 @@ namespace CAdESCOM
     /// <summary>
     /// GOST R 34.10 signature over a hash: s || r, each as long as the hash (RFC 4491 layout).
     /// </summary>
-    internal abstract class GostSignatureDescription<THash> : SignatureDescription where THash : HashAlgorithm, new()
+    public abstract class GostSignatureDescription<THash> : SignatureDescription where THash : HashAlgorithm, new()
     {
+        protected GostSignatureDescription()
+        {
+            KeyAlgorithm = typeof(GostKey).AssemblyQualifiedName;
+            DigestAlgorithm = typeof(THash).AssemblyQualifiedName;
+        }
+
         public override HashAlgorithm CreateDigest() => new THash();
 
         public override AsymmetricSignatureFormatter CreateFormatter(AsymmetricAlgorithm key) => new Formatter { Key = ((GostKey)key).Key };
@@ -129,9 +135,9 @@ namespace CAdESCOM
         }
     }
 
-    internal sealed class Gost2001SignatureDescription : GostSignatureDescription<Gost3411_94Hash> { }
+    public sealed class Gost2001SignatureDescription : GostSignatureDescription<Gost3411_94Hash> { }
 
-    internal sealed class Gost2012_256SignatureDescription : GostSignatureDescription<Gost3411_2012_256Hash> { }
+    public sealed class Gost2012_256SignatureDescription : GostSignatureDescription<Gost3411_2012_256Hash> { }
 
-    internal sealed class Gost2012_512SignatureDescription : GostSignatureDescription<Gost3411_2012_512Hash> { }
+    public sealed class Gost2012_512SignatureDescription : GostSignatureDescription<Gost3411_2012_512Hash> { }
 }
