@@ -205,16 +205,15 @@ public class AuthorizationService : IAuthorizationService
             _log.Information("Primary token received for server-side authorization, client '{ClientId}'", clientId);
 
             var certificate = CertificateQueries.GetCryptoProCertificate(
-                certStoreLocation: System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser,
-                storeName: System.Security.Cryptography.X509Certificates.StoreName.My,
-                certSerialNumber: organizationCredentials.CertificateSerialNumber);
+                location: System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser,
+                store: System.Security.Cryptography.X509Certificates.StoreName.My,
+                serialNumber: organizationCredentials.CertificateSerialNumber);
 
             // The token's UTF-8 bytes are Base64-encoded before signing, so the signature covers
             // the encoded text and not the raw token.
             var primaryTokenBase64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(primaryTokenResponse.PrimaryToken));
 
-            var signature = CryptographyServices.CryptoPro.CreateSign(primaryTokenBase64, certificate,
-                overwriteSign: false);
+            var signature = CryptographyServices.CryptoPro.CreateSign(primaryTokenBase64, certificate);
 
             _log.Information("Primary token signed on server for client '{ClientId}'", clientId);
 
@@ -259,7 +258,7 @@ public class AuthorizationService : IAuthorizationService
         // used when "abc" already belongs to a user of another client.
         var hashClientId = string.Join('_', userHash, clientId);
 
-        var entities = await _unitOfWork.UserRepository.GetEntitiesAsync(u => 
+        var entities = await _unitOfWork.UserRepository.GetEntitiesAsync(predicate: u => 
             new[] { userHash, hashClientId }.Contains(u.Hash), cancellationToken: cancellationToken);
 
         // A match must also share the client id, so the same subject under another organization is

@@ -13,6 +13,10 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums
         /// <summary>
         /// Режим подписания запросов банку на стороне сервера
         /// </summary>
-        ServerSigning
+        ServerSigning,
+        /// <summary>
+        /// The name the adapter's services use for server-side signing; the same value.
+        /// </summary>
+        ServerSide = ServerSigning
     }
 }

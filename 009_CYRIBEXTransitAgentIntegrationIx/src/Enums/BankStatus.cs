@@ -16,6 +16,10 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums
         New,
         Pending,
         Deleted,
-        Corrected
+        Corrected,
+
+        // Statuses the adapter sets itself, added after the existing values.
+        Received,
+        Sent
     }
 }

@@ -108,6 +108,28 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums
         /// <summary>
         /// Ответ с данными по клиентам и счетам
         /// </summary>
-        AccountInfosResponse
+        AccountInfosResponse,
+
+        // Message types the adapter's services use, added after the existing values.
+        Authorization,
+        AuthorizationSuccess,
+        RejectedDocumentSendingResult,
+        ExportDocumentRequest,
+        ExportDocumentResponse,
+        ExportContractResponse,
+        /// <summary>
+        /// Платёжное поручение (пакет в open-api/v1/payments/ruble/pack).
+        /// </summary>
+        PI001,
+        /// <summary>
+        /// Отзыв документа (пакет в open-api/v1/payments/ruble/revocation/pack).
+        /// </summary>
+        PI015,
+        /// <summary>
+        /// Письмо в банк (пакет в open-api/v1/letters/pack).
+        /// </summary>
+        BE031,
+        ExportLetterRequest,
+        ExportStatementRequest
     }
 }

@@ -122,6 +122,6 @@ public abstract class BaseDocumentImportStrategy : IMessageImportStrategy
             }.ToBlob()
         };
 
-        return MessageStatus.CreatedError;
+        return MessageStatus.OnFrameStation;
     }
 }

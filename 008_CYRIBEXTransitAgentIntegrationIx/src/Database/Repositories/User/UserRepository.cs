@@ -1,0 +1,11 @@
+using CYRIBEX.TransitAgent.Adapter.Database.Repositories.Generic;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
+
+namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories.User;
+
+public class UserRepository : GenericRepository<DataContext, UserEntity>, IUserRepository
+{
+    public UserRepository(DataContext context) : base(context)
+    {
+    }
+}
