@@ -1,0 +1,163 @@
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using CYRIBEX.TransitAgent.Adapter.Configuration;
+using CYRIBEX.TransitAgent.Adapter.Helpers;
+using CYRIBEX.TransitAgent.Adapter.Interfaces;
+using CYRIBEX.TransitAgent.Adapter.Interfaces.Configuration;
+using CYRIBEX.TransitAgent.Adapter.Services.Configuration;
+using CYRIBEX.TransitAgent.Common.Enums;
+using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Common.Interfaces;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Adapter;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums;
+using CYRIBEX.TransitAgent.Tests.Adapter;
+using IxraRixBank;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using HashAlgorithmName = System.Security.Cryptography.HashAlgorithmName;
+using Org.BouncyCastle.Asn1.CryptoPro;
+using Org.BouncyCastle.Asn1.Rosstandart;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+
+namespace CYRIBEX.TransitAgent.Tests.IxraRix;
+
+/// <summary>
+/// The adapter's services as AdapterFactory registers them, on a fresh "ixrarix" schema of TRANSIT_TEST_DB, against
+/// the bank stand-in on a free port, with a GOST certificate in a CryptoPro stand-in store for server-side signing.
+/// </summary>
+public sealed class IxraRixFixture : IAsyncLifetime
+{
+    public const string ClientId = "client-signing", ServerClientId = "server-signing", Account = "40702810000000001001";
+
+    private WebApplication _bank = null!;
+    private string _store = null!;
+
+    public ServiceProvider Services { get; private set; } = null!;
+    public string CertificateSerial { get; private set; } = null!;
+
+    public async Task InitializeAsync()
+    {
+        _store = Directory.CreateTempSubdirectory("ixrarix-cryptopro-").FullName;
+        Environment.SetEnvironmentVariable("CRYPTOPRO_STORE_DIR", _store);
+        CertificateSerial = MakeGostCertificate(Directory.CreateDirectory(Path.Combine(_store, "CurrentUser", "My")).FullName);
+
+        var bankClient = (string id) => new BankClient
+        {
+            ClientId = id, ClientSecret = "secret", Id = 1001, BriefName = "ООО Ромашка", Inn = "7701234567", Kpp = "770101001",
+            Accounts = { new BankAccount { Number = Account, Bic = "044525000" } }
+        };
+        _bank = BankApp.Build(["--Urls=http://127.0.0.1:0"],
+            new BankOptions { Clients = { bankClient(ClientId), bankClient(ServerClientId) } });
+        await _bank.StartAsync();
+        var bankUrl = _bank.Urls.First();
+
+        var connectionString = AdapterTestDb.ConnectionString;
+        await using (var connection = new NpgsqlConnection(connectionString))
+        {
+            await connection.OpenAsync();
+            await new NpgsqlCommand("DROP SCHEMA IF EXISTS ixrarix CASCADE", connection).ExecuteNonQueryAsync();
+        }
+
+        var config = new ConfigBase(AdapterTestDb.WriteConfig(new Dictionary<string, string>
+        {
+            ["DB_CONNECTION_STRING"] = connectionString!, ["CLIENT_SERVICE_URL"] = bankUrl, ["CLIENT_AUTH_SERVICE_URL"] = bankUrl
+        }.ToJsonString()));
+        var services = new ServiceCollection();
+        services.AddSingleton<IConfigBase>(config);
+        services.AddSingleton<IConfigurationService>(new ConfigurationServiceBase(4, "ИксраРикс", "IxraRix"));
+        AdapterFactory.ConfigureServices(services, config);
+        Services = services.BuildServiceProvider();
+
+        using var scope = Services.CreateScope();
+        var unitOfWork = scope.ServiceProvider.GetRequiredService<IUnitOfWork>();
+        await unitOfWork.MigrateAsync();
+        await unitOfWork.OrganizationCredentialsRepository.AddAsync(new OrganizationCredentialsEntity
+        {
+            ClientId = ClientId, ClientSecret = "secret", HeadClientId = "head", AuthMode = AuthMode.ClientSigning
+        });
+        await unitOfWork.OrganizationCredentialsRepository.AddAsync(new OrganizationCredentialsEntity
+        {
+            ClientId = ServerClientId, ClientSecret = "secret", CertificateSerialNumber = CertificateSerial,
+            AuthMode = AuthMode.ServerSide
+        });
+        await unitOfWork.SaveAsync();
+    }
+
+    /// <summary>Runs a gateway request through the adapter's request strategy of its type.</summary>
+    public async Task<IAdapterRequestContent> RequestAsync(AdapterRequestType type, object content)
+    {
+        using var scope = Services.CreateScope();
+        return await scope.ServiceProvider.GetServices<IRequestProcessStrategy>().GetStrategy(type)
+            .ExecuteAsync(content.ToBlob());
+    }
+
+    /// <summary>Signs in: a primary token, then the client's signature over it. Returns the user's hash.</summary>
+    public async Task<string> SignInAsync()
+    {
+        var primary = (await RequestAsync(AdapterRequestType.GetAapterPrimaryTokenRequest, new { ClientId }))
+            .Content.ToModel<CYRIBEX.TransitAgent.Common.Contracts.Adapter.AdapterPrimaryTokenResponseContent>();
+        var reply = await RequestAsync(AdapterRequestType.PrimaryTokenSignatureRequest,
+            new { ClientId, primary.PrimaryToken, Signature = Convert.ToBase64String("client signature"u8.ToArray()) });
+        return reply.Content.ToModel<RalmebexExchangeMessage>().UserHash;
+    }
+
+    public async Task<UserEntity> UserAsync(string hash)
+    {
+        using var scope = Services.CreateScope();
+        return (await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().UserRepository
+            .GetEntitiesAsync(predicate: u => u.Hash == hash, asNoTracking: true)).Single();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await Services.DisposeAsync();
+        await _bank.StopAsync();
+        await _bank.DisposeAsync();
+        Directory.Delete(_store, true);
+    }
+
+    /// <summary>A self-signed GOST R 34.10-2012 (256) certificate with its key, as a PFX in the folder; its serial.</summary>
+    private static string MakeGostCertificate(string folder)
+    {
+        var curve = RosstandartObjectIdentifiers.id_tc26_gost_3410_12_256_paramSetA;
+        var random = new SecureRandom();
+        var generator = new ECKeyPairGenerator("ECGOST3410");
+        generator.Init(new ECKeyGenerationParameters(new ECGost3410Parameters(new ECNamedDomainParameters(curve,
+            ECGost3410NamedCurves.GetByOid(curve)), curve, RosstandartObjectIdentifiers.id_tc26_gost_3411_12_256, null), random));
+        var keys = generator.GenerateKeyPair();
+        var name = new X509Name("CN=IxraRix server signing test");
+        var builder = new X509V3CertificateGenerator();
+        builder.SetSerialNumber(new BigInteger(63, random).SetBit(62));
+        builder.SetIssuerDN(name);
+        builder.SetSubjectDN(name);
+        builder.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+        builder.SetNotAfter(DateTime.UtcNow.AddYears(1));
+        builder.SetPublicKey(keys.Public);
+        var certificate = builder.Generate(new Asn1SignatureFactory("GOST3411-2012-256WITHECGOST3410-2012-256", keys.Private, random));
+
+        var certificates = new Pkcs12SafeContents();
+        certificates.AddCertificate(System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadCertificate(certificate.GetEncoded()));
+        var key = new Pkcs12SafeContents();
+        key.AddSafeBag(new Pkcs12ShroudedKeyBag(Pkcs8PrivateKeyInfo.Decode(PrivateKeyInfoFactory.CreatePrivateKeyInfo(keys.Private)
+                .GetEncoded(), out _).Encrypt(ReadOnlySpan<char>.Empty,
+            new PbeParameters(PbeEncryptionAlgorithm.Aes256Cbc, HashAlgorithmName.SHA256, 1000))));
+        var pfx = new Pkcs12Builder();
+        pfx.AddSafeContentsUnencrypted(certificates);
+        pfx.AddSafeContentsUnencrypted(key);
+        pfx.SealWithMac(ReadOnlySpan<char>.Empty, HashAlgorithmName.SHA256, 1000);
+        File.WriteAllBytes(Path.Combine(folder, "server-signing.pfx"), pfx.Encode());
+        return Convert.ToHexString(certificate.SerialNumber.ToByteArrayUnsigned());
+    }
+}
