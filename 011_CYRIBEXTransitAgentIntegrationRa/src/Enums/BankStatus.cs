@@ -28,6 +28,25 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Enums
         PAYMENT_ID_NOT_FOUND, // Ошибка во время перевода
         DUPLICATE, // Дубликат, отправлен повторно
         CANCELED, // Отменён
-        DELIVERY_ERROR // Ошибка при доставке документа
+        DELIVERY_ERROR, // Ошибка при доставке документа
+
+        // ISO 20022 statuses the adapter reads from pain.002 documents, added after the API statuses.
+        Default,
+        Rejected,
+        Pending,
+        AcceptedWithChange,
+        AcceptedCustomerProfile,
+        PartiallySigned,
+        FullySigned,
+        AcceptedSettlementInProcess,
+        Attention,
+        PartiallyAccepted,
+        Accepted,
+        Deleted,
+        NotFound,
+        Blocked,
+        Cancelled,
+        Annulled,
+        PaymentUnsigned
     }
 }

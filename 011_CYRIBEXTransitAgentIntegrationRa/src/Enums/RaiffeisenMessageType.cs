@@ -15,6 +15,10 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Enums
         StatementResponse,
         PaymentRequest,
         GetAdapterUsersResponse,
-        CurrencyPaymentRequest
+        CurrencyPaymentRequest,
+        Status,
+        GetFullPaymentStatusRequest,
+        GetCurrencyPaymentStatusRequest,
+        GetPaymentStatusResponse
     }
 }

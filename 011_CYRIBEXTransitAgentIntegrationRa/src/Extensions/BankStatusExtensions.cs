@@ -7,7 +7,9 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Extensions
     {
         /// <summary>
         /// Statuses missing from this list, including UNKNOWN and CANCELED, are reported as not
-        /// final.
+        /// final. The ISO 20022 statuses read from pain.002 have their final ones here too: Rejected,
+        /// PartiallyAccepted, Accepted, Deleted and NotFound stand beside REJECTED, PARTIALLY_DONE, DONE,
+        /// DELETED and PAYMENT_ID_NOT_FOUND.
         /// </summary>
         private static readonly BankStatus[] FinalStatuses = 
         {
@@ -18,7 +20,12 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Extensions
             BankStatus.PAYMENT_ID_NOT_FOUND, 
             BankStatus.DUPLICATE,
             BankStatus.RECEIVED_WITH_ERRORS,
-            BankStatus.DELIVERY_ERROR
+            BankStatus.DELIVERY_ERROR,
+            BankStatus.Rejected,
+            BankStatus.PartiallyAccepted,
+            BankStatus.Accepted,
+            BankStatus.Deleted,
+            BankStatus.NotFound
         };
 
         /// <summary>

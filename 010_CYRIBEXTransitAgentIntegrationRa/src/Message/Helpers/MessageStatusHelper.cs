@@ -1,6 +1,5 @@
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database.Entities;
-using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Message.Attributes;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Common;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Enums;
 
