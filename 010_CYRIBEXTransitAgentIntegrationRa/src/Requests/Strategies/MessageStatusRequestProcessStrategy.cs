@@ -54,8 +54,10 @@ public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
         var statusRequest = await GetStatusRequestAsync(user.Id, externalId, cancellationToken);
         if (statusRequest == null)
         {
-            var payment = await _unitOfWork.RequestMessageRepository.GetEntityAsync(
-                r => r.UserId == user.Id && r.DocumentNumber == externalId && r.Content != null, cancellationToken: cancellationToken);
+            var payment = (await _unitOfWork.RequestMessageRepository.GetEntitiesAsync(
+                predicate: r => r.UserId == user.Id && r.DocumentNumber == externalId && r.Content != null
+                                && (r.MessageType == RaiffeisenMessageType.PaymentRequest || r.MessageType == RaiffeisenMessageType.CurrencyPaymentRequest),
+                orderBy: q => q.OrderByDescending(r => r.Id), limit: 1, cancellationToken: cancellationToken)).FirstOrDefault();
             if (payment == null)
             {
                 return Error($"Не найден платёж {externalId}");
