@@ -1,4 +1,8 @@
 using CYRIBEX.TransitAgent.Adapter;
-using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware;
 
-return await App.RunAsync(new AdapterFactory(), args);
+namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware;
+
+public static class Program
+{
+    public static Task<int> Main(string[] args) => App.RunAsync(new AdapterFactory(), args);
+}
