@@ -7,13 +7,40 @@ using Org.BouncyCastle.Pkcs;
 namespace CYRIBEX.TransitAgent.Tests.SecurityStandIns;
 
 /// <summary>The CYRIBEXCrypto provider against stubs/CyribexCryptoAgent over HTTPS (profiles "main" of RSA and GOST), its certificate trusted for the test's user.</summary>
-public sealed class CyribexCryptoTests : IDisposable
+public sealed class CyribexCryptoTests : IClassFixture<CyribexCryptoTests.TrustedAgent>
 {
-    private readonly StandIn _agent = new("CyribexCryptoAgent", "https", "--Trust", "true");
+    /// <summary>One agent for the class: its certificate is trusted once, and the tests wait until this process sees it.</summary>
+    public sealed class TrustedAgent : IDisposable
+    {
+        public StandIn Agent { get; } = new("CyribexCryptoAgent", "https", "--Trust", "true");
+
+        public TrustedAgent()
+        {
+            using var chain = new X509Chain { ChainPolicy = { RevocationMode = X509RevocationMode.NoCheck } };
+            var until = DateTime.UtcNow.AddSeconds(30);
+            while (!chain.Build(AgentCertificate()) && DateTime.UtcNow < until) Thread.Sleep(250);
+        }
+
+        public X509Certificate2 AgentCertificate() =>
+            X509Certificate2.CreateFromPem(File.ReadAllText(Path.Combine(Agent.DataDir, "agent.crt")));
+
+        public void Dispose()
+        {
+            using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                root.Open(OpenFlags.ReadWrite);
+                root.Remove(AgentCertificate());
+            }
+            Agent.Dispose();
+        }
+    }
+
+    private readonly StandIn _agent;
     private readonly CYRIBEXCryptoService _service;
 
-    public CyribexCryptoTests()
+    public CyribexCryptoTests(TrustedAgent fixture)
     {
+        _agent = fixture.Agent;
         Environment.SetEnvironmentVariable(CYRIBEXCryptoService.GatePortVariable, _agent.Port.ToString());
         _service = new CYRIBEXCryptoService();
     }
@@ -61,16 +88,5 @@ public sealed class CyribexCryptoTests : IDisposable
         Assert.All(signers, signer => Assert.True(signer.Verify(
             certificates.Single(c => c.SerialNumber.Equals(signer.SignerID.SerialNumber)))));
         Assert.NotEqual(signers[0].SignerID.SerialNumber, signers[1].SignerID.SerialNumber);
-    }
-
-    public void Dispose()
-    {
-        var certificate = X509Certificate2.CreateFromPem(File.ReadAllText(Path.Combine(_agent.DataDir, "agent.crt")));
-        using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
-        {
-            root.Open(OpenFlags.ReadWrite);
-            root.Remove(certificate);
-        }
-        _agent.Dispose();
     }
 }
