@@ -88,13 +88,6 @@ public static class AdapterTestDb
 {
     public static string? ConnectionString => Environment.GetEnvironmentVariable("TRANSIT_TEST_DB");
 
-    static AdapterTestDb()
-    {
-        // Keys of the Linux data protection stand-in for DPAPI go to a folder this process may write.
-        if (string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("CYRIBEX_DATA_PROTECTION_KEYS_DIR")))
-            Environment.SetEnvironmentVariable("CYRIBEX_DATA_PROTECTION_KEYS_DIR", Path.Combine(Path.GetTempPath(), "transit-test-keys"));
-    }
-
     public static TestUnitOfWork CreateUnitOfWork(IConfigBase config) => new(new TestDbContext(config.GetConnectionString()));
 
     /// <summary>

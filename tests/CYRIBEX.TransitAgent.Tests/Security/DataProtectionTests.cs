@@ -12,13 +12,6 @@ public class DataProtectionTests
     [InlineData(DataProtectionScope.LocalMachine)]
     public void ProtectsAndUnprotects(DataProtectionScope scope)
     {
-        // The machine key ring lives under /etc unless this variable names another folder.
-        if (string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("CYRIBEX_DATA_PROTECTION_KEYS_DIR")))
-        {
-            Environment.SetEnvironmentVariable("CYRIBEX_DATA_PROTECTION_KEYS_DIR",
-                Directory.CreateTempSubdirectory("dp-keys-").FullName);
-        }
-
         var secret = "Password=transit"u8.ToArray();
 
         var protectedData = CYRIBEXProtectedData.Protect(secret, Entropy, scope);
