@@ -128,10 +128,7 @@ public class UniversalMapper
                 ErrorInfo = errorInfos
             });
 
-            // Reports the total document count after each document, not a running index; this
-            // re-enumerates the split result each time, which may redo the splitting if it is
-            // lazy.
-            progressCallback?.Invoke(splitedDocuments.Count());
+            progressCallback?.Invoke(documents.Count);
         }
 
         return documents;
@@ -260,15 +257,17 @@ public class UniversalMapper
             {
                 writer!.BeginArray(name, arrayMappingSchema);
 
-                // Iterator readers enumerate items themselves, so indexes are not pushed here.
+                // Iterator readers enumerate items themselves; the index is pushed for the error paths.
                 if (reader is IArrayIterator arrayIterator)
                 {
                     foreach (var i in arrayIterator.Array(arrayMappingSchema.Path))
                     {
+                        arrayIndexes.Add(i);
                         ProcessElement(arrayMappingSchema.ItemElementName ?? name!,
                             arrayMappingSchema.Items,
                             arrayIndexes,
                             reader, writer, errorInfos);
+                        arrayIndexes.RemoveAt(arrayIndexes.Count - 1);
                     }
                 }
                 else

@@ -129,14 +129,14 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                 return (-1, null);
 
             int sheetIndex = int.Parse(match.Groups[1].Value) - 1;
-            // Rows below an array on the same sheet are shifted down by the array's extra rows, so
-            // fixed addresses written for a one-row array still hit the right cell. Example: a
-            // five-row array ending above row 10 moves row 10 to row 14.
+            // Rows below an array's template row on the same sheet are shifted down by the array's extra
+            // rows, so fixed addresses written for a one-row array still hit the right cell. Example: a
+            // five-row array starting above row 10 moves row 10 to row 14.
             int rowIndex = int.Parse(match.Groups[3].Value) - 1;
             int columnIndex = GetCellIndex(match.Groups[2].Value);
             
             int delta = _declarations.Values
-                .Where(v => v.SheetIndex == sheetIndex && v.EndRowIndex < rowIndex)
+                .Where(v => v.SheetIndex == sheetIndex && v.StartRowIndex < rowIndex)
                 .Sum(v => v.Length - 1);
             IRow row = _workBook.GetSheetAt(sheetIndex).GetRow(rowIndex+delta);
             if (row is null)

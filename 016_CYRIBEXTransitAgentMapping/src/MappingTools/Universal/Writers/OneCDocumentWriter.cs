@@ -53,7 +53,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Writers
                     WriteDateTime(name, value, "HH:mm:ss");
                     break;
                 default:
-                    _document.Add($"{name}={value}");
+                    _document.Add(FormattableString.Invariant($"{name}={value}"));
                     break;
             }
         }

@@ -20,7 +20,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Splitters.Swift
         /// </summary>
         private const string FIELD_28C_PATTERN = "^(\\d{0,5})([\\/]\\d{0,5})?$";
         private const string FIELD_BALANCE_PATTERN = "^([A-Z]{1})(\\d{6})([A-Z]{3})([0-9,]{0,15})$";
-        private const string FIELD_61_PATTERN = "^(\\d{6})(\\d{4})?([CDR]{0,2})([A-Z]{1})?([0-9,]{0,15})([A-Z]{1}[A-Z0-9]{3})(.{0,16})([\\/]{2}.{0,16})?([\\n\\s].*)?$";
+        private const string FIELD_61_PATTERN = "^(\\d{6})(\\d{4})?([CDR]{0,2})([A-Z]{1})?([0-9,]{0,15})([A-Z]{1}[A-Z0-9]{3})((?:(?![\\/]{2}).){0,16})([\\/]{2}.{0,16})?([\\n\\s].*)?$";
         private const string SECTION_1_PATTERN = "^([A-Z]{1})?(\\d{2})?(.{12})?(\\d{4})?(\\d{6})$";
         private const string SECTION_2_PATTERN = "^([A-Z]{1})?(\\d{3})?(\\d{4})?(\\d{6})?([A-Z]{4}[A-Z]{2}[0-9A-Z]{2}[0-9A-Z][0-9A-Z]{3})([0-9]{4})([0-9]{6})(\\d{6})?(\\d{4})?([A-Z]{1})$";
         private const string SECTION_ENTRY_PATTERN = ":(?<label>.*):(?<value>[^:]*)";
