@@ -6,7 +6,7 @@ using CYRIBEX.TransitAgent.Common.Contracts;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Common.Helpers;
 using CYRIBEX.TransitAgent.Common.Results;
-using CYRIBEX.TransitAgent.Localization;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
 
 namespace CYRIBEX.TransitAgent.Tests.Common;
@@ -103,38 +103,25 @@ public class CommonHelpersTests
     }
 
     [Theory]
-    [InlineData("en", "en-US")]
-    [InlineData("en-US", "en-US")]
-    [InlineData("de", "ru-RU")]
-    [InlineData(null, "ru-RU")]
-    public void SetCultureAndGetLocalizer_SwitchesTheCultureResourcesAreReadIn(string? language, string expected)
+    [InlineData("en", "en-US", "Database")]
+    [InlineData("en-US", "en-US", "Database")]
+    [InlineData("de", "ru-RU", "База данных")]
+    [InlineData(null, "ru-RU", "База данных")]
+    public void SetCultureAndGetLocalizer_ReadsTheShippedResourcesInTheChosenCulture(string? language, string culture, string expected)
     {
-        var (culture, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+        var (current, uiCulture) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
         try
         {
-            var localizer = LocalizerHelper.SetCultureAndGetLocalizer(language!, new CultureEchoFactory());
+            // the factory the programs get from AddLocalization() in their host
+            var factory = new ServiceCollection().AddLogging().AddLocalization().BuildServiceProvider().GetRequiredService<IStringLocalizerFactory>();
+            var localizer = LocalizerHelper.SetCultureAndGetLocalizer(language!, factory);
 
-            Assert.Equal(expected, localizer["any"].Value);
-            Assert.Equal(expected, CultureInfo.CurrentCulture.Name);
+            Assert.Equal(expected, localizer["DATABASE"].Value);
+            Assert.Equal(culture, CultureInfo.CurrentCulture.Name);
         }
         finally
         {
-            (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
+            (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (current, uiCulture);
         }
-    }
-
-    /// <summary>Resource lookup as ResourceManager does it: by CurrentUICulture.</summary>
-    private sealed class CultureEchoFactory : IStringLocalizerFactory, IStringLocalizer
-    {
-        public IStringLocalizer Create(Type resourceSource) =>
-            resourceSource == typeof(SharedLocalization) ? this : throw new ArgumentException();
-
-        public IStringLocalizer Create(string baseName, string location) => throw new NotSupportedException();
-
-        public LocalizedString this[string name] => new(name, CultureInfo.CurrentUICulture.Name);
-
-        public LocalizedString this[string name, params object[] arguments] => this[name];
-
-        public IEnumerable<LocalizedString> GetAllStrings(bool includeParentCultures) => [];
     }
 }

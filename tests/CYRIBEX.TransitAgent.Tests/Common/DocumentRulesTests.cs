@@ -42,6 +42,15 @@ public class DocumentRulesTests
     }
 
     [Fact]
+    public void StatusDescription_CoversEveryMember()
+    {
+        foreach (var status in Enum.GetValues<DocumentStatus>())
+        {
+            Assert.False(string.IsNullOrEmpty(status.Description()));
+        }
+    }
+
+    [Fact]
     public void DocumentTypeDescription_CoversEveryMember()
     {
         foreach (var type in Enum.GetValues<DocumentType>())

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Text;
 using System.Xml.Linq;
+using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Mapping.MappingTools.Universal;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
@@ -71,7 +73,7 @@ public class UniversalMapperTests
         var documents = UniversalMapperFactory.CreateMapper(schema)
             .MapToJson(CodePagesEncoding(1251).GetBytes(text), progress.Add).ToList();
 
-        Assert.Equal(new[] { 2, 2 }, progress);
+        Assert.Equal(new[] { 1, 2 }, progress);
         Assert.Equal("""{"account":"40702810900000000001","number":101,"date":"2024-03-01","amount":1500.00}""",
             documents[0].Document.ToString(Newtonsoft.Json.Formatting.None));
         Assert.Empty(documents[0].ErrorInfo);
@@ -92,7 +94,9 @@ public class UniversalMapperTests
             "lines": { "type": "array", "path": "4:61[*]", "itemElementName": "line", "items": { "type": "object", "properties": {
                 "date": { "type": "string", "format": "date", "path": "4:61[*]:1" },
                 "mark": { "type": "string", "path": "4:61[*]:3" },
-                "amount": { "type": "number", "path": "4:61[*]:5" } } } }
+                "amount": { "type": "number", "path": "4:61[*]:5" },
+                "owner": { "type": "string", "path": "4:61[*]:7" },
+                "bank": { "type": "string", "path": "4:61[*]:8" } } } }
             """);
         var message = string.Join("\n", "{1:F01BANKRUMMAXXX0000000000}{4:", ":20:STMT1", ":25:40702810900000000001",
             ":28C:1/1", ":60F:C240301RUB1000,00", ":61:2403010301C1500,00NTRFREF101//B1", ":86:Оплата",
@@ -100,7 +104,7 @@ public class UniversalMapperTests
 
         var json = SingleJson(schema, Encoding.UTF8.GetBytes(message));
 
-        Assert.Equal("""{"reference":"STMT1","account":"40702810900000000001","sender":"BANKRUMMAXXX","opening":1000.0,"lines":[{"date":"2024-03-01","mark":"C","amount":1500.0},{"date":"2024-03-02","mark":"D","amount":250.5}]}""",
+        Assert.Equal("""{"reference":"STMT1","account":"40702810900000000001","sender":"BANKRUMMAXXX","opening":1000.0,"lines":[{"date":"2024-03-01","mark":"C","amount":1500.0,"owner":"REF101","bank":"B1"},{"date":"2024-03-02","mark":"D","amount":250.5,"owner":"REF102","bank":"B2"}]}""",
             json.ToString(Newtonsoft.Json.Formatting.None));
     }
 
@@ -120,7 +124,7 @@ public class UniversalMapperTests
             row.CreateCell(1).SetCellValue(rows[i].Amount);
             row.CreateCell(2).SetCellValue(rows[i].Name);
         }
-        sheet.CreateRow(9).CreateCell(1).SetCellValue(1523.5); // row 8 of the one-row template, moved down by two rows
+        sheet.CreateRow(6).CreateCell(1).SetCellValue(1523.5); // row 5 of the one-row template, moved down by two rows
         using var stream = new MemoryStream();
         workbook.Write(stream);
 
@@ -133,7 +137,7 @@ public class UniversalMapperTests
                 "Сумма": { "type": "string", "path": "$Rows[*]:B" },
                 "Получатель": { "type": "string", "path": "$Rows[*]:C" },
                 "КонецДокумента": { "type": "null" } } } },
-            "Итого": { "type": "string", "path": "1:B8" }
+            "Итого": { "type": "string", "path": "1:B5" }
             """, """ "targetEncoding": "windows-1251", """);
 
         var (data, encoding, errors) = UniversalMapperFactory.CreateMapper(schema).MapToByteArray(stream.ToArray()).Single();
@@ -145,6 +149,39 @@ public class UniversalMapperTests
                 "СекцияДокумент=Платежное поручение", "Номер=3", "Сумма=3", "Получатель=Клевер", "КонецДокумента",
                 "Итого=1523.5"),
             encoding.GetString(data));
+    }
+
+    [Fact]
+    public void OneC_Target_WritesNumbersInvariant_UnderTheRussianCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            LocalizerHelper.SetCulture("ru");
+            var schema = Schema("Json", "OneC", """ "Сумма": { "type": "number", "path": "$.sum" } """);
+
+            var (data, encoding, _) = UniversalMapperFactory.CreateMapper(schema).MapToByteArray(Encoding.UTF8.GetBytes("""{"sum": 12345.67}""")).Single();
+
+            Assert.Equal("Сумма=12345.67", encoding.GetString(data));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture;
+        }
+    }
+
+    [Fact]
+    public void Xml_ErrorsInArrayItems_CarryTheItemIndex()
+    {
+        var schema = Schema("Xml", "Json", """
+            "entries": { "type": "array", "path": "/Doc/Ntry", "itemElementName": "entry", "items": { "type": "object", "properties": {
+                "amount": { "type": "number", "title": "Сумма", "pattern": "^\\d+$", "path": "/Doc/Ntry[*]/Amt" } } } }
+            """);
+        var source = "<Doc><Ntry><Amt>1.5</Amt></Ntry><Ntry><Amt>2</Amt></Ntry><Ntry><Amt>3.5</Amt></Ntry></Doc>";
+
+        var document = UniversalMapperFactory.CreateMapper(schema).MapToJson(Encoding.UTF8.GetBytes(source)).Single();
+
+        Assert.Equal(new[] { "$.entries[1]entry.amount", "$.entries[3]entry.amount" }, document.ErrorInfo.Keys);
     }
 
     [Fact]
