@@ -24,9 +24,29 @@ public class SberbankModelTests
     }
 
     [Fact]
-    public void GetDescription_KnownAndUnmappedStatus()
+    public void ReadmeExample_RoutesAMessageAndDescribesStatuses()
     {
-        Assert.Equal(("Принят", "Электронный документ принят на стороне Банка"), BankStatus.ACCEPTED.GetDescription());
+        // --- the README example, as written ---
+        var message = new SberbankExchangeMessage { DocumentNumber = "ST-1", MessageType = SberbankMessageType.StatementResponse };
+        // the terminal's document type and category for a message from the bank
+        DocumentType type = message.MessageType.GetDocumentType();
+        DocumentCategory category = message.MessageType.GetDocumentCategory();
+        // the bank's status: its name and text, and whether it is final
+        var (name, description) = BankStatus.ACCEPTED.GetDescription();
+        bool final = BankStatus.ACCEPTED.IsFinalStatus();
+        // an upload's status
+        bool uploaded = UploadBankStatus.SIGNED.IsSuccessStatus();
+        Console.WriteLine($"{message.DocumentNumber}: {type} ({category}); {name}: {description}, final: {final}; uploaded: {uploaded}");
+        // --- end of the example ---
+
+        Assert.Equal((DocumentType.Statement, DocumentCategory.BankStatement), (type, category));
+        Assert.Equal(("Принят", "Электронный документ принят на стороне Банка", false), (name, description, final));
+        Assert.True(uploaded);
+    }
+
+    [Fact]
+    public void GetDescription_UnmappedStatus()
+    {
         Assert.Equal(("Ошибка", "Статус не распознан"), BankStatus.UNKNOWN.GetDescription());
     }
 
@@ -39,6 +59,9 @@ public class SberbankModelTests
     {
         Assert.Equal(success, status.IsSuccessStatus());
         Assert.Equal(error, status.IsErrorStatus());
+        // the second copy, kept for callers of its namespace, agrees
+        Assert.Equal(success, Integration.Sberbank.Model.Enums.Extensions.UploadBankStatusExtensions.IsSuccessStatus(status));
+        Assert.Equal(error, Integration.Sberbank.Model.Enums.Extensions.UploadBankStatusExtensions.IsErrorStatus(status));
     }
 
     [Theory]

@@ -39,6 +39,24 @@ public class CryptoProTests : IClassFixture<CryptoProStore>
     }
 
     [Fact]
+    public void ReadmeExample_SignsWithCryptoProAndVerifies()
+    {
+        string serialNumber = CryptoProStore.Serial(_store.Signer256), pin = CryptoProStore.Pin;
+
+        // --- the README example, as written ---
+        ICryptographyService cryptoPro = CryptographyServices.CryptoPro;
+        ICertificateInfo certificate = CertificateQueries.GetCryptoProCertificate(StoreLocation.CurrentUser, StoreName.My, serialNumber);
+        string data = Convert.ToBase64String("payment order 42"u8.ToArray());
+        string signature = cryptoPro.CreateSign(data, certificate, pin: pin);
+        var (isValid, signers) = cryptoPro.VerifySign(signature, data);
+        Console.WriteLine($"valid: {isValid}, signed by {string.Join(", ", signers)}");
+        // --- end of the example ---
+
+        Assert.True(isValid);
+        Assert.Equal(new[] { serialNumber }, signers);
+    }
+
+    [Fact]
     public void SignsCoSignsWithPinAndVerifiesSigners()
     {
         var signature = _service.CreateSign(Data, Query(_store.Signer512));

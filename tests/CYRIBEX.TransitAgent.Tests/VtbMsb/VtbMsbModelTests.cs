@@ -9,20 +9,23 @@ namespace CYRIBEX.TransitAgent.Tests.VtbMsb;
 public class VtbMsbModelTests
 {
     [Fact]
-    public void RequestFactory_WritesWindows1251SoapRequest()
+    public void ReadmeExample_RequestFactory_WritesWindows1251SoapRequest()
     {
-        var bytes = RequestFactory.Create(new RequestData("GetStatus", "Bank", new[]
+        // --- the README example, as written ---
+        byte[] request = RequestFactory.Create(new RequestData("GetStatus", "Bank", new[]
         {
             new RequestField { Name = "login", Type = XsiType.String, Value = "Иванов" },
             new RequestField { Name = "count", Type = XsiType.Integer, Value = 3 },
             new RequestField { Name = "doc", Type = XsiType.String, Value = "<a/>", IsCData = true }
         }));
+        Console.WriteLine(Encodings.WinEncoding.GetString(request));
+        // --- end of the example ---
 
-        Assert.StartsWith("<?xml version=\"1.0\" encoding=\"windows-1251\"?>", Encoding.ASCII.GetString(bytes));
-        Assert.Contains(Convert.ToHexString(Encoding.GetEncoding("windows-1251").GetBytes(">Иванов<")), Convert.ToHexString(bytes));
+        Assert.StartsWith("<?xml version=\"1.0\" encoding=\"windows-1251\"?>", Encoding.ASCII.GetString(request));
+        Assert.Contains(Convert.ToHexString(Encoding.GetEncoding("windows-1251").GetBytes(">Иванов<")), Convert.ToHexString(request));
 
         var xml = new XmlDocument();
-        using (var stream = new MemoryStream(bytes))
+        using (var stream = new MemoryStream(request))
         {
             xml.Load(stream);
         }
