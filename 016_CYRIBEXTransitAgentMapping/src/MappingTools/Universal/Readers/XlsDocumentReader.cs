@@ -129,8 +129,8 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                 return (-1, null);
 
             int sheetIndex = int.Parse(match.Groups[1].Value) - 1;
-            // Rows below an array's template row on the same sheet are shifted down by the array's extra
-            // rows, so fixed addresses written for a one-row array still hit the right cell. Example: a
+            // Rows below an array on the same sheet are shifted down by the array's extra rows, so
+            // fixed addresses written for a one-row array still hit the right cell. Example: a
             // five-row array starting above row 10 moves row 10 to row 14.
             int rowIndex = int.Parse(match.Groups[3].Value) - 1;
             int columnIndex = GetCellIndex(match.Groups[2].Value);
