@@ -26,8 +26,8 @@ using IHttpClientFactory = CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.S
 namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware;
 
 /// <summary>
-/// The IxraRix adapter on the adapter base: its database, bank client, sign-in, document strategies and the message
-/// dispatcher.
+/// The IxraRix adapter on the adapter base: its database, bank client, sign-in, document strategies, the message
+/// dispatcher and the status poller.
 /// </summary>
 public class AdapterFactory : IAdapterFactory
 {
@@ -78,5 +78,6 @@ public class AdapterFactory : IAdapterFactory
         services.AddScoped<IRequestProcessStrategy, StatusRequestPeriodsUpdateRequestProcessStrategy<IUnitOfWork>>();
 
         services.AddHostedService<MessageImportService>();
+        services.AddHostedService<StatusRequestService>();
     }
 }

@@ -71,8 +71,16 @@ public class ApiClient : BaseHttpClient, IApiClient
         return user;
     }
 
-    public async Task<byte[]> PostWithAccessTokenAsync(string endpoint, byte[] content, int userId,
-        RequestMessageEntity requestEntity, CancellationToken cancellationToken = default)
+    public Task<byte[]> PostWithAccessTokenAsync(string endpoint, byte[] content, int userId,
+        RequestMessageEntity requestEntity, CancellationToken cancellationToken = default) =>
+        SendWithAccessTokenAsync(HttpMethod.Post, endpoint, content, userId, requestEntity, cancellationToken);
+
+    public Task<byte[]> GetWithAccessTokenAsync(string endpoint, int userId, RequestMessageEntity requestEntity,
+        CancellationToken cancellationToken = default) =>
+        SendWithAccessTokenAsync(HttpMethod.Get, endpoint, null, userId, requestEntity, cancellationToken);
+
+    private async Task<byte[]> SendWithAccessTokenAsync(HttpMethod method, string endpoint, byte[]? content, int userId,
+        RequestMessageEntity requestEntity, CancellationToken cancellationToken)
     {
         await _blockingUserCollection.BlockAsync(userId);
         try
@@ -88,7 +96,7 @@ public class ApiClient : BaseHttpClient, IApiClient
 
             try
             {
-                return await PostAsync(endpoint, content, accessToken, requestEntity, cancellationToken);
+                return await SendAsync(method, endpoint, content, accessToken, requestEntity, cancellationToken);
             }
             catch (HttpResponseException e) when (e.HttpStatusCode == HttpStatusCode.Unauthorized)
             {
@@ -103,7 +111,7 @@ public class ApiClient : BaseHttpClient, IApiClient
                         e.HttpStatusCode, e.HttpContent);
                 }
 
-                return await PostAsync(endpoint, content, accessToken, requestEntity, cancellationToken);
+                return await SendAsync(method, endpoint, content, accessToken, requestEntity, cancellationToken);
             }
         }
         finally
@@ -112,14 +120,16 @@ public class ApiClient : BaseHttpClient, IApiClient
         }
     }
 
-    private Task<byte[]> PostAsync(string endpoint, byte[] content, string accessToken,
+    private Task<byte[]> SendAsync(HttpMethod method, string endpoint, byte[]? content, string accessToken,
         RequestMessageEntity requestEntity, CancellationToken cancellationToken)
     {
-        var request = new HttpRequestMessage(HttpMethod.Post, BuildUri(DefaultConfigKeys.CLIENT_SERVICE_URL, endpoint))
+        var request = new HttpRequestMessage(method, BuildUri(DefaultConfigKeys.CLIENT_SERVICE_URL, endpoint));
+        if (content != null)
         {
-            Content = new ByteArrayContent(content)
-        };
-        request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = "utf-8" };
+            request.Content = new ByteArrayContent(content);
+            request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = "utf-8" };
+        }
+
         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
         return ExecuteAsync(request, requestEntity, cancellationToken: cancellationToken);
     }

@@ -31,4 +31,10 @@ public interface IApiClient
     /// </summary>
     Task<byte[]> PostWithAccessTokenAsync(string endpoint, byte[] content, int userId,
         RequestMessageEntity requestEntity, CancellationToken cancellationToken = default);
+
+    /// <summary>
+    /// Gets an API endpoint with the user's access token, refreshing the token once on 401.
+    /// </summary>
+    Task<byte[]> GetWithAccessTokenAsync(string endpoint, int userId, RequestMessageEntity requestEntity,
+        CancellationToken cancellationToken = default);
 }

@@ -97,7 +97,7 @@ public class MessageImportService : BackgroundService
         await unitOfWork.SaveAsync(CancellationToken.None);
     }
 
-    private static void AddStatus(RequestMessageEntity message, MessageStatus status, string? description)
+    internal static void AddStatus(RequestMessageEntity message, MessageStatus status, string? description)
     {
         message.Status = status;
         message.StatusHistory.Add(new RequestMessageStatusHistoryEventEntity

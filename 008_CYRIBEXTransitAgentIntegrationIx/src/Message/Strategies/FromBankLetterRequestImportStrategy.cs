@@ -38,8 +38,7 @@ public class FromBankLetterRequestImportStrategy : IMessageImportStrategy
         CancellationToken cancellationToken = default)
     {
         ArgumentNullException.ThrowIfNull(requestMessage);
-        // Starts empty so the variable is definitely assigned after the try block, whichever path
-        // runs.
+        // Starts empty so the variable is definitely assigned after the try block.
         var response = Array.Empty<byte>();
 
         try
@@ -77,10 +76,11 @@ public class FromBankLetterRequestImportStrategy : IMessageImportStrategy
                 "HTTP request for document #{DocumentNumber} returned {Status} status.",
                 requestMessage.DocumentNumber,
                 e.HttpStatusCode);
+
+            // A rejected request ends here, and no status polling is scheduled for it.
+            return MessageStatus.FinishedWithError;
         }
 
-        // This also runs after the catch block, because that block does not return. In that case
-        // the identifier passed in is decoded from an empty array.
         await _statusService.CreateStatusRequestAsync(
             userId,
             Encoding.UTF8.GetString(response),

@@ -1,3 +1,4 @@
+using CYRIBEX.TransitAgent.Adapter.Exceptions;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
@@ -17,10 +18,18 @@ public class PrimaryTokenRequestProcessStrategy(IAuthorizationService authorizat
     public async Task<IAdapterRequestContent> ExecuteAsync(byte[] content, CancellationToken cancellationToken = default)
     {
         var request = content.ToModel<AdapterPrimaryTokenRequestContent>();
-        return new AdapterRequestContent
+        try
         {
-            Type = AdapterRequestType.GetAapterPrimaryTokenResponse,
-            Content = (await authorizationService.GetPrimaryToken(request.ClientId, cancellationToken)).ToBlob()
-        };
+            return new AdapterRequestContent
+            {
+                Type = AdapterRequestType.GetAapterPrimaryTokenResponse,
+                Content = (await authorizationService.GetPrimaryToken(request.ClientId, cancellationToken)).ToBlob()
+            };
+        }
+        catch (Exception e) when (e is not OperationCanceledException)
+        {
+            // A mistake (such as an unknown client) is answered with its reason.
+            throw new RequestProcessStrategyException(e.Message);
+        }
     }
 }

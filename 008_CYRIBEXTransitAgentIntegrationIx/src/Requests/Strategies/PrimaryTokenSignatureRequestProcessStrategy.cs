@@ -1,3 +1,4 @@
+using CYRIBEX.TransitAgent.Adapter.Exceptions;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
@@ -19,12 +20,21 @@ public class PrimaryTokenSignatureRequestProcessStrategy(IAuthorizationService a
     public async Task<IAdapterRequestContent> ExecuteAsync(byte[] content, CancellationToken cancellationToken = default)
     {
         var request = content.ToModel<AdapterPrimaryTokenSignatureContent>();
-        return new AdapterRequestContent
+        try
         {
-            Type = AdapterRequestType.PrimaryTokenSignatureResponse,
-            Content = string.IsNullOrEmpty(request.Signature)
-                ? await authorizationService.AuthorizeWithServerSigningAsync(request.ClientId, cancellationToken)
-                : await authorizationService.AuthorizeAsync(request, cancellationToken)
-        };
+            return new AdapterRequestContent
+            {
+                Type = AdapterRequestType.PrimaryTokenSignatureResponse,
+                Content = string.IsNullOrEmpty(request.Signature)
+                    ? await authorizationService.AuthorizeWithServerSigningAsync(request.ClientId, cancellationToken)
+                    : await authorizationService.AuthorizeAsync(request, cancellationToken)
+            };
+        }
+        catch (Exception e) when (e is not OperationCanceledException)
+        {
+            // A mistake (unknown client, server-side sign-in not allowed, no certificate with that serial) is
+            // answered with its reason.
+            throw new RequestProcessStrategyException(e.Message);
+        }
     }
 }
