@@ -80,16 +80,25 @@ public class Bank
         return Text(pack.Id.ToString(), 200);
     }
 
-    /// <summary>The status of a pack; each query moves it one step on until it is final.</summary>
+    /// <summary>
+    /// The status of a pack; each query moves it one step on until it is final. A request whose period starts after
+    /// it ends is rejected at the last step.
+    /// </summary>
     public IResult Status(PackKind kind, TokenPrincipal owner, long id)
     {
         if (Find(kind, owner, id) is not { } pack) return Text($"Пакет {id} не найден", 404);
         var step = pack.Step;
         pack.Step = Math.Min(step + 1, Steps.Length - 1);
+        var range = Get(Get(Get(pack.Body, "payload"), "filter"), "dateRange");
+        var rejected = step == Steps.Length - 1 && DateTime.TryParse((string?)Get(range, "from"), out var from) &&
+                       DateTime.TryParse((string?)Get(range, "to"), out var to) && from > to;
         return Results.Json(new
         {
             id = pack.Id, sourceId = pack.SourceId, timestamp = DateTime.UtcNow,
-            status = new { id = Steps[step], comment = (string?)null }, items = Array.Empty<object>()
+            status = rejected
+                ? new { id = "Rejected", comment = (string?)"Начало периода позже его конца" }
+                : new { id = Steps[step], comment = (string?)null },
+            items = Array.Empty<object>()
         });
     }
 

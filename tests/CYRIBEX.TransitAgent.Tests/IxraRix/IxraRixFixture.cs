@@ -39,7 +39,8 @@ namespace CYRIBEX.TransitAgent.Tests.IxraRix;
 /// </summary>
 public sealed class IxraRixFixture : IAsyncLifetime
 {
-    public const string ClientId = "client-signing", ServerClientId = "server-signing", Account = "40702810000000001001";
+    public const string ClientId = "client-signing", ServerClientId = "server-signing", Account = "40702810000000001001",
+        NoCertificateClientId = "no-certificate";
 
     private WebApplication _bank = null!;
     private string _store = null!;
@@ -59,7 +60,7 @@ public sealed class IxraRixFixture : IAsyncLifetime
             Accounts = { new BankAccount { Number = Account, Bic = "044525000" } }
         };
         _bank = BankApp.Build(["--Urls=http://127.0.0.1:0"],
-            new BankOptions { Clients = { bankClient(ClientId), bankClient(ServerClientId) } });
+            new BankOptions { Clients = { bankClient(ClientId), bankClient(ServerClientId), bankClient(NoCertificateClientId) } });
         await _bank.StartAsync();
         var bankUrl = _bank.Urls.First();
 
@@ -91,6 +92,10 @@ public sealed class IxraRixFixture : IAsyncLifetime
         {
             ClientId = ServerClientId, ClientSecret = "secret", CertificateSerialNumber = CertificateSerial,
             AuthMode = AuthMode.ServerSide
+        });
+        await unitOfWork.OrganizationCredentialsRepository.AddAsync(new OrganizationCredentialsEntity
+        {
+            ClientId = NoCertificateClientId, ClientSecret = "secret", CertificateSerialNumber = "01AB", AuthMode = AuthMode.ServerSide
         });
         await unitOfWork.SaveAsync();
     }

@@ -1,4 +1,6 @@
+using System.Text;
 using CYRIBEX.TransitAgent.Adapter.Enums;
+using CYRIBEX.TransitAgent.Adapter.Exceptions;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
@@ -9,6 +11,8 @@ using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Grpc;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message.Helpers;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Scheduler;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Status;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Common;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums;
@@ -70,8 +74,19 @@ public class IxraRixAdapterTests(IxraRixFixture fixture) : IClassFixture<IxraRix
 
         // The bank names the user after the certificate that signed the primary token.
         Assert.Equal(fixture.CertificateSerial.ToLowerInvariant(), reply.Content.ToModel<RalmebexExchangeMessage>().UserHash);
-        await Assert.ThrowsAsync<InvalidOperationException>(() =>
-            fixture.RequestAsync(AdapterRequestType.PrimaryTokenSignatureRequest, new { IxraRixFixture.ClientId }));
+    }
+
+    [Theory]
+    [InlineData(AdapterRequestType.GetAapterPrimaryTokenRequest, "no-such-client", "c2ln", "Organization credential not found")]
+    [InlineData(AdapterRequestType.PrimaryTokenSignatureRequest, "no-such-client", "c2ln", "Organization credential not found")]
+    [InlineData(AdapterRequestType.PrimaryTokenSignatureRequest, IxraRixFixture.ClientId, null, "Server-side authorization is not available")]
+    [InlineData(AdapterRequestType.PrimaryTokenSignatureRequest, IxraRixFixture.NoCertificateClientId, null, "no certificate with serial number")]
+    public async Task SignInMistake_IsAnsweredWithItsReason(AdapterRequestType type, string clientId, string? signature, string reason)
+    {
+        var error = await Assert.ThrowsAsync<RequestProcessStrategyException>(() =>
+            fixture.RequestAsync(type, new { clientId, primaryToken = "t", signature }));
+
+        Assert.Contains(reason, error.Message, StringComparison.OrdinalIgnoreCase);
     }
 
     [Theory]
@@ -112,6 +127,64 @@ public class IxraRixAdapterTests(IxraRixFixture fixture) : IClassFixture<IxraRix
 
         Assert.Equal((MessageStatus.OnFrameStation, null), (message.Status, message.Response));
         Assert.Contains(await StatusRequestsAsync(), r => r.Type == type && long.TryParse(r.ApiId, out _));
+    }
+
+    [Theory]
+    [InlineData(RalmebexMessageType.ExportStatementRequest, 4, "2020-01-01", RalmebexMessageType.StatementResponse, "payload")]
+    [InlineData(RalmebexMessageType.ExportLetterRequest, 6, "2020-01-01", RalmebexMessageType.FromBankLetterResponse, "payload")]
+    [InlineData(RalmebexMessageType.AccountInfosRequest, 21, "2020-01-01", RalmebexMessageType.AccountInfosResponse, "7701234567")]
+    [InlineData(RalmebexMessageType.ExportStatementRequest, 4, "2031-01-01", RalmebexMessageType.RejectedDocumentSendingResult,
+        "Начало периода позже его конца")]
+    public async Task StatusPoller_AsksUntilFinal_ThenHandsBackTheResultOrTheRejection(RalmebexMessageType type, int packType,
+        string from, RalmebexMessageType replyType, string content)
+    {
+        await fixture.RequestAsync(AdapterRequestType.StatusRequestPeriodsUpdateRequest, new { periodsJson = "[0]" });
+        var documentNumber = await DeliverAsync(type, await fixture.SignInAsync(), Pack(packType, new
+        {
+            filter = new { accountNumber = IxraRixFixture.Account, dateRange = new { from, to = "2030-01-01" } },
+            clientIds = new[] { 1001 }
+        }, false));
+        await ProcessAsync(documentNumber);
+
+        await PollAsync();
+        var row = await StatusRequestAsync(documentNumber);
+        Assert.Equal((BankStatus.Accepted, 1, null), (row.Status, row.Count, (await ProcessAsync(documentNumber)).Response));
+        Assert.NotNull(row.NextRequestDateTime);
+
+        await PollAsync();
+        await PollAsync();
+        var reply = (await RepliesAsync()).Single(r => r.Message.DocumentNumber == documentNumber).Message;
+        Assert.Equal(replyType, reply.MessageType);
+        Assert.Contains(content, Encoding.UTF8.GetString(reply.MessageContent));
+        Assert.Null((await StatusRequestAsync(documentNumber)).NextRequestDateTime);
+    }
+
+    [Fact]
+    public async Task StatusPoller_HandsBackTheLaterBankStatusOfADocument_OnceItsReplyIsCollected()
+    {
+        var apiIdReply = await SendAsync(RalmebexMessageType.PI001, Pack(2, new { }, true));
+        await PollAsync();
+        Assert.Equal(0, (await StatusRequestAsync(apiIdReply.DocumentNumber)).Count);
+
+        using (var scope = fixture.Services.CreateScope())
+            await Service(scope).SendConfirmations(new RequestMessageConfirmations
+            {
+                ExternalIds = { (await RepliesAsync()).Single(r => r.Message.DocumentNumber == apiIdReply.DocumentNumber).ExternalId }
+            }, new TestCallContext());
+        await PollAsync();
+
+        var reply = (await RepliesAsync()).Single(r => r.Message.DocumentNumber == apiIdReply.DocumentNumber).Message;
+        Assert.Equal(RalmebexMessageType.StatusResponse, reply.MessageType);
+        Assert.Equal(BankStatus.Accepted, reply.MessageContent.ToModel<CommonStatus>().BankStatus);
+    }
+
+    [Fact]
+    public async Task LettersRequest_RejectedByTheBank_IsNotAskedAbout()
+    {
+        var reply = await SendAsync(RalmebexMessageType.ExportLetterRequest, Pack(4, new { }, false));
+
+        Assert.Equal(BankStatus.Rejected, reply.MessageContent.ToModel<CommonStatus>().BankStatus);
+        Assert.Null(await StatusRequestAsync(reply.DocumentNumber));
     }
 
     [Fact]
@@ -183,10 +256,24 @@ public class IxraRixAdapterTests(IxraRixFixture fixture) : IClassFixture<IxraRix
     {
         var documentNumber = await DeliverAsync(type, hash ?? await fixture.SignInAsync(), pack);
         await ProcessAsync(documentNumber);
+        return (await RepliesAsync()).Single(r => r.Message.DocumentNumber == documentNumber).Message;
+    }
+
+    /// <summary>The replies the gateway gets, with their external ids.</summary>
+    private async Task<(string ExternalId, RalmebexExchangeMessage Message)[]> RepliesAsync()
+    {
         using var scope = fixture.Services.CreateScope();
-        var replies = await Service(scope).GetMessages(new ResponsesRequest { Limit = 100 }, new TestCallContext());
-        return replies.Envelopes.Select(e => e.Content.ToByteArray().ToModel<RalmebexExchangeMessage>())
-            .Single(m => m.DocumentNumber == documentNumber);
+        var replies = await Service(scope).GetMessages(new ResponsesRequest { Limit = 1000 }, new TestCallContext());
+        return replies.Envelopes.Select(e => (e.ExternalId, e.Content.ToByteArray().ToModel<RalmebexExchangeMessage>())).ToArray();
+    }
+
+    private Task PollAsync() => ActivatorUtilities.CreateInstance<StatusRequestService>(fixture.Services).ProcessAsync();
+
+    private async Task<StatusRequestEntity?> StatusRequestAsync(string documentNumber)
+    {
+        using var scope = fixture.Services.CreateScope();
+        return (await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().StatusRequestRepository
+            .GetEntitiesAsync(predicate: r => r.ExternalId == documentNumber, asNoTracking: true)).SingleOrDefault();
     }
 
     private async Task<string> DeliverAsync(RalmebexMessageType type, string hash, object pack)
