@@ -1,6 +1,7 @@
 using CommandLine;
 using CYRIBEX.TransitAgent.Adapter.CommandLine;
 using CYRIBEX.TransitAgent.Adapter.Configuration;
+using CYRIBEX.TransitAgent.Adapter.Database.Entities;
 using CYRIBEX.TransitAgent.Adapter.Extensions;
 using CYRIBEX.TransitAgent.Adapter.Helpers;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
@@ -84,8 +85,9 @@ namespace CYRIBEX.TransitAgent.Adapter
         }
 
         /// <summary>
-        /// Migrates the database and reads the settings kept in it; false when no database is configured or it
-        /// cannot be used, which keeps the adapter in configuration mode.
+        /// Migrates the database, stores the settings read from the file that are not file keys and not yet in it, and
+        /// reads the settings kept in it; false when no database is configured or it cannot be used, which keeps the
+        /// adapter in configuration mode.
         /// </summary>
         public static async Task<bool> InitializeDatabaseAsync(IConfigBase config, ApplicationServiceArgs applicationArgs)
         {
@@ -104,8 +106,17 @@ namespace CYRIBEX.TransitAgent.Adapter
             {
                 await DbHelper.ExecuteAsync(config, applicationArgs.ConfigUnitOfWorkFactory, async unitOfWork =>
                 {
-                    var properties = await unitOfWork.ConfigRepository.GetEntitiesAsync(asNoTracking: true);
-                    config.UpdateFromDb(properties.ToDictionary(p => p.Key!, p => p.Value!));
+                    var properties = (await unitOfWork.ConfigRepository.GetEntitiesAsync(asNoTracking: true))
+                        .ToDictionary(p => p.Key!, p => p.Value!);
+                    // Settings of the file beyond the file keys are kept in the table from the first start on, since
+                    // the file is rewritten to the file keys; what the table holds stays as it is.
+                    foreach (var pair in config.GetDbConfig().Where(pair => !properties.ContainsKey(pair.Key)))
+                    {
+                        await unitOfWork.ConfigRepository.AddAsync(ConfigPropertyEntity.Map(pair));
+                    }
+
+                    await unitOfWork.SaveAsync();
+                    config.UpdateFromDb(properties);
                 });
                 return true;
             }

@@ -16,7 +16,8 @@ namespace CYRIBEX.TransitAgent.Adapter.Services.Grpc;
 /// The adapter side of AdapterMessageService on GRPC_PORT, generic over the adapter's stored request. A message from
 /// the gateway is stored as a request (its Status set to ReceivedOnAdapter unless the adapter set one); GetMessages
 /// hands back the requests whose response is ready and not yet confirmed (NotConfirmedResponses), with the request Id
-/// as ExternalId, and leaves their status as it is; SendConfirmations marks them ReceivedOnTerminal.
+/// and the number of its status changes as ExternalId ("Id-N"), so that each later status is a message of its own, and
+/// leaves their status as it is; SendConfirmations marks them ReceivedOnTerminal unless the status changed since.
 /// </summary>
 public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage, TMessageType> : AdapterMessageService.AdapterMessageServiceBase
     where TUnitOfWork : IRequestMessageUnitOfWork<TRequestMessage>
@@ -36,7 +37,7 @@ public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage
     protected IConfigurationService ConfigurationService { get; }
 
     /// <summary>
-    /// Navigation properties loaded with the requests handed back, such as the response.
+    /// Navigation properties loaded with the requests handed back, such as the response and the status history.
     /// </summary>
     protected virtual string[]? IncludeProperties => null;
 
@@ -84,7 +85,7 @@ public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage
         {
             response.Envelopes.Add(new Envelope
             {
-                ExternalId = entity.Id.ToString(CultureInfo.InvariantCulture),
+                ExternalId = ExternalId(entity),
                 AdapterId = ConfigurationService.AdapterId,
                 Content = ByteString.CopyFrom(CreateResponseContent(entity))
             });
@@ -97,22 +98,23 @@ public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage
     public override async Task<Empty> SendConfirmations(RequestMessageConfirmations request, ServerCallContext context)
     {
         var ids = request.ExternalIds
-            .Select(id => long.TryParse(id, NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : (long?)null)
+            .Select(id => long.TryParse(id.Split('-')[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : (long?)null)
             .Where(id => id.HasValue)
             .Select(id => id!.Value)
             .ToArray();
-        await ConfirmAsync(ids, context.CancellationToken);
+        await ConfirmAsync(ids, request.ExternalIds.ToHashSet(), context.CancellationToken);
         _log.Information("Confirmed {Count} responses", ids.Length);
         return new Empty();
     }
 
     /// <summary>
-    /// Marks the requests with these ids as received by the terminal.
+    /// Marks the requests with these ids as received by the terminal when their status is the one handed back.
     /// </summary>
-    protected virtual async Task ConfirmAsync(long[] ids, CancellationToken cancellationToken)
+    protected virtual async Task ConfirmAsync(long[] ids, ISet<string> externalIds, CancellationToken cancellationToken)
     {
-        var entities = await UnitOfWork.RequestMessageRepository.GetEntitiesAsync(
-            predicate: e => ids.Contains(e.Id), cancellationToken: cancellationToken);
+        var entities = (await UnitOfWork.RequestMessageRepository.GetEntitiesAsync(
+            predicate: e => ids.Contains(e.Id), includeProperties: IncludeProperties, cancellationToken: cancellationToken))
+            .Where(e => externalIds.Contains(ExternalId(e)));
         foreach (var entity in entities)
         {
             entity.Status = MessageStatus.ReceivedOnTerminal;
@@ -120,4 +122,7 @@ public abstract class AdapterMessageGrpcServiceBase<TUnitOfWork, TRequestMessage
 
         await UnitOfWork.SaveAsync(cancellationToken);
     }
+
+    private static string ExternalId(TRequestMessage entity) =>
+        string.Create(CultureInfo.InvariantCulture, $"{entity.Id}-{entity.GetStatusHistory.Length}");
 }

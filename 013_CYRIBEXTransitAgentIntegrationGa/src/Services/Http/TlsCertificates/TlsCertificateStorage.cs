@@ -4,14 +4,17 @@ using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Configuration;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using Microsoft.Extensions.DependencyInjection;
+using Serilog;
 
 namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.TlsCertificates
 {
     /// <summary>
-    /// The organisations' client certificates from the database, and the default one from CLIENT_PFX_CERTIFICATE_FILE.
+    /// The organisations' client certificates from the database (one that cannot be read is logged and left out), and the
+    /// default one from CLIENT_PFX_CERTIFICATE_FILE.
     /// </summary>
     public class TlsCertificateStorage : ITlsCertificateStorage
     {
+        private readonly ILogger _log = Log.ForContext<TlsCertificateStorage>();
         private readonly IConfigBase _config;
         private readonly IServiceScopeFactory _scopeFactory;
         private readonly ConcurrentDictionary<long, ClientTlsCertificate> _certificates = new();
@@ -33,12 +36,19 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Tls
             _certificates.Clear();
             foreach (var c in credentials)
             {
-                _certificates[c.Id] = new ClientTlsCertificate
+                try
                 {
-                    CredId = c.Id,
-                    Certificate = X509CertificateLoader.LoadPkcs12(c.Certificate!, c.CertificatePassword),
-                    Type = c.CertificateType
-                };
+                    _certificates[c.Id] = new ClientTlsCertificate
+                    {
+                        CredId = c.Id,
+                        Certificate = X509CertificateLoader.LoadPkcs12(c.Certificate!, c.CertificatePassword),
+                        Type = c.CertificateType
+                    };
+                }
+                catch (Exception e)
+                {
+                    _log.Error(e, "The certificate of organisation #{Id} ({ClientId}) cannot be loaded: {Message}", c.Id, c.ClientId, e.Message);
+                }
             }
 
             var file = _config[ConfigKeys.CLIENT_PFX_CERTIFICATE_FILE];
