@@ -1,5 +1,6 @@
 using CYRIBEX.TransitAgent.Adapter;
 using CYRIBEX.TransitAgent.Adapter.Configuration;
+using CYRIBEX.TransitAgent.Adapter.Database.Entities;
 using CYRIBEX.TransitAgent.Adapter.Services;
 using CYRIBEX.TransitAgent.Adapter.Services.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Services.Diagnostic;
@@ -65,6 +66,32 @@ public class ConfigTests
         Assert.Contains("PasswordEncrypted=", File.ReadAllText(path));
         Assert.DoesNotContain("Password=" + db.Password, File.ReadAllText(path));
         Assert.Equal(db.Password, new NpgsqlConnectionStringBuilder(restarted.GetConnectionString()).Password);
+    }
+
+    [Fact]
+    public async Task Settings_of_the_file_beyond_the_file_keys_are_stored_at_first_start_and_the_table_keeps_its_own()
+    {
+        if (AdapterTestDb.ConnectionString == null) return;
+        await AdapterTestDb.ResetAsync();
+        var path = AdapterTestDb.WriteConfig(JsonConvert.SerializeObject(new Dictionary<string, string>
+        {
+            [CONFIGURATION_PORT] = "5201", [DB_CONNECTION_STRING] = AdapterTestDb.ConnectionString,
+            [GRPC_PORT] = "5202", [CLIENT_SERVICE_URL] = "http://127.0.0.1:5210/"
+        }));
+        var config = new ConfigBase(path);
+        using (var unitOfWork = AdapterTestDb.CreateUnitOfWork(config))
+        {
+            await unitOfWork.ConfigRepository.AddAsync(new ConfigPropertyEntity { Key = CLIENT_SERVICE_URL, Value = "http://127.0.0.1:5211/" });
+            await unitOfWork.SaveAsync();
+        }
+
+        var args = new ApplicationServiceArgs { ConfigurationService = new ConfigurationServiceBase(5, "Тест", "Test"), ConfigUnitOfWorkFactory = AdapterTestDb.CreateUnitOfWork };
+        Assert.True(await App.InitializeDatabaseAsync(config, args));
+        // The next start reads the rewritten file, which holds the file keys only.
+        var restarted = new ConfigBase(path);
+        Assert.False(restarted.ContainsKey(GRPC_PORT));
+        Assert.True(await App.InitializeDatabaseAsync(restarted, args));
+        Assert.Equal(("5202", "http://127.0.0.1:5211/"), (restarted[GRPC_PORT], restarted[CLIENT_SERVICE_URL]));
     }
 
     [Fact]

@@ -136,11 +136,11 @@ public class RequestTests
         for (var i = 0; i < 2; i++)
         {
             var envelope = Assert.Single(await GetAsync());
-            Assert.Equal((stored.Id.ToString(), 5, "payment"), (envelope.ExternalId, envelope.AdapterId, envelope.Content.ToStringUtf8()));
+            Assert.Equal(($"{stored.Id}-0", 5, "payment"), (envelope.ExternalId, envelope.AdapterId, envelope.Content.ToStringUtf8()));
         }
 
         var confirmations = new RequestMessageConfirmations();
-        confirmations.ExternalIds.Add(stored.Id.ToString());
+        confirmations.ExternalIds.Add($"{stored.Id}-0");
         await service.SendConfirmations(confirmations, context);
         Assert.Empty(await GetAsync());
         Assert.Equal(MessageStatus.ReceivedOnTerminal, stored.Status);

@@ -1,7 +1,11 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
+using CYRIBEX.TransitAgent.Adapter.Services.Configuration;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Message;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Grpc;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Status;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Adapter;
@@ -11,6 +15,8 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
 using GardeRenBank;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json.Linq;
+using CYRIBEX.TransitAgent.Tests.Adapter;
 
 namespace CYRIBEX.TransitAgent.Tests.GardeRen;
 
@@ -115,6 +121,54 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
         var message = await _f.MessageAsync(id);
         Assert.Equal(MessageStatus.Failed, message.Status);
         Assert.Equal(BankStatus.REJECTED, message.Response!.Content.ToModel<CommonStatus>().BankStatus);
+    }
+
+    [Fact]
+    public async Task SpdStatus_ChangedAfterItWasHandedBack_IsHandedBackUnderAnExternalIdOfItsOwn()
+    {
+        var id = await _f.ReceiveAsync(BrasaTroMessageType.BrasaTro_SpdRequest, new { documentId = Guid.NewGuid().ToString(), documents = new[] { new { rowNumber = 1 } } }, true);
+        // One gateway poll: the replies of this document handed back, then the given external ids confirmed.
+        async Task<(string, BankStatus)[]> GatewayPollAsync(params string[] confirmed)
+        {
+            using var scope = _f.Services.CreateScope();
+            var service = new AdapterMessageGrpcService(scope.ServiceProvider.GetRequiredService<UnitOfWork>(), new ConfigurationServiceBase(5, "ГардеРен", "GardeRen"));
+            var replies = (await service.GetMessages(new ResponsesRequest(), new TestCallContext())).Envelopes
+                .Where(e => e.ExternalId.StartsWith($"{id}-"))
+                .Select(e => (e.ExternalId, e.Content.ToByteArray().ToModel<BrasaTroExchangeMessage>().MessageContent.ToModel<CommonStatus>().BankStatus)).ToArray();
+            var confirmations = new RequestMessageConfirmations();
+            confirmations.ExternalIds.Add(confirmed);
+            await service.SendConfirmations(confirmations, new TestCallContext());
+            return replies;
+        }
+
+        await DispatchAsync();
+        Assert.Equal(new[] { ($"{id}-1", BankStatus.Sts105) }, await GatewayPollAsync($"{id}-1"));
+        await PollAsync();
+        await PollAsync();
+        // A confirmation of the earlier reply leaves the later status to be handed back.
+        Assert.Equal(new[] { ($"{id}-2", BankStatus.ACCEPTED) }, await GatewayPollAsync($"{id}-1"));
+        Assert.Equal(new[] { ($"{id}-2", BankStatus.ACCEPTED) }, await GatewayPollAsync($"{id}-2"));
+        Assert.Empty(await GatewayPollAsync());
+    }
+
+    [Fact]
+    public async Task Certificate_ThatCannotBeRead_LeavesOtherOrganisationsSending()
+    {
+        var clientId = "bad-" + Guid.NewGuid();
+        await _f.RequestAsync(AdapterRequestType.OrganizationCredentialsCreateRequest, new OrganizationCredentialsUpsertRequestContent
+        {
+            Payload = JObject.FromObject(new { ClientId = clientId, Certificate = "bm90IGEgcGZ4", CertificatePassword = "wrong" })
+        });
+        try
+        {
+            var id = await _f.ReceiveAsync(BrasaTroMessageType.PaymentImportStrategy, new { amount = 1, purpose = "Payment" });
+            await DispatchAsync();
+            Assert.Equal(MessageStatus.WaitingConfirmation, (await _f.MessageAsync(id)).Status);
+        }
+        finally
+        {
+            await _f.RequestAsync(AdapterRequestType.OrganizationCredentialsDeleteRequest, new OrganizationCredentialsDeleteRequestContent { ClientId = clientId });
+        }
     }
 
     [Theory]
