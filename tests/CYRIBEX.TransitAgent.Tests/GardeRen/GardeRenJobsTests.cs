@@ -12,11 +12,11 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Adapter.Requests;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
+using CYRIBEX.TransitAgent.Tests.Adapter;
 using GardeRenBank;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json.Linq;
-using CYRIBEX.TransitAgent.Tests.Adapter;
 
 namespace CYRIBEX.TransitAgent.Tests.GardeRen;
 

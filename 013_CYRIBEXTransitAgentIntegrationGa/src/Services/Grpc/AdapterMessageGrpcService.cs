@@ -23,7 +23,8 @@ public class AdapterMessageGrpcService : AdapterMessageGrpcServiceBase<UnitOfWor
     {
     }
 
-    protected override string[]? IncludeProperties => new[] { nameof(RequestMessageEntity.Response), nameof(RequestMessageEntity.User), nameof(RequestMessageEntity.StatusHistory) };
+    protected override string[]? IncludeProperties =>
+        new[] { nameof(RequestMessageEntity.Response), nameof(RequestMessageEntity.User), nameof(RequestMessageEntity.StatusHistory) };
 
     // The status requests the terminal asks for are answered at once, so they are not handed back again.
     protected override Expression<Func<RequestMessageEntity, bool>> NotConfirmedResponses =>
