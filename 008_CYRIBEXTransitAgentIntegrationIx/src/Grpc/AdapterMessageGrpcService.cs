@@ -22,7 +22,7 @@ public class AdapterMessageGrpcService : AdapterMessageGrpcServiceBase<IUnitOfWo
     }
 
     protected override string[]? IncludeProperties =>
-        new[] { nameof(RequestMessageEntity.Response), nameof(RequestMessageEntity.User) };
+        new[] { nameof(RequestMessageEntity.Response), nameof(RequestMessageEntity.User), nameof(RequestMessageEntity.StatusHistory) };
 
     protected override async Task<RequestMessageEntity> CreateRequestMessageAsync(Envelope envelope,
         CancellationToken cancellationToken)
