@@ -25,7 +25,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware;
 
 /// <summary>
-/// The Raiffeisen adapter on the adapter base: its database, bank client, statement import, status strategies,
+/// The Raiffeisen adapter on the adapter base: its database, bank client, statement and payment import, status strategies,
 /// the gateway's requests and the message dispatcher.
 /// </summary>
 public class AdapterFactory : IAdapterFactory
@@ -62,6 +62,8 @@ public class AdapterFactory : IAdapterFactory
         services.AddScoped<IStatusRequestStrategy, FullStatusRequestStrategy>();
         services.AddScoped<IStatusRequestStrategy, CurrencyStatusRequestStrategy>();
         services.AddScoped<IMessageImportStrategy, StatementRequestImportStrategy>();
+        services.AddScoped<IMessageImportStrategy, PaymentRequestImportStrategy>();
+        services.AddScoped<IMessageImportStrategy, CurrencyPaymentRequestImportStrategy>();
 
         services.AddScoped<IRequestProcessStrategy, MessageStatusRequestProcessStrategy>();
         services.AddScoped<IRequestProcessStrategy, AuthCodeUrlRequestProcessStrategy>();

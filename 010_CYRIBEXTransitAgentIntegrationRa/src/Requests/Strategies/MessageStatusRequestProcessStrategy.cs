@@ -11,7 +11,6 @@ using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Sta
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Status.RequestStrategies.RegularPayment;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Adapter.Requests;
-using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Common;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Enums;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Extensions;
 using Serilog;
@@ -22,7 +21,7 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
 /// The status of a payment message (MsgId in PackageExternalId, else in ExternalId): its status request, made
 /// from the pain.001 the adapter holds under that document number when there is none yet, is run through the
 /// status strategy of the message's type (full ruble status or currency status), and the answer goes back as a
-/// transit message. A final status is answered from what is stored, without asking the bank again.
+/// transit message. A final status is answered again with the last answer given, without asking the bank again.
 /// </summary>
 public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
 {
@@ -95,17 +94,15 @@ public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
             }
             else if (statusRequest.Status.IsFinalStatus())
             {
+                var answered = (await _unitOfWork.RequestMessageRepository.GetEntitiesAsync(
+                    predicate: r => r.UserId == user.Id && r.DocumentNumber == externalId
+                                    && r.MessageType == RaiffeisenMessageType.StatusRequest && r.Status == MessageStatus.Success,
+                    orderBy: q => q.OrderByDescending(r => r.Id), limit: 1, includeProperties: [nameof(RequestMessageEntity.Response)],
+                    cancellationToken: cancellationToken)).First();
                 requestEntity.Response = new ResponseMessageEntity
                 {
-                    MessageType = RaiffeisenMessageType.GetPaymentStatusResponse,
-                    Content = new PackageStatus
-                    {
-                        PackageDocumentNumber = statusRequest.ExternalId,
-                        BankStatus = statusRequest.Status,
-                        ChildStatuses = statusRequest.ChildStatusRequests?
-                            .Select(c => new CommonStatus { ParentDocumentNumber = c.ExternalId!, BankStatus = c.Status })
-                            .ToList()!
-                    }.ToBlob()
+                    MessageType = answered.Response!.MessageType,
+                    Content = answered.Response.Content
                 };
             }
             else
