@@ -1,8 +1,10 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Enums;
+using CYRIBEX.TransitAgent.Adapter.Exceptions;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
 using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
@@ -95,13 +97,21 @@ public sealed class RaiffeisenFixture : IAsyncLifetime
         return (AdapterRequestContent)await strategy.ExecuteAsync(content.ToBlob());
     }
 
-    /// <summary>Sign-in: the sign-in address, the bank's redirect with the code, and the code's exchange.</summary>
-    public async Task<RaiffeisenExchangeMessage> SignInAsync()
+    public async Task<string> SignInUrlAsync(string clientId = "transit-client") =>
+        (await RequestAsync(AdapterRequestType.AuthCodeUrlRequest, new AdapterAuthCodeUrlRequestContent { ClientId = clientId }))
+        .ConvertContent<AdapterAuthCodeUrlResponseContent>().Url;
+
+    /// <summary>The bank's redirect with a code, as the browser is sent it from the sign-in address.</summary>
+    public static async Task<string> RedirectAsync(string url)
     {
-        var url = (await RequestAsync(AdapterRequestType.AuthCodeUrlRequest, new AdapterAuthCodeUrlRequestContent { ClientId = "transit-client" }))
-            .ConvertContent<AdapterAuthCodeUrlResponseContent>().Url;
         using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-        var redirect = (await browser.GetAsync(url)).Headers.Location!.ToString();
+        return (await browser.GetAsync(url)).Headers.Location!.ToString();
+    }
+
+    /// <summary>Sign-in: the sign-in address, the bank's redirect with the code, and the code's exchange.</summary>
+    public async Task<RaiffeisenExchangeMessage> SignInAsync(string? url = null)
+    {
+        var redirect = await RedirectAsync(url ?? await SignInUrlAsync());
         var response = await RequestAsync(AdapterRequestType.AuthCodeRequest, new AdapterAuthCodeRequestContent { Query = redirect });
         Assert.Equal(AdapterRequestType.AuthCodeResponse, response.Type);
         return response.Content.ToModel<RaiffeisenExchangeMessage>();
@@ -128,6 +138,24 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
         using var unitOfWork = fixture.NewUnitOfWork();
         var stored = await unitOfWork.UserRepository.GetEntityAsync(u => u.Hash == "user-1");
         Assert.False(string.IsNullOrEmpty(stored!.RefreshToken));
+    }
+
+    [Fact]
+    public async Task SignInMistakes_AnswerWithTheReason_AndARefusedCodeLeavesTheSignInOpen()
+    {
+        if (RaiffeisenFixture.ConnectionString == null) return;
+        Task<AdapterException> MistakeAsync(AdapterRequestType type, object content) =>
+            Assert.ThrowsAnyAsync<AdapterException>(() => fixture.RequestAsync(type, content));
+
+        Assert.Contains("\"nobody\"", (await MistakeAsync(AdapterRequestType.AuthCodeUrlRequest,
+            new AdapterAuthCodeUrlRequestContent { ClientId = "nobody" })).Message);
+        await MistakeAsync(AdapterRequestType.AuthCodeRequest, new AdapterAuthCodeRequestContent { Query = "code=c&state=unknown" });
+        var url = await fixture.SignInUrlAsync();
+        var wrongCode = Regex.Replace(await RaiffeisenFixture.RedirectAsync(url), "code=[^&]+", "code=mistyped");
+        Assert.Contains("invalid_grant", (await MistakeAsync(AdapterRequestType.AuthCodeRequest,
+            new AdapterAuthCodeRequestContent { Query = wrongCode })).Message);
+
+        Assert.Equal("user-1", (await fixture.SignInAsync(url)).UserHash);
     }
 
     [Fact]
@@ -172,7 +200,7 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
     }
 
     [Fact]
-    public async Task MessageStatusRequests_AnswerWithTheRubleFullStatusAndTheCurrencyIndividualStatus()
+    public async Task PaymentMessages_RecordTheirStatusRequest_ThatMessageStatusRequestsAnswerWithRubleFullAndCurrencyIndividualStatus()
     {
         if (RaiffeisenFixture.ConnectionString == null) return;
         var hash = (await fixture.SignInAsync()).UserHash;
@@ -187,11 +215,20 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
                      })
             {
                 payment.UserId = userId;
-                payment.Status = MessageStatus.ProcessedOnAdapter;
+                payment.Status = MessageStatus.ReceivedOnAdapter;
                 payment.MessageType = payment.DocumentNumber!.StartsWith("CUR") ? RaiffeisenMessageType.CurrencyPaymentRequest : payment.MessageType;
                 await unitOfWork.RequestMessageRepository.AddAsync(payment);
             }
             await unitOfWork.SaveAsync();
+        }
+
+        // A payment message is taken in with no answer to the terminal.
+        await new MessageImportService(fixture.Services.GetRequiredService<IServiceScopeFactory>()).ProcessAsync();
+        using (var unitOfWork = fixture.NewUnitOfWork())
+        {
+            var payments = await unitOfWork.RequestMessageRepository.GetEntitiesAsync(predicate: m => m.DocumentNumber!.Contains("-MSG-"),
+                includeProperties: ["Response"]);
+            Assert.All(payments, m => Assert.Equal((MessageStatus.ProcessedOnAdapter, null), (m.Status, m.Response)));
         }
 
         async Task<PackageStatus> StatusAsync(string externalId, RaiffeisenMessageType type)
@@ -209,6 +246,9 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
         var rejected = await StatusAsync("RUB-MSG-0002", RaiffeisenMessageType.PaymentRequest);
         Assert.Equal((BankStatus.Rejected, "RUB-MSG-0002-1:Rejected,RUB-MSG-0002-2:Rejected"), (rejected.BankStatus, Children(rejected)));
         Assert.StartsWith("Подпись не прошла проверку", rejected.Message);
+        // The final status is answered again as it was the first time.
+        Assert.Equal(Encoding.UTF8.GetString(rejected.ToBlob()),
+            Encoding.UTF8.GetString((await StatusAsync("RUB-MSG-0002", RaiffeisenMessageType.PaymentRequest)).ToBlob()));
 
         // The bank moves the payments on with every read: pending, in process, then one accepted and one rejected.
         var first = await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
