@@ -97,8 +97,8 @@ public sealed class RaiffeisenFixture : IAsyncLifetime
         return (AdapterRequestContent)await strategy.ExecuteAsync(content.ToBlob());
     }
 
-    public async Task<string> SignInUrlAsync(string clientId = "transit-client") =>
-        (await RequestAsync(AdapterRequestType.AuthCodeUrlRequest, new AdapterAuthCodeUrlRequestContent { ClientId = clientId }))
+    public async Task<string> SignInUrlAsync() =>
+        (await RequestAsync(AdapterRequestType.AuthCodeUrlRequest, new AdapterAuthCodeUrlRequestContent { ClientId = "transit-client" }))
         .ConvertContent<AdapterAuthCodeUrlResponseContent>().Url;
 
     /// <summary>The bank's redirect with a code, as the browser is sent it from the sign-in address.</summary>
