@@ -16,7 +16,7 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
 public class AdapterMessageGrpcService(UnitOfWork unitOfWork, IConfigurationService configurationService)
     : AdapterMessageGrpcServiceBase<UnitOfWork, RequestMessageEntity, RaiffeisenMessageType>(unitOfWork, configurationService)
 {
-    protected override string[]? IncludeProperties => ["Response", "User"];
+    protected override string[]? IncludeProperties => ["Response", "User", "StatusHistory"];
 
     protected override async Task<RequestMessageEntity> CreateRequestMessageAsync(Envelope envelope, CancellationToken cancellationToken)
     {
