@@ -1,5 +1,6 @@
 using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Enums;
+using CYRIBEX.TransitAgent.Adapter.Extensions;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
@@ -25,8 +26,6 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Status;
 public class StatusRequestService : BackgroundService
 {
     public static readonly TimeSpan Period = TimeSpan.FromSeconds(2);
-
-    private static readonly TimeSpan DefaultRequestPeriod = TimeSpan.FromSeconds(60);
 
     /// <summary>
     /// The bank's route of each message type, and the type of the reply that carries its status or result.
@@ -138,7 +137,7 @@ public class StatusRequestService : BackgroundService
         }
 
         statusRequest.NextRequestDateTime =
-            statusRequest.Status.IsFinalStatus() ? null : DateTime.Now + RequestPeriod(statusRequest.Count);
+            statusRequest.Status.IsFinalStatus() ? null : DateTime.Now + _config.StatusRequestPeriod(statusRequest.Count);
         _log.Information("Status of document #{ExternalId}: {Status}, request #{Count}, next {Next}",
             statusRequest.ExternalId, statusRequest.Status, statusRequest.Count, statusRequest.NextRequestDateTime);
         await unitOfWork.SaveAsync(CancellationToken.None);
@@ -154,14 +153,5 @@ public class StatusRequestService : BackgroundService
             MessageImportService.AddStatus(message, status.Id == BankStatus.Processed ? MessageStatus.Success : MessageStatus.Failed,
                 status.Comment);
         MessageImportService.AddStatus(message, MessageStatus.ReadyToSendFromAdapter, null);
-    }
-
-    public TimeSpan RequestPeriod(int count)
-    {
-        var json = _config[DefaultConfigKeys.STATUS_REQUEST_PERIODS];
-        var periods = string.IsNullOrWhiteSpace(json) ? Array.Empty<int>() : json.ToModel<int[]>();
-        return periods.Length == 0
-            ? DefaultRequestPeriod
-            : TimeSpan.FromSeconds(periods[Math.Min(count, periods.Length) - 1]);
     }
 }
