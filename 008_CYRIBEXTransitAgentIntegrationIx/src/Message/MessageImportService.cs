@@ -1,11 +1,11 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
+using CYRIBEX.TransitAgent.Adapter.Services;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message.Helpers;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message.Strategies;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
 using Serilog;
 
 namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message;
@@ -14,7 +14,7 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message;
 /// Takes each request message the gateway delivered, runs the import strategy of its message type for its user, and
 /// keeps the status and the reply; a message with a reply is left for the gateway to collect.
 /// </summary>
-public class MessageImportService : BackgroundService
+public class MessageImportService : PeriodicServiceBase
 {
     public static readonly TimeSpan Period = TimeSpan.FromSeconds(2);
 
@@ -22,28 +22,12 @@ public class MessageImportService : BackgroundService
     private readonly ILogger _log = Log.ForContext<MessageImportService>();
 
     public MessageImportService(IServiceScopeFactory scopeFactory)
+        : base(Period, "Processing messages")
     {
         _scopeFactory = scopeFactory ?? throw new ArgumentNullException(nameof(scopeFactory));
     }
 
-    protected override async Task ExecuteAsync(CancellationToken stoppingToken)
-    {
-        while (!stoppingToken.IsCancellationRequested)
-        {
-            try
-            {
-                await ProcessAsync(stoppingToken);
-            }
-            catch (Exception e) when (!stoppingToken.IsCancellationRequested)
-            {
-                _log.Error(e, "Processing messages failed: {Message}", e.Message);
-            }
-
-            await Task.Delay(Period, stoppingToken);
-        }
-    }
-
-    public async Task ProcessAsync(CancellationToken cancellationToken = default)
+    public override async Task ProcessAsync(CancellationToken cancellationToken = default)
     {
         long[] ids;
         using (var scope = _scopeFactory.CreateScope())

@@ -1,6 +1,7 @@
 using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Adapter.Extensions;
+using CYRIBEX.TransitAgent.Adapter.Services;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
@@ -11,7 +12,6 @@ using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message.Helpe
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Extensions;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
 using Serilog;
 
 namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Status;
@@ -23,7 +23,7 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Status;
 /// result (GET …/{ApiId}) once processed, or its rejected status with the bank's comment. While the gateway has not
 /// collected the request's previous reply, the request waits for the next pass.
 /// </summary>
-public class StatusRequestService : BackgroundService
+public class StatusRequestService : PeriodicServiceBase
 {
     public static readonly TimeSpan Period = TimeSpan.FromSeconds(2);
 
@@ -45,29 +45,13 @@ public class StatusRequestService : BackgroundService
     private readonly ILogger _log = Log.ForContext<StatusRequestService>();
 
     public StatusRequestService(IServiceScopeFactory scopeFactory, IConfigBase config)
+        : base(Period, "Status requests")
     {
         _scopeFactory = scopeFactory ?? throw new ArgumentNullException(nameof(scopeFactory));
         _config = config ?? throw new ArgumentNullException(nameof(config));
     }
 
-    protected override async Task ExecuteAsync(CancellationToken stoppingToken)
-    {
-        while (!stoppingToken.IsCancellationRequested)
-        {
-            try
-            {
-                await ProcessAsync(stoppingToken);
-            }
-            catch (Exception e) when (!stoppingToken.IsCancellationRequested)
-            {
-                _log.Error(e, "Status requests failed: {Message}", e.Message);
-            }
-
-            await Task.Delay(Period, stoppingToken);
-        }
-    }
-
-    public async Task ProcessAsync(CancellationToken cancellationToken = default)
+    public override async Task ProcessAsync(CancellationToken cancellationToken = default)
     {
         long[] ids;
         using (var scope = _scopeFactory.CreateScope())
