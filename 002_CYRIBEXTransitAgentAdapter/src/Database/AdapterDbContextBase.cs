@@ -39,6 +39,12 @@ namespace CYRIBEX.TransitAgent.Adapter.Database
             }
         }
 
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            // The programs keep local times (DateTime.Now); they are stored as they are.
+            configurationBuilder.Properties<DateTime>().HaveColumnType("timestamp without time zone");
+        }
+
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.HasDefaultSchema(Schema);

@@ -30,12 +30,6 @@ public class DataContext : AdapterDbContextBase
     public DbSet<RequestEventEntity> RequestEvents => Set<RequestEventEntity>();
     public DbSet<StatusRequestEntity> StatusRequests => Set<StatusRequestEntity>();
 
-    protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
-    {
-        // The services write local times (DateTime.Now).
-        configurationBuilder.Properties<DateTime>().HaveColumnType("timestamp without time zone");
-    }
-
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         base.OnModelCreating(modelBuilder);

@@ -40,10 +40,4 @@ public class DataContext : AdapterDbContextBase
         StatusRequestEntity.CreateModel(modelBuilder);
         ChildStatusRequestEntity.CreateModel(modelBuilder);
     }
-
-    protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
-    {
-        // The code keeps local times (DateTime.Now); they are stored as they are.
-        configurationBuilder.Properties<DateTime>().HaveColumnType("timestamp without time zone");
-    }
 }

@@ -40,11 +40,5 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database
             RequestMessageSignEntity.CreateModel(modelBuilder);
             StatusRequestEntity.CreateModel(modelBuilder);
         }
-
-        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
-        {
-            // The code keeps local times (DateTime.Now); they are stored as they are.
-            configurationBuilder.Properties<DateTime>().HaveColumnType("timestamp without time zone");
-        }
     }
 }
