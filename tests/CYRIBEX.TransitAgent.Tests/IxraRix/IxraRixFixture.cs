@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-using System.Security.Cryptography.Pkcs;
 using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Helpers;
 using CYRIBEX.TransitAgent.Adapter.Interfaces;
@@ -15,21 +13,11 @@ using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Model.Enums;
 using CYRIBEX.TransitAgent.Tests.Adapter;
+using CYRIBEX.TransitAgent.Tests.Security;
 using IxraRixBank;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
-using HashAlgorithmName = System.Security.Cryptography.HashAlgorithmName;
-using Org.BouncyCastle.Asn1.CryptoPro;
-using Org.BouncyCastle.Asn1.Rosstandart;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Crypto.Parameters;
-using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 
 namespace CYRIBEX.TransitAgent.Tests.IxraRix;
 
@@ -43,16 +31,15 @@ public sealed class IxraRixFixture : IAsyncLifetime
         NoCertificateClientId = "no-certificate";
 
     private WebApplication _bank = null!;
-    private string _store = null!;
+    private CryptoProStore _store = null!;
 
     public ServiceProvider Services { get; private set; } = null!;
     public string CertificateSerial { get; private set; } = null!;
 
     public async Task InitializeAsync()
     {
-        _store = Directory.CreateTempSubdirectory("ixrarix-cryptopro-").FullName;
-        Environment.SetEnvironmentVariable("CRYPTOPRO_STORE_DIR", _store);
-        CertificateSerial = MakeGostCertificate(Directory.CreateDirectory(Path.Combine(_store, "CurrentUser", "My")).FullName);
+        _store = new CryptoProStore();
+        CertificateSerial = CryptoProStore.Serial(_store.Signer512);
 
         var bankClient = (string id) => new BankClient
         {
@@ -130,39 +117,6 @@ public sealed class IxraRixFixture : IAsyncLifetime
         await Services.DisposeAsync();
         await _bank.StopAsync();
         await _bank.DisposeAsync();
-        Directory.Delete(_store, true);
-    }
-
-    /// <summary>A self-signed GOST R 34.10-2012 (256) certificate with its key, as a PFX in the folder; its serial.</summary>
-    private static string MakeGostCertificate(string folder)
-    {
-        var curve = RosstandartObjectIdentifiers.id_tc26_gost_3410_12_256_paramSetA;
-        var random = new SecureRandom();
-        var generator = new ECKeyPairGenerator("ECGOST3410");
-        generator.Init(new ECKeyGenerationParameters(new ECGost3410Parameters(new ECNamedDomainParameters(curve,
-            ECGost3410NamedCurves.GetByOid(curve)), curve, RosstandartObjectIdentifiers.id_tc26_gost_3411_12_256, null), random));
-        var keys = generator.GenerateKeyPair();
-        var name = new X509Name("CN=IxraRix server signing test");
-        var builder = new X509V3CertificateGenerator();
-        builder.SetSerialNumber(new BigInteger(63, random).SetBit(62));
-        builder.SetIssuerDN(name);
-        builder.SetSubjectDN(name);
-        builder.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-        builder.SetNotAfter(DateTime.UtcNow.AddYears(1));
-        builder.SetPublicKey(keys.Public);
-        var certificate = builder.Generate(new Asn1SignatureFactory("GOST3411-2012-256WITHECGOST3410-2012-256", keys.Private, random));
-
-        var certificates = new Pkcs12SafeContents();
-        certificates.AddCertificate(System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadCertificate(certificate.GetEncoded()));
-        var key = new Pkcs12SafeContents();
-        key.AddSafeBag(new Pkcs12ShroudedKeyBag(Pkcs8PrivateKeyInfo.Decode(PrivateKeyInfoFactory.CreatePrivateKeyInfo(keys.Private)
-                .GetEncoded(), out _).Encrypt(ReadOnlySpan<char>.Empty,
-            new PbeParameters(PbeEncryptionAlgorithm.Aes256Cbc, HashAlgorithmName.SHA256, 1000))));
-        var pfx = new Pkcs12Builder();
-        pfx.AddSafeContentsUnencrypted(certificates);
-        pfx.AddSafeContentsUnencrypted(key);
-        pfx.SealWithMac(ReadOnlySpan<char>.Empty, HashAlgorithmName.SHA256, 1000);
-        File.WriteAllBytes(Path.Combine(folder, "server-signing.pfx"), pfx.Encode());
-        return Convert.ToHexString(certificate.SerialNumber.ToByteArrayUnsigned());
+        _store.Dispose();
     }
 }
