@@ -210,6 +210,7 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
             foreach (var payment in new[]
                      {
                          Pain002Tests.Pain001("RUB-MSG-0001", "RUB-MSG-0001", "RUB-MSG-0001-1", "RUB-MSG-0001-2"),
+                         Pain002Tests.Pain001("RUB-MSG-0001", "RUB-MSG-0001", "RUB-MSG-0001-1", "RUB-MSG-0001-2"),
                          Pain002Tests.Pain001("RUB-MSG-0002", "RUB-MSG-0002", "RUB-MSG-0002-1", "RUB-MSG-0002-2"),
                          Pain002Tests.Pain001("CUR-MSG-0001", "CUR-MSG-0001", "CUR-MSG-0001-1")
                      })
@@ -220,15 +221,6 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
                 await unitOfWork.RequestMessageRepository.AddAsync(payment);
             }
             await unitOfWork.SaveAsync();
-        }
-
-        // A payment message is taken in with no answer to the terminal.
-        await new MessageImportService(fixture.Services.GetRequiredService<IServiceScopeFactory>()).ProcessAsync();
-        using (var unitOfWork = fixture.NewUnitOfWork())
-        {
-            var payments = await unitOfWork.RequestMessageRepository.GetEntitiesAsync(predicate: m => m.DocumentNumber!.Contains("-MSG-"),
-                includeProperties: ["Response"]);
-            Assert.All(payments, m => Assert.Equal((MessageStatus.ProcessedOnAdapter, null), (m.Status, m.Response)));
         }
 
         async Task<PackageStatus> StatusAsync(string externalId, RaiffeisenMessageType type)
@@ -242,6 +234,20 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
         }
         string Children(PackageStatus s) => string.Join(",", s.ChildStatuses.Select(c => $"{c.ParentDocumentNumber}:{c.BankStatus}"));
 
+        // A status asked before the import pass makes the status request from the stored message, and the import pass
+        // (of the message sent twice) makes no second one.
+        var first = await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
+        Assert.Equal((BankStatus.Pending, "RUB-MSG-0001-1:Pending,RUB-MSG-0001-2:Pending"), (first.BankStatus, Children(first)));
+
+        // A payment message is taken in with no answer to the terminal.
+        await new MessageImportService(fixture.Services.GetRequiredService<IServiceScopeFactory>()).ProcessAsync();
+        using (var unitOfWork = fixture.NewUnitOfWork())
+        {
+            var payments = await unitOfWork.RequestMessageRepository.GetEntitiesAsync(predicate: m => m.DocumentNumber!.Contains("-MSG-") && m.MessageType != RaiffeisenMessageType.StatusRequest,
+                includeProperties: ["Response"]);
+            Assert.All(payments, m => Assert.Equal((MessageStatus.ProcessedOnAdapter, null), (m.Status, m.Response)));
+        }
+
         // A group rejection is spread to every payment.
         var rejected = await StatusAsync("RUB-MSG-0002", RaiffeisenMessageType.PaymentRequest);
         Assert.Equal((BankStatus.Rejected, "RUB-MSG-0002-1:Rejected,RUB-MSG-0002-2:Rejected"), (rejected.BankStatus, Children(rejected)));
@@ -250,10 +256,8 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
         Assert.Equal(Encoding.UTF8.GetString(rejected.ToBlob()),
             Encoding.UTF8.GetString((await StatusAsync("RUB-MSG-0002", RaiffeisenMessageType.PaymentRequest)).ToBlob()));
 
-        // The bank moves the payments on with every read: pending, in process, then one accepted and one rejected.
-        var first = await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
-        Assert.Equal((BankStatus.Pending, "RUB-MSG-0001-1:Pending,RUB-MSG-0001-2:Pending"), (first.BankStatus, Children(first)));
-        await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
+        // The bank moves the payments on with every read: pending (above), in process, then one accepted and one rejected.
+        Assert.Equal(BankStatus.AcceptedSettlementInProcess, (await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest)).BankStatus);
         var last = await StatusAsync("RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
         Assert.Equal((BankStatus.PartiallyAccepted, "RUB-MSG-0001-1:Accepted,RUB-MSG-0001-2:Rejected"), (last.BankStatus, Children(last)));
 
