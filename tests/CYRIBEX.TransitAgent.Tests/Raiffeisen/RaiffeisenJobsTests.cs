@@ -14,6 +14,7 @@ using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Message;
+using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Status.Processors.RegularPayment;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Adapter.Requests;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Auth;
@@ -118,6 +119,31 @@ public sealed class RaiffeisenFixture : IAsyncLifetime
     }
 
     public UnitOfWork NewUnitOfWork() => new(new DataContext(ConnectionString));
+
+    /// <summary>A payment's status asked from the start: the user's status requests for it are removed and the bank's
+    /// payments go back to their first step. Returns the user's id.</summary>
+    public async Task<int> ForgetPaymentStatusAsync(string hash, string msgId)
+    {
+        foreach (var payment in _bank!.Services.GetRequiredService<Bank>().Messages.Single(m => m.MsgId == msgId).Payments)
+            payment.Step = 0;
+        using var unitOfWork = NewUnitOfWork();
+        var userId = (await unitOfWork.UserRepository.GetEntityAsync(u => u.Hash == hash))!.Id;
+        unitOfWork.StatusRequestRepository.RemoveRange((await unitOfWork.StatusRequestRepository.GetEntitiesAsync(
+            predicate: s => s.UserId == userId && s.ExternalId == msgId, includeProperties: ["ChildStatusRequests"])).ToArray());
+        await unitOfWork.SaveAsync();
+        return userId;
+    }
+
+    /// <summary>Request 13 for a payment message, answered with its package status.</summary>
+    public async Task<PackageStatus> PaymentStatusAsync(string hash, string externalId, RaiffeisenMessageType type)
+    {
+        var response = await RequestAsync(AdapterRequestType.MessageStatusRequest,
+            new MessageStatusRequestContent { ExternalId = externalId, Type = type, UserHash = hash });
+        Assert.Equal(AdapterRequestType.TransitMessage, response.Type);
+        var message = response.Content.ToModel<RaiffeisenExchangeMessage>();
+        Assert.Equal(RaiffeisenMessageType.GetPaymentStatusResponse, message.MessageType);
+        return message.MessageContent.ToModel<PackageStatus>();
+    }
 }
 
 [CollectionDefinition("RaiffeisenDb", DisableParallelization = true)]
@@ -126,6 +152,8 @@ public class RaiffeisenDbCollection : ICollectionFixture<RaiffeisenFixture>;
 [Collection("RaiffeisenDb")]
 public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
 {
+    private static string Children(PackageStatus s) => string.Join(",", s.ChildStatuses.Select(c => $"{c.ParentDocumentNumber}:{c.BankStatus}"));
+
     [Fact]
     public async Task SignInWithAuthorizationCode_StoresTheUserAndItsTokens()
     {
@@ -204,9 +232,9 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
     {
         if (RaiffeisenFixture.ConnectionString == null) return;
         var hash = (await fixture.SignInAsync()).UserHash;
+        var userId = await fixture.ForgetPaymentStatusAsync(hash, "RUB-MSG-0001");
         using (var unitOfWork = fixture.NewUnitOfWork())
         {
-            var userId = (await unitOfWork.UserRepository.GetEntityAsync(u => u.Hash == hash))!.Id;
             foreach (var payment in new[]
                      {
                          Pain002Tests.Pain001("RUB-MSG-0001", "RUB-MSG-0001", "RUB-MSG-0001-1", "RUB-MSG-0001-2"),
@@ -223,16 +251,7 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
             await unitOfWork.SaveAsync();
         }
 
-        async Task<PackageStatus> StatusAsync(string externalId, RaiffeisenMessageType type)
-        {
-            var response = await fixture.RequestAsync(AdapterRequestType.MessageStatusRequest,
-                new MessageStatusRequestContent { ExternalId = externalId, Type = type, UserHash = hash });
-            Assert.Equal(AdapterRequestType.TransitMessage, response.Type);
-            var message = response.Content.ToModel<RaiffeisenExchangeMessage>();
-            Assert.Equal(RaiffeisenMessageType.GetPaymentStatusResponse, message.MessageType);
-            return message.MessageContent.ToModel<PackageStatus>();
-        }
-        string Children(PackageStatus s) => string.Join(",", s.ChildStatuses.Select(c => $"{c.ParentDocumentNumber}:{c.BankStatus}"));
+        Task<PackageStatus> StatusAsync(string externalId, RaiffeisenMessageType type) => fixture.PaymentStatusAsync(hash, externalId, type);
 
         // A status asked before the import pass makes the status request from the stored message, and the import pass
         // (of the message sent twice) makes no second one.
@@ -271,5 +290,32 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
             stored.OrderBy(s => s.ExternalId).Select(s => $"{s.ExternalId}:{s.Status}:{s.Count}"));
         Assert.Equal(["Accepted", "Rejected"], stored.Single(s => s.ExternalId == "RUB-MSG-0001").ChildStatusRequests!
             .OrderBy(c => c.ExternalId).Select(c => c.Status.ToString()));
+    }
+
+    [Fact]
+    public async Task MessageStatusRequest_GoesOnWithTheEarliestStatusRequest_WhenTheImportPassAndARequestMadeOneEach()
+    {
+        if (RaiffeisenFixture.ConnectionString == null) return;
+        var hash = (await fixture.SignInAsync()).UserHash;
+        var userId = await fixture.ForgetPaymentStatusAsync(hash, "RUB-MSG-0001");
+        // The import strategy's status request and request 13's, as both make it when they look in the same instant.
+        for (var i = 0; i < 2; i++)
+        {
+            using var scope = fixture.Services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<IRegularPaymentDocumentStatusProcessor>().CreateStatusRequestAsync(userId,
+                Pain002Tests.Pain001("RUB-MSG-0001", "RUB-MSG-0001", "RUB-MSG-0001-1", "RUB-MSG-0001-2"));
+            await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().SaveAsync();
+        }
+
+        Assert.Equal(BankStatus.Pending, (await fixture.PaymentStatusAsync(hash, "RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest)).BankStatus);
+        Assert.Equal(BankStatus.AcceptedSettlementInProcess,
+            (await fixture.PaymentStatusAsync(hash, "RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest)).BankStatus);
+        var last = await fixture.PaymentStatusAsync(hash, "RUB-MSG-0001", RaiffeisenMessageType.PaymentRequest);
+        Assert.Equal((BankStatus.PartiallyAccepted, "RUB-MSG-0001-1:Accepted,RUB-MSG-0001-2:Rejected"), (last.BankStatus, Children(last)));
+
+        using var check = fixture.NewUnitOfWork();
+        Assert.Equal(["PartiallyAccepted:3", "Default:0"], (await check.StatusRequestRepository.GetEntitiesAsync(
+                predicate: s => s.UserId == userId && s.ExternalId == "RUB-MSG-0001", orderBy: q => q.OrderBy(s => s.Id)))
+            .Select(s => $"{s.Status}:{s.Count}"));
     }
 }

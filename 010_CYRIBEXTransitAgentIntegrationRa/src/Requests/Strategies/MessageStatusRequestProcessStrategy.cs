@@ -22,6 +22,7 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
 /// from the pain.001 the adapter holds under that document number when there is none yet, is run through the
 /// status strategy of the message's type (full ruble status or currency status), and the answer goes back as a
 /// transit message. A final status is answered again with the last answer given, without asking the bank again.
+/// When the user has several status requests for that number, the earliest (lowest Id) is the one used.
 /// </summary>
 public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
 {
@@ -137,9 +138,9 @@ public class MessageStatusRequestProcessStrategy : IRequestProcessStrategy
         };
     }
 
-    private Task<StatusRequestEntity?> GetStatusRequestAsync(int userId, string externalId, CancellationToken cancellationToken) =>
-        _unitOfWork.StatusRequestRepository.GetEntityAsync(s => s.UserId == userId && s.ExternalId == externalId,
-            [nameof(StatusRequestEntity.ChildStatusRequests)], cancellationToken);
+    private async Task<StatusRequestEntity?> GetStatusRequestAsync(int userId, string externalId, CancellationToken cancellationToken) =>
+        (await _unitOfWork.StatusRequestRepository.GetEntitiesAsync(s => s.UserId == userId && s.ExternalId == externalId,
+            q => q.OrderBy(s => s.Id), 1, [nameof(StatusRequestEntity.ChildStatusRequests)], cancellationToken: cancellationToken)).FirstOrDefault();
 
     private static AdapterRequestContent Error(string error) => new()
     {
