@@ -1,8 +1,15 @@
 using System.Security.Cryptography.X509Certificates;
 using CYRIBEX.TransitAgent.Security;
 using CYRIBEX.TransitAgent.Security.CYRIBEXCrypto;
+using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 
 namespace CYRIBEX.TransitAgent.Tests.SecurityStandIns;
 
@@ -71,6 +78,40 @@ public sealed class CyribexCryptoTests : IClassFixture<CyribexCryptoTests.Truste
 
         Assert.Equal(Certificate("gost").SerialNumber.ToString(16).ToUpperInvariant(), head.SerialNumber);
         Assert.Equal("Testov", head.SubjectName);
+    }
+
+    [Fact]
+    public void GivesTheOrganizationsOfACertificateWithoutSurnames()
+    {
+        var random = new SecureRandom();
+        var keys = new RsaKeyPairGenerator();
+        keys.Init(new KeyGenerationParameters(random, 2048));
+        var pair = keys.GenerateKeyPair();
+        var generator = new X509V3CertificateGenerator();
+        generator.SetSerialNumber(BigInteger.Two);
+        generator.SetIssuerDN(new X509Name("CN=Test CA, O=CYRIBEX Test CA"));
+        generator.SetSubjectDN(new X509Name("CN=Test Client, O=CYRIBEX Client"));
+        generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+        generator.SetNotAfter(DateTime.UtcNow.AddDays(1));
+        generator.SetPublicKey(pair.Public);
+        var store = new Pkcs12StoreBuilder().Build();
+        store.SetKeyEntry("key", new AsymmetricKeyEntry(pair.Private), new[]
+            { new X509CertificateEntry(generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private, random))) });
+        // A second profile for this case only: ListsProfiles expects "main" alone.
+        var path = Path.Combine(_agent.DataDir, "rsa", "organization.p12");
+        using (var file = File.Create(path))
+            store.Save(file, Array.Empty<char>(), random);
+        try
+        {
+            var head = _service.FindCertificate(CertificateQueries.GetCyribexCryptoCertificate("organization", CryptographyType.RSA));
+
+            Assert.Equal("CYRIBEX Test CA", head.IssuerName);
+            Assert.Equal("CYRIBEX Client", head.SubjectName);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
     }
 
     [Fact]

@@ -57,8 +57,8 @@ public class CYRIBEXCryptoService : ICryptographyService
     return new CertificateContent
     {
       SerialNumber = certificate.SerialNumber,
-      IssuerName = certificate.Issuer.Surname,
-      SubjectName = certificate.Subject.Surname
+      IssuerName = certificate.Issuer.Surname ?? certificate.Issuer.Organization,
+      SubjectName = certificate.Subject.Surname ?? certificate.Subject.Organization
     };
   }
 

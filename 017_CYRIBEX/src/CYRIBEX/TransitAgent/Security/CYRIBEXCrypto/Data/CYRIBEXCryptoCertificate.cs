@@ -5,7 +5,8 @@ namespace CYRIBEX.TransitAgent.Security.CYRIBEXCrypto.Data
 {
   /// <summary>
   /// The certificate as returned by the agent's "/csp/head" endpoint. FindCertificate reads only
-  /// the serial number and the surnames of the issuer and subject.
+  /// the serial number and the surnames of the issuer and subject (their organizations when they
+  /// have no surname).
   /// </summary>
   public class CYRIBEXCryptoCertificate
   {
