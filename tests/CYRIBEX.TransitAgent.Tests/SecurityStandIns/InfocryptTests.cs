@@ -45,6 +45,18 @@ public sealed class InfocryptTests : IDisposable
         Assert.Equal("FUNCTION_FAILED", error.Message);
     }
 
+    [Fact]
+    public void DisposesWithoutADevice()
+    {
+        Environment.SetEnvironmentVariable(InfocryptService.SslGateFolderVariable, null);
+        var service = new InfocryptService();
+
+        service.Dispose();
+
+        Assert.Equal("Infocrypt client is disabled",
+            Assert.Throws<Exception>(() => service.ListAvailableCertificates(CertificateQueries.ListInfocryptCertificates(1, "12345678"))).Message);
+    }
+
     public void Dispose()
     {
         _service.Dispose();

@@ -179,7 +179,7 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
 
         /// <summary>
         /// obj_type 0 asks for the certificate objects. The ids come back separated by ';'. An
-        /// empty list string yields one empty id rather than none.
+        /// empty list string yields no id.
         /// </summary>
         private async Task<string[]> GetCertIdsAsync(string sid2) 
         {
@@ -189,7 +189,7 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
                 ObjType = 0,
             });
 
-            return certIdsResult.Ids.Split(';'); //получаем список сертификатов
+            return certIdsResult.Ids.Split(';', StringSplitOptions.RemoveEmptyEntries); //получаем список сертификатов
         }   
         
         private async Task<string> GetBase64Cert(string sid2, string certId) 
@@ -363,12 +363,11 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
         }
 
         /// <summary>
-        /// Throws NullReferenceException if construction left the service disabled, since no client
-        /// was created then.
+        /// Does nothing if construction left the service disabled, since no client was created then.
         /// </summary>
         public void Dispose()
         {
-            _httpClient.Dispose();
+            _httpClient?.Dispose();
         }
     }
 }
