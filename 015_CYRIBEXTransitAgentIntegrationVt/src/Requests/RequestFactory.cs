@@ -38,6 +38,13 @@ namespace CYRIBEX.TransitAgent.Integration.VtbMsb.Model.Requests
             // The namespace gets a "urn:" prefix, so a Namespace of "Bank" becomes "urn:Bank".
             xmlWriter.WriteStartElement("NS1", data.RootName, "urn:" + data.Namespace);
 
+            if (!data.WrapSoapEnvelope)
+            {
+                // Without the envelope the root declares the prefixes of the fields' xsi:type.
+                xmlWriter.WriteAttributeString("xmlns", "xsd", null, "http://www.w3.org/2001/XMLSchema");
+                xmlWriter.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
+            }
+
             foreach (var field in data.Fields)
             {
                 WriteField(xmlWriter, field);
@@ -63,8 +70,8 @@ namespace CYRIBEX.TransitAgent.Integration.VtbMsb.Model.Requests
         private static void WriteField(XmlWriter writer, RequestField field)
         {
             writer.WriteStartElement(field.Name);
-            // The "xsi" prefix resolves only inside the SOAP envelope; without the envelope it has
-            // no namespace declaration.
+            // The "xsi" prefix resolves to its declaration on the SOAP envelope, or on the root
+            // element when there is no envelope.
             writer.WriteAttributeString("xsi", "type", null, $"xsd:{Map(field.Type)}");
 
             if (field.IsCData)
@@ -107,7 +114,7 @@ namespace CYRIBEX.TransitAgent.Integration.VtbMsb.Model.Requests
             writer.WriteAttributeString("xmlns", EncodingPrefix, null, "http://schemas.xmlsoap.org/soap/encoding/");
             writer.WriteStartElement(EnvelopePrefix, "Body", "http://schemas.xmlsoap.org/soap/envelope/");
             // Leaves Body open; EndSoapEnvelope closes Body and then Envelope, in that order.
-            writer.WriteAttributeString(EncodingPrefix, "encodingStyle", null, "http://schemas.xmlsoap.org/soap/envelope/");
+            writer.WriteAttributeString(EnvelopePrefix, "encodingStyle", null, "http://schemas.xmlsoap.org/soap/encoding/");
         }
 
         private static void EndSoapEnvelope(XmlWriter writer)

@@ -40,6 +40,27 @@ public class VtbMsbModelTests
         Assert.IsType<XmlCDataSection>(root["doc"]!.FirstChild);
     }
 
+    [Fact]
+    public void RequestFactory_WritesARequestWithoutTheEnvelope()
+    {
+        byte[] request = RequestFactory.Create(new RequestData("GetStatus", "Bank", new[]
+        {
+            new RequestField { Name = "count", Type = XsiType.Integer, Value = 3 }
+        }) { WrapSoapEnvelope = false });
+
+        var xml = new XmlDocument();
+        using (var stream = new MemoryStream(request))
+        {
+            xml.Load(stream);
+        }
+
+        Assert.Equal("urn:Bank", xml.DocumentElement!.NamespaceURI);
+        var count = xml.DocumentElement["count"]!;
+        Assert.Equal("3", count.InnerText);
+        Assert.Equal("xsd:int", count.GetAttribute("type", "http://www.w3.org/2001/XMLSchema-instance"));
+        Assert.Equal("http://www.w3.org/2001/XMLSchema", count.GetNamespaceOfPrefix("xsd"));
+    }
+
     [Theory]
     [InlineData(BankStatus.DONE, true)]
     [InlineData(BankStatus.PARTIALLY_DONE, true)]
