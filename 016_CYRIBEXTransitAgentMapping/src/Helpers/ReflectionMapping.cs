@@ -282,9 +282,9 @@ public static class ReflectionMapping
         }
         else if (prop.PropertyType == typeof(DateTime?) || prop.PropertyType == typeof(DateTime))
         {
-            // Dates are written as "yyyy-MM-dd" only; the time of day and the offset are discarded
-            // after conversion to local time.
-            if (DateTime.TryParse(value, out var outDateTime))
+            // Dates are written as "yyyy-MM-dd" only; the time of day is discarded. The text holds the
+            // stored local time, so it is read back as local and keeps its date.
+            if (DateTime.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.AssumeLocal, out var outDateTime))
             {
                 //Пространство МСТ не поддерживает смещения времени
                 return outDateTime.ToLocalTime().ToString("yyyy-MM-dd");

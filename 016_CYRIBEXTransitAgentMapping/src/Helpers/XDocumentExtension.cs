@@ -39,9 +39,9 @@ public static class XDocumentExtension
     /// <returns>Возвращает перечень элементов, полученных по выражению из исходного документа</returns>
     public static IEnumerable<XElement> GetXPathElements(this XDocument xml, string path, XNamespace nameSpace)
     {
-        // Every '/' gets a prefix, so a path containing "*" or "//" turns into "ns:*" or
-        // "/ns:/ns:". Only simple child paths work with this overload.
-        path = path.Replace("/", "/ns:");
+        // Every '/' that does not start a "//" gets a prefix, so "//a" becomes "//ns:a" and a path
+        // containing "*" turns into "ns:*".
+        path = Regex.Replace(path, "/(?!/)", "/ns:");
         var strNameSpace = nameSpace.NamespaceName;
         var nsmgr = new XmlNamespaceManager(new NameTable());
         nsmgr.AddNamespace("ns", strNameSpace);
@@ -132,19 +132,19 @@ public static class XDocumentExtension
         {
             var index = 0;
 
-            // Indexes here are 0-based, unlike XPath; for example "Item[1]" selects the second
+            // Indexes are 1-based, as in XPath; for example "Item[2]" selects the second
             // Item. An empty "[]" makes int.Parse throw.
             var indexMatch = Regex.Match(elem, @"\[(\d*)\]");
             if (indexMatch.Success)
             {
-                index = int.Parse(indexMatch.Groups[1].Value);
+                index = int.Parse(indexMatch.Groups[1].Value) - 1;
 
                 elem = Regex.Replace(elem, @"\[.*\]", string.Empty);
             }
 
             // A missing child or an index out of range ends the walk with null.
             var childElements = result.Elements().Where(e => e.Name.LocalName == elem);
-            if (childElements.Count() > index)
+            if (index >= 0 && childElements.Count() > index)
             {
                 result = childElements.ElementAt(index);
             }

@@ -210,14 +210,14 @@ public static class XElementExtension
     /// <param name="value">Значение элемента или атрибута</param>
     public static void SetXPathElementValue(this XElement element, string xpath, string value)
     {
-        // Adds the attribute; it throws if the attribute already exists. A missing target element
+        // Adds the attribute or replaces the value of an existing one. A missing target element
         // throws a NullReferenceException.
         if (xpath.Contains('@'))
         {
             var pathSplited = xpath.Split('@');
             xpath = pathSplited.FirstOrDefault()?.TrimEnd('/')!;
             var attribute = new XAttribute(pathSplited.Last(), value);
-            element.GetXPathElement(xpath)!.Add(attribute);
+            element.GetXPathElement(xpath)!.SetAttributeValue(attribute.Name, attribute.Value);
         }
         else
         {

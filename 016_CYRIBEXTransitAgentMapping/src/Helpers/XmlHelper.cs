@@ -11,7 +11,7 @@ namespace CYRIBEX.TransitAgent.Mapping.Helpers
         /// <returns>Калиброванный для поиска через неймспейс путь</returns>
         public static string ReplaceNamespace(string path)
         {
-            var matches = Regex.Matches(path, @"(\/)[^\*]") ;
+            var matches = Regex.Matches(path, @"(\/)(?=[^\*\/])") ;
             if (matches.Count> 0)
             {
                 int offset = 1;

@@ -3,6 +3,10 @@ using CYRIBEX.TransitAgent.Mapping.Helpers;
 
 namespace CYRIBEX.TransitAgent.Tests.Mapping;
 
+[CollectionDefinition("LocalTimeZone", DisableParallelization = true)]
+public class LocalTimeZoneCollection;
+
+[Collection("LocalTimeZone")] // one test sets the process time zone
 public class XmlHelpersTests
 {
     private const string Statement = """
@@ -33,8 +37,8 @@ public class XmlHelpersTests
         Assert.Equal("DBIT", entries[1].GetXPathElement("./CdtDbtInd")!.Value);
         Assert.Equal("Лютик", entries[1].GetXPathElement("NtryDtls/TxDtls/RltdPties/Cdtr/Nm")!.Value);
         Assert.Equal("USD", entries[1].GetXPathAttributeValue("Amt/@Ccy"));
-        Assert.Equal("20", xml.GetXElementByPath("/Document/BkToCstmrStmt/Stmt/Ntry[1]/Amt")!.Value); // 0-based
-        Assert.Equal("USD", xml.GetXElementAttributeValue("/Document/BkToCstmrStmt/Stmt/Ntry[1]/Amt/@Ccy"));
+        Assert.Equal("20", xml.GetXElementByPath("/Document/BkToCstmrStmt/Stmt/Ntry[2]/Amt")!.Value); // 1-based, as XPath
+        Assert.Equal("USD", xml.GetXElementAttributeValue("/Document/BkToCstmrStmt/Stmt/Ntry[2]/Amt/@Ccy"));
         Assert.Equal("RUB", xml.FindElement("Ccy")!.Value);
         Assert.Equal("/Document/BkToCstmrStmt/Stmt/Ntry[1]/Amt", entries[0].Element(entries[0].Name.Namespace + "Amt")!.XPathExt());
         Assert.Equal("/Document/BkToCstmrStmt/Stmt/Ntry[2]", entries[1].XPathExt());
@@ -43,6 +47,23 @@ public class XmlHelpersTests
         entries[1].SetXPathElementValue("Amt/@Rate", "90");
         Assert.Equal("25", entries[1].GetXPathElement("Amt")!.Value);
         Assert.Equal("90", entries[1].GetXPathAttributeValue("Amt/@Rate"));
+    }
+
+    [Fact]
+    public void XPathHelpers_TakeXPathIndexes_DescendantSteps_AndUpdateAnAttribute()
+    {
+        var xml = XDocument.Parse(Statement);
+        var entries = xml.GetXPathElements("/Document/BkToCstmrStmt/Stmt/Ntry").ToList();
+
+        Assert.Same(entries[0], xml.GetXElementByPath(entries[0].XPathExt()));
+        Assert.Same(entries[1], xml.GetXElementByPath(entries[1].XPathExt()));
+        Assert.Null(xml.GetXElementByPath("/Document/BkToCstmrStmt/Stmt/Ntry[3]"));
+        Assert.Equal(3, xml.GetXPathElements("/Document//Amt").Count());
+        Assert.Equal(3, xml.GetXPathElements("/Document//Amt", xml.Root!.Name.Namespace).Count());
+        Assert.Equal(2, xml.Root!.GetXPathElements("BkToCstmrStmt//Ntry").Count());
+
+        entries[1].SetXPathElementValue("Amt/@Ccy", "EUR");
+        Assert.Equal("EUR", entries[1].GetXPathAttributeValue("Amt/@Ccy"));
     }
 
     private class StatementModel
@@ -89,5 +110,31 @@ public class XmlHelpersTests
         ReflectionMapping.StmntXPathAlfaBankPaymentMap(debitPayment, entries[1], true);
         Assert.Equal(("7702", "7701"), (creditPayment.CdtINN, creditPayment.DbtrINN));
         Assert.Equal(("7703", null), (debitPayment.CdtINN, debitPayment.DbtrINN));
+    }
+
+    private class DatedModel
+    {
+        public DateTime Date { get; set; }
+    }
+
+    [Fact]
+    public void GetTypedValue_KeepsTheDateOfALateHour_EastOfUtc()
+    {
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Yekaterinburg");
+            TimeZoneInfo.ClearCachedData();
+            var prop = typeof(DatedModel).GetProperty(nameof(DatedModel.Date))!;
+            var model = new DatedModel();
+            ReflectionMapping.SetTypedValue(prop, model, "2024-03-02T23:30:00+05:00");
+
+            Assert.Equal("2024-03-02", ReflectionMapping.GetTypedValue(prop, model));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 }
