@@ -33,19 +33,19 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
                 outputStreamWriter.Flush();
             }
 
-            // Sections are finished in parallel, so their output order is not tied to the input
-            // order.
-            var stringifiedSections = new ConcurrentQueue<string>();
+            // Sections are finished in parallel, each into its own place, so they are written in the
+            // input order.
+            var stringifiedSections = new string[Sections.Count()];
             Parallel.ForEach(
                 Sections,
-                section =>
+                (section, _, index) =>
                 {
                     var result = new StringBuilder();
                     foreach (var item in section)
                     {
                         result.Append(item);
                     }
-                    stringifiedSections.Enqueue(result.ToString());
+                    stringifiedSections[index] = result.ToString();
                 });
 
             foreach (var section in stringifiedSections)

@@ -48,16 +48,16 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
             };
 
             // Payment sections are filled in parallel, so field rules, scripts included, may run
-            // at the same time on different payments.
-            IEnumerable<IElementWrapper> paymentRoots = doc.GetPathElements(Fields.PaymentInfoRoot);
-            var sections = new ConcurrentQueue<IEnumerable<string>>();
+            // at the same time on different payments; each section keeps its payment's place.
+            IEnumerable<IElementWrapper> paymentRoots = doc.GetPathElements(Fields.PaymentInfoRoot).ToList();
+            var sections = new IEnumerable<string>[paymentRoots.Count()];
 
             Parallel.ForEach(
                 paymentRoots,
-                payment =>
+                (payment, _, index) =>
                 {
-                    sections.Enqueue(
-                        FillPaymentInfo(payment));
+                    sections[index] =
+                        FillPaymentInfo(payment);
                 });
 
             mappedDocument.Sections = sections;

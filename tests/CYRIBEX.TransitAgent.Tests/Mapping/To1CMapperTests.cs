@@ -1,4 +1,6 @@
 using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using CYRIBEX.TransitAgent.Mapping.MappingTools;
 
 namespace CYRIBEX.TransitAgent.Tests.Mapping;
@@ -69,5 +71,32 @@ public class To1CMapperTests
             mapper.MapTo1CFormatParallel(Encoding.UTF8.GetBytes("<Doc><Ntry><Id>5</Id></Ntry></Doc>")));
 
         Assert.Contains($"Сумма={Environment.NewLine}Номер=5{Environment.NewLine}КонецДокумента", text);
+    }
+
+    [Fact]
+    public void ManyPayments_AreWrittenInSourceOrder()
+    {
+        var numbers = Enumerable.Range(1, 300).ToList();
+        // The first section is slower to read than the others: it waits until another one is read.
+        var read = 0;
+        var sections = numbers.Select(i => Enumerable.Range(i, 1).Select(n =>
+        {
+            if (n == 1) SpinWait.SpinUntil(() => Volatile.Read(ref read) > 0, 5000); else Interlocked.Increment(ref read);
+            return $"{n};";
+        }));
+        var document = new MappedDocument { Header = [], CheckingAccountGroup = [], Sections = sections };
+        using var stream = new MemoryStream();
+        document.Form1CDocument(stream, false, Encoding.UTF8);
+        Assert.Equal($"1CClientBankExchange{Environment.NewLine}{string.Concat(numbers.Select(i => $"{i};"))}КонецФайла",
+            new StreamReader(stream).ReadToEnd());
+
+        var mapper = To1CMapperFactory.CreateMapper(WriteConfig("""
+        { "Format": "Json", "GroupHeader": { "Fields": {} }, "PaymentInfoRoot": { "Path": "payments[*]" },
+          "PaymentInfo": { "Fields": { "Номер": { "Script": "import time\nv = element.GetPathElement('number').Value\nif v == '1': time.sleep(2)\nresult = v" } } } }
+        """)); // the first payment is the slowest to map
+        var source = JsonConvert.SerializeObject(new { payments = numbers.Select(i => new { number = i.ToString() }) });
+        var text = mapper.GetEncodingForExport().GetString(mapper.MapTo1CFormatParallel(Encoding.UTF8.GetBytes(source)));
+
+        Assert.Equal(numbers, Regex.Matches(text, @"Номер=(\d+)").Select(m => int.Parse(m.Groups[1].Value)));
     }
 }
