@@ -3,6 +3,7 @@ using System.Text;
 using System.Xml.Linq;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Mapping.MappingTools.Universal;
+using CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Splitters.Swift;
 using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -181,7 +182,7 @@ public class UniversalMapperTests
 
         var document = UniversalMapperFactory.CreateMapper(schema).MapToJson(Encoding.UTF8.GetBytes(source)).Single();
 
-        Assert.Equal(new[] { "$.entries[1]entry.amount", "$.entries[3]entry.amount" }, document.ErrorInfo.Keys);
+        Assert.Equal(new[] { "$.entries[1].entry.amount", "$.entries[3].entry.amount" }, document.ErrorInfo.Keys);
     }
 
     [Fact]
@@ -199,6 +200,69 @@ public class UniversalMapperTests
         var json = SingleJson(schema, Encoding.UTF8.GetBytes(source));
 
         Assert.Equal("""{"all":["a","b","c"],"groups":[{"notes":["n1","n2"]},{"notes":["n1","n2"]}]}""",
+            json.ToString(Newtonsoft.Json.Formatting.None));
+    }
+
+    [Fact]
+    public void Json_TailArrayWithANestedArray_AndAWildcardStringOverMixedTokens()
+    {
+        var schema = Schema("Json", "Json", """
+            "notes": { "type": "tailarray", "path": "$.notes[*]", "items": { "type": "object", "properties": {
+                "tags": { "type": "array", "path": "$.notes[*].tags[*]", "items": { "type": "string", "path": "$.notes[*].tags[*]" } } } } },
+            "parts": { "type": "string", "path": "$.parts[*]" }
+            """);
+        var source = """{"notes": [{"tags": ["a", "b"]}], "parts": ["x", {"y": 1}, "z"]}""";
+
+        var document = UniversalMapperFactory.CreateMapper(schema).MapToJson(Encoding.UTF8.GetBytes(source)).Single();
+
+        Assert.Empty(document.ErrorInfo);
+        Assert.Equal("""{"notes":[{"tags":["a","b"]}],"parts":"xz"}""", document.Document.ToString(Newtonsoft.Json.Formatting.None));
+    }
+
+    [Fact]
+    public void Swift_CountsAnArrayInsideAnArray_AndClearIndexRemovesOnlyTheIndexes()
+    {
+        var schema = Schema("Swift", "Json", """
+            "lines": { "type": "array", "path": "4:61[*]", "items": { "type": "object", "properties": {
+                "marks": { "type": "array", "path": "4:61[*]:3[*]", "items": { "type": "string", "path": "4:61[*]:3[*]" } } } } }
+            """);
+        var message = string.Join("\n", "{4:", ":61:2403010301C1500,00NTRFREF101//B1", ":61:2403020302D250,50NTRFREF102//B2", "-}");
+
+        Assert.Equal("""{"lines":[{"marks":["C"]},{"marks":["D"]}]}""",
+            SingleJson(schema, Encoding.UTF8.GetBytes(message)).ToString(Newtonsoft.Json.Formatting.None));
+        Assert.Equal("61x", "61[0]x[1]".ClearIndex());
+    }
+
+    [Fact]
+    public void OneC_BlankNumbers_AreAbsent_NotReadErrors()
+    {
+        var schema = Schema("OneC", "Json", """
+            "number": { "type": "integer", "path": "Номер" },
+            "amount": { "type": "number", "path": "Сумма" }
+            """);
+        var text = string.Join(N, "1CClientBankExchange", "СекцияДокумент=Платежное поручение", "Номер= ", "Сумма=", "КонецДокумента", "КонецФайла");
+
+        var document = UniversalMapperFactory.CreateMapper(schema).MapToJson(Encoding.UTF8.GetBytes(text)).Single();
+
+        Assert.Empty(document.ErrorInfo);
+        Assert.Equal("{}", document.Document.ToString(Newtonsoft.Json.Formatting.None));
+    }
+
+    [Fact]
+    public void Xml_AttributesOfSeveralMatches_AndAnArrayInsideTwoOpenArrays()
+    {
+        var schema = Schema("Xml", "Json", """
+            "count": { "type": "integer", "path": "/Doc/A/@n" },
+            "codes": { "type": "string", "path": "/Doc/A/@code" },
+            "as": { "type": "array", "path": "/Doc/A", "items": { "type": "object", "properties": {
+                "bs": { "type": "array", "path": "/Doc/A[*]/B", "items": { "type": "object", "properties": {
+                    "cs": { "type": "array", "path": "/Doc/A[*]/B[*]/C", "items": { "type": "string", "path": "/Doc/A[*]/B[*]/C[*]" } } } } } } } }
+            """);
+        var source = """<Doc><A n="1" code="x"><B><C>1</C></B></A><A n="2" code="y"><B><C>2</C></B><B><C>3</C></B></A></Doc>""";
+
+        var json = SingleJson(schema, Encoding.UTF8.GetBytes(source));
+
+        Assert.Equal("""{"count":3,"codes":"xy","as":[{"bs":[{"cs":["1"]}]},{"bs":[{"cs":["2"]},{"cs":["3"]}]}]}""",
             json.ToString(Newtonsoft.Json.Formatting.None));
     }
 

@@ -26,5 +26,12 @@ public class MappingException : Exception
   protected MappingException(SerializationInfo serializationInfo, StreamingContext streamingContext)
     : base(serializationInfo, streamingContext)
   {
+    ElementPath = serializationInfo.GetString(nameof(ElementPath));
+  }
+
+  public override void GetObjectData(SerializationInfo info, StreamingContext context)
+  {
+    base.GetObjectData(info, context);
+    info.AddValue(nameof(ElementPath), ElementPath);
   }
 }

@@ -221,7 +221,7 @@ public class UniversalMapper
                     // Tail arrays restart the index list with only the current index, ignoring
                     // enclosing array positions.
                     ProcessElement(tailArrayMappingSchema.ItemElementName ?? name,
-                        tailArrayMappingSchema.Items, new[] { i }, reader, writer, errorInfos);
+                        tailArrayMappingSchema.Items, new List<int> { i }, reader, writer, errorInfos);
                 }
 
                 writer.EndArray(name, tailArrayMappingSchema);
@@ -334,9 +334,9 @@ public class UniversalMapper
 
         if (writer is XmlStringDocumentWriter)
         {
-            // Strips single-digit bracket indexes such as "[3]" from names, since they are not
-            // valid in XML element names; "[12]" is left unchanged.
-            var regex = new Regex(@"\[\d\]");
+            // Strips bracket indexes such as "[3]" or "[12]" from names, since they are not valid
+            // in XML element names.
+            var regex = new Regex(@"\[\d+\]");
             name = regex.Replace(name, "");
         }
 

@@ -40,7 +40,7 @@ public class MappingSchema
                                                   && indexes.Pop() is int index)
                 {
                     // Indexes are shown 1-based, matching the XPath form.
-                    path = $"{current.ElementName}[{index + 1}]" + path;
+                    path = $"{current.ElementName}[{index + 1}]." + path;
                 }
                 else
                 {

@@ -45,12 +45,13 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                 switch (type)
                 {
                     case ValueType.Integer:
-                        // Non-value tokens cast to null and are skipped by the nullable sum.
-                        return result.Sum(t => (long?)(t as JValue));
+                        // Non-value tokens are skipped, and blank values read as null are skipped by
+                        // the nullable sum.
+                        return result.OfType<JValue>().Sum(t => (long?)JValueToObject(t, type));
                     case ValueType.Number:
-                        return result.Sum(t => (decimal?)(t as JValue));
+                        return result.OfType<JValue>().Sum(t => (decimal?)JValueToObject(t, type));
                     case ValueType.String:
-                        return string.Join(string.Empty, result.Select(t => JValueToObject(t as JValue, type)));
+                        return string.Join(string.Empty, result.OfType<JValue>().Select(t => JValueToObject(t, type)));
                 }
             }
 

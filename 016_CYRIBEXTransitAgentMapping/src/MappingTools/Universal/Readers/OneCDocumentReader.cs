@@ -37,6 +37,10 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
             else
                 return null;
 
+            // A blank value is absent for every type but String, which gives an empty string.
+            if (type != ValueType.String && string.IsNullOrWhiteSpace(value))
+                return null;
+
             switch (type)
             {
                 case ValueType.String:
@@ -46,7 +50,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                         return value.Trim();
                     return string.Empty;
                 case ValueType.Number:
-                    // Parsing throws on blank or malformed values instead of returning null.
+                    // Parsing throws on malformed values instead of returning null.
                     return decimal.Parse(value, CultureInfo.InvariantCulture);
                 case ValueType.Integer:
                     // Uses the current culture, unlike the number and date parses.

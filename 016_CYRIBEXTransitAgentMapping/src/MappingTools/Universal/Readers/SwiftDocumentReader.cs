@@ -40,9 +40,11 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                     return section[label]?.Length ?? 0;
                 }
                 
-                // Segments without an index follow the first section of that label.
-                section = section[name]
-                    ?.ApplyIndex(0);
+                // Segments with an index already applied follow that section; those without one
+                // follow the first section of that label.
+                Match match = Regex.Match(name, @"\[(?<index>\d+)\]");
+                section = section[name.ClearIndex()]
+                    ?.ApplyIndex(match.Success ? int.Parse(match.Groups["index"].Value) : 0);
             }
 
             return 0;

@@ -87,8 +87,11 @@ public class XmlDocumentReader : IDocumentReader, IArrayIterator
             return null;
         }
 
-        // Several matches are combined: integers and numbers are summed, strings concatenated.
-        // Other types fall through and use the first match.
+        // Several matches are combined: integers and numbers are summed, strings concatenated,
+        // each match giving its attribute's value when the path names one. Other types fall
+        // through and use the first match.
+        object? MatchValue(XElement e) => attrName == null ? ElementValueToObject(e, type)
+            : e.Attributes().FirstOrDefault(a => a.Name == attrName) is { } attr ? AttributeValueToObject(attr, type) : null;
         if (elements.Count() > 1)
         {
             switch (type)
@@ -96,11 +99,11 @@ public class XmlDocumentReader : IDocumentReader, IArrayIterator
                 case ValueType.Integer:
                     // Sum over nullable values skips nulls, so blank elements count as absent
                     // rather than zero.
-                    return elements.Sum(e => (long?)ElementValueToObject(e, type));
+                    return elements.Sum(e => (long?)MatchValue(e));
                 case ValueType.Number:
-                    return elements.Sum(e => (decimal?)ElementValueToObject(e, type));
+                    return elements.Sum(e => (decimal?)MatchValue(e));
                 case ValueType.String:
-                    return string.Join(string.Empty, elements.Select(e => ElementValueToObject(e, type)));
+                    return string.Join(string.Empty, elements.Select(MatchValue));
             }
         }
 
@@ -189,9 +192,9 @@ public class XmlDocumentReader : IDocumentReader, IArrayIterator
         }
         // The last segment without "[*]" is the item element name; for example ".../Items/Item[*]"
         // gives base ".../Items" and name "Item". The base gets the indexes of the enclosing open
-        // arrays.
+        // arrays, outermost first.
         int lastPathSeparatorIndex = path.LastIndexOf('/');
-        var pathBase = ApplyArrayIndexes(path.Substring(0, lastPathSeparatorIndex), _arrays.Select(x => x.CurrentIndex));
+        var pathBase = ApplyArrayIndexes(path.Substring(0, lastPathSeparatorIndex), _arrays.Reverse().Select(x => x.CurrentIndex));
         var arrayItem = new ArrayItem
         {
             Path = path,

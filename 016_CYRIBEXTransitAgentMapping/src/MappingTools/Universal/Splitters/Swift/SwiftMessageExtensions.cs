@@ -32,10 +32,9 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Splitters.Swift
 
         public static string ClearIndex(this string value)
         {
-            // Greedy match from the first "[" to the last "]", removing all index brackets in the
-            // name at once.
-            var re = new Regex(@"\[.*\]", RegexOptions.None);
-            return re.Replace(value, string.Empty, 1);
+            // Removes every index bracket in the name, and only the brackets with their contents.
+            var re = new Regex(@"\[.*?\]", RegexOptions.None);
+            return re.Replace(value, string.Empty);
         }
 
         public static Section ApplyIndex(this Section[] sections, int index)
