@@ -17,6 +17,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Database
         public async Task<int> ExecuteSqlAsync(string sql, CancellationToken cancellationToken = default)
         {
             DbConnection connection = null;
+            var opened = false;
 
             try
             {
@@ -27,10 +28,11 @@ namespace CYRIBEX.TransitAgent.Adapter.Database
                 command.CommandText = sql;
 
                 // The context may already hold an open connection. It is opened only when needed,
-                // but closed in finally regardless.
+                // and closed in finally only when opened here.
                 if (connection.State != ConnectionState.Open)
                 {
                     await connection.OpenAsync(cancellationToken);
+                    opened = true;
                 }
 
                 await using var reader = await command.ExecuteReaderAsync(cancellationToken);
@@ -52,7 +54,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Database
             }
             finally
             {
-                if (connection?.State == ConnectionState.Open)
+                if (opened && connection.State == ConnectionState.Open)
                 {
                     await connection.CloseAsync();
                 }

@@ -29,11 +29,10 @@ namespace CYRIBEX.TransitAgent.Adapter.Extensions
                 ? DateTime.UtcNow.Add(extendBy)
                 : context.Deadline.Add(extendBy)) - DateTime.UtcNow;
 
-            // A span that is already past gives a source with no timer, so it is cancelled only on
-            // Dispose.
+            // A span that is already past gives a source that is cancelled at once.
             _cts = span > TimeSpan.Zero
                 ? new CancellationTokenSource(span)
-                : new CancellationTokenSource();
+                : new CancellationTokenSource(TimeSpan.Zero);
         }
 
         public CancellationToken Token => _cts.Token;

@@ -35,8 +35,8 @@ namespace CYRIBEX.TransitAgent.Adapter.Helpers
         }
 
         /// <summary>
-        /// Returns entry bytes keyed by entry.Name, which has no folder path. Two entries with the
-        /// same name in different folders make Add throw.
+        /// Returns entry bytes keyed by entry.Name, which has no folder path; folder entries are
+        /// skipped. Two entries with the same name in different folders make Add throw.
         /// </summary>
         public static async Task<IDictionary<string, byte[]>> UnpackZipAsync(byte[] zip, CancellationToken cancellationToken = default)
         {
@@ -47,7 +47,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Helpers
                 // leaveOpen is true; the stream is disposed by the outer using instead.
                 using (var archive = new ZipArchive(stream, ZipArchiveMode.Read, true))
                 {
-                    foreach (var entry in archive.Entries)
+                    foreach (var entry in archive.Entries.Where(e => e.Name.Length > 0))
                     {
                         await using (var entryMemeoryStream = new MemoryStream())
                         {

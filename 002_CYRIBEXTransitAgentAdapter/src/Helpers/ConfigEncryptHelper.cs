@@ -71,7 +71,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Helpers
             }
 
             var passwordMatch = $@"\b{PASSWORD_NAME}=(?<password>[^;]+)";
-            var password = Regex.Match(connectionString, passwordMatch).Groups[PASSWORD_GROUP_NAME].Value;
+            var password = Regex.Match(connectionString, passwordMatch, RegexOptions.IgnoreCase).Groups[PASSWORD_GROUP_NAME].Value;
 
             if (string.IsNullOrEmpty(password))
             {

@@ -1,6 +1,7 @@
 using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Helpers;
 using CYRIBEX.TransitAgent.Adapter.Logger;
+using CYRIBEX.TransitAgent.Adapter.Models;
 using CYRIBEX.TransitAgent.Adapter.Services.Diagnostic;
 using CYRIBEX.TransitAgent.Adapter.Services.Http;
 using System.Net;
@@ -77,5 +78,31 @@ public class HelperTests
         var text = Encoding.UTF8.GetString(Assert.Single(files, f => f.Key == $"log{day}.log").Value);
         Assert.Contains("Version: ", text.Split('\n')[0]);
         Assert.Contains("[Bank] sent 3 documents", text);
+    }
+
+    [Fact]
+    public async Task Zip_with_folder_entries_unpacks_to_its_files()
+    {
+        var zip = CompressHelper.CompressToZip(new[]
+        {
+            new SimpleFile { FileName = "in/" }, new SimpleFile { FileName = "out/" },
+            new SimpleFile { FileName = "in/a.txt", Blob = "A"u8.ToArray() }
+        });
+
+        var files = await CompressHelper.UnpackZipAsync(zip);
+
+        Assert.Equal("A"u8.ToArray(), Assert.Single(files, f => f.Key == "a.txt").Value);
+    }
+
+    [Theory]
+    [InlineData("Host=h;Password=p;Database=d")]
+    [InlineData("Host=h;password=p;Database=d")]
+    public void Connection_string_password_is_encrypted_whatever_the_case_of_its_key(string connectionString)
+    {
+        var encrypted = ConfigEncryptHelper.EncryptConnectionString(connectionString);
+
+        Assert.Contains("PasswordEncrypted=", encrypted);
+        Assert.DoesNotContain("=p;", encrypted);
+        Assert.Equal("p", new Npgsql.NpgsqlConnectionStringBuilder(ConfigEncryptHelper.DecryptConnectionString(encrypted)).Password);
     }
 }

@@ -13,6 +13,7 @@ using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Message;
 using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Request;
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 
@@ -105,6 +106,19 @@ public class RequestTests
             Assert.Equal(periods, await GetAsync());
             Assert.Equal(periods, config[DefaultConfigKeys.STATUS_REQUEST_PERIODS]);
         }
+    }
+
+    [Fact]
+    public async Task Raw_sql_leaves_the_connection_of_an_open_transaction_open()
+    {
+        if (AdapterTestDb.ConnectionString == null) return;
+        var context = new TestDbContext(AdapterTestDb.ConnectionString);
+        using var u = new TestUnitOfWork(context);
+        await using var transaction = await context.Database.BeginTransactionAsync();
+
+        Assert.Equal(1, await u.ExecuteSqlAsync("SELECT 1"));
+        Assert.Equal(System.Data.ConnectionState.Open, context.Database.GetDbConnection().State);
+        await transaction.CommitAsync();
     }
 
     private class TestMessageService(TestUnitOfWork u) : AdapterMessageGrpcServiceBase<TestUnitOfWork, TestRequestMessage, TestMessageType>(u, Service)

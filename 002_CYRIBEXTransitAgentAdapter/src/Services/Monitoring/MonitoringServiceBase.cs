@@ -85,10 +85,10 @@ public class MonitoringServiceBase : IMonitoringServiceBase
         {
             var currentProcess = Process.GetCurrentProcess();
             currentProcess.Refresh();
-            PerformanceCounter pcProc;
             var processorCategory = PerformanceCounterCategory.GetCategories().FirstOrDefault(c => c.CategoryName == "Processor");
-            if (processorCategory == null) pcProc = new PerformanceCounter("Процесс", "% загруженности процессора", currentProcess.ProcessName, true);
-            else pcProc = new PerformanceCounter("Process", "% Processor Time", currentProcess.ProcessName, true);
+            using var pcProc = processorCategory == null
+                ? new PerformanceCounter("Процесс", "% загруженности процессора", currentProcess.ProcessName, true)
+                : new PerformanceCounter("Process", "% Processor Time", currentProcess.ProcessName, true);
             pcProc.NextValue();
             await Task.Delay(1000, cancellationToken);
             result = (int)(pcProc.NextValue() / Environment.ProcessorCount);
