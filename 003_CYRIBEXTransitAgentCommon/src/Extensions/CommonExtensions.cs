@@ -87,7 +87,7 @@ public static class CommonExtensions
         // A model with no public properties, or a null model, is reported as empty (false).
         foreach (var property in typeof(T).GetProperties())
         {
-            if (property.GetValue(model) != null)
+            if (model != null && property.GetValue(model) != null)
                 return true;
         }
         return false;
@@ -109,9 +109,8 @@ public static class CommonExtensions
             // Проверяем, есть ли все свойства модели в JSON и не отсутствуют ли они
             foreach (var prop in properties)
             {
-                // The indexer here is case sensitive, so property names must match the JSON
-                // exactly, while the extra-property check below ignores case.
-                if (jsonObject[prop.Name] == null && !IsNullable(prop))
+                // Property names are looked up ignoring case, as in the extra-property check below.
+                if (jsonObject.GetValue(prop.Name, StringComparison.OrdinalIgnoreCase) == null && !IsNullable(prop))
                 {
                     return false; // Отсутствует обязательное свойство
                 }

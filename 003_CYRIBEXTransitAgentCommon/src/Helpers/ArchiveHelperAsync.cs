@@ -51,7 +51,8 @@ public static class ArchiveHelperAsync
         using var memoryStream = new MemoryStream(blob);
         using (var zip = new ZipArchive(memoryStream, ZipArchiveMode.Read, true))
         {
-            foreach (var entry in zip.Entries)
+            // Folder entries have an empty name and no content, so they are skipped.
+            foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
             {
                 using var entryMemeoryStream = new MemoryStream();
                 using var entryStream = entry.Open();
@@ -78,7 +79,8 @@ public static class ArchiveHelperAsync
         using var memoryStream = new MemoryStream(blob);
         using (var archive = new ZipArchive(memoryStream, ZipArchiveMode.Read, true))
         {
-            foreach (var entry in archive.Entries)
+            // Folder entries have an empty name and no content, so they are skipped.
+            foreach (var entry in archive.Entries.Where(e => e.Name.Length > 0))
             {
                 using var entryMemeoryStream = new MemoryStream();
                 using var entryStream = entry.Open();

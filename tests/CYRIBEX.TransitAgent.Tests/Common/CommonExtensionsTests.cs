@@ -23,6 +23,15 @@ public class CommonExtensionsTests
     }
 
     [Fact]
+    public void IsJsonValidForModel_ReadsTheJsonOfToJsonString()
+    {
+        var json = new Payload { Type = DocumentType.Statement, Name = "a" }.ToJsonString();
+
+        Assert.True(json.IsJsonValidForModel<Payload>());
+        Assert.False("{\"name\": \"a\"}".IsJsonValidForModel<Payload>());
+    }
+
+    [Fact]
     public void ToModel_ThrowsOnJsonNull()
     {
         Assert.Throws<ArgumentException>(() => "null".ToModel<Payload>());

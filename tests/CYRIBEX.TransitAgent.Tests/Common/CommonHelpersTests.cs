@@ -60,6 +60,20 @@ public class CommonHelpersTests
     }
 
     [Fact]
+    public async Task Archive_WithFolderEntries_UnpacksToItsFiles()
+    {
+        var zip = ArchiveHelperAsync.CreateArchive(new[]
+        {
+            new CommonFile { FileName = "docs/", Blob = [] },
+            new CommonFile { FileName = "img/", Blob = [] },
+            new CommonFile { FileName = "docs/a.txt", Blob = "A"u8.ToArray() }
+        });
+
+        Assert.Equal("A"u8.ToArray(), Assert.Single(ArchiveHelperAsync.UnpackArchive(zip)).Value);
+        Assert.Equal("a.txt", Assert.Single(await ArchiveHelperAsync.UnpackArchiveAsync(zip)).Key);
+    }
+
+    [Fact]
     public void MultiMap_FirstValueWinsAndEnumeratesEveryValue()
     {
         var map = new MultiMap<string, int>();
