@@ -106,7 +106,7 @@ public class MonitoringService : IMonitoringServiceBase
         // The counter is created and sampled on every call, so each call takes about one second.
         try
         {
-            var prc = Process.GetCurrentProcess();
+            using var prc = Process.GetCurrentProcess();
             prc.Refresh();
 
             const string PROCESSOR_COUNTER = "Processor";
@@ -117,7 +117,7 @@ public class MonitoringService : IMonitoringServiceBase
                 .FirstOrDefault(b => b.CategoryName == PROCESSOR_COUNTER)
                 ?.CategoryName;
 
-            var cpuCounter = category == null
+            using var cpuCounter = category == null
                 ? new PerformanceCounter("Процесс", "% загруженности процессора", prc.ProcessName, true)
                 : new PerformanceCounter("Process", "% Processor Time", prc.ProcessName, true);
 

@@ -80,8 +80,10 @@ public class ChannelStorageService : IChannelStorageService
     /// <inheritdoc/>
     public RouteEntity[] GetRoutes()
     {
-        // Reads the dictionary without taking _lock.
-        return _channels.Select(c => c.Value.Route).ToArray();
+        lock (_lock)
+        {
+            return _channels.Select(c => c.Value.Route).ToArray();
+        }
     }
 
     /// <inheritdoc/>
@@ -134,6 +136,9 @@ public class ChannelStorageService : IChannelStorageService
     {
         lock (_lock)
         {
+            // The address is checked first, so an invalid one leaves the running channel in place.
+            EnsureAddressCorrect(route.Address);
+
             if (_channels.TryGetValue(route.AdapterId, out var channel))
             {
                 // An equal route keeps the running channel, so its polling is not restarted.
@@ -146,10 +151,6 @@ public class ChannelStorageService : IChannelStorageService
                 // thread.
                 Remove(route.AdapterId);
             }
-
-            // The check runs after the old channel was removed, so an invalid address leaves the
-            // adapter with no channel.
-            EnsureAddressCorrect(route.Address);
 
             _channels[route.AdapterId] = _channelFactory.Create(route);
 

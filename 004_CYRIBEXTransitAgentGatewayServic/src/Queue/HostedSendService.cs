@@ -9,6 +9,8 @@ namespace CYRIBEX.TransitAgent.Gateway.Services.Queue;
 public class HostedSendService : IHostedService
 {
     private readonly ISendQueueService _sendQueueService;
+    private CancellationTokenSource? _stoppingCts;
+    private Task? _sendTask;
 
     /// <summary>
     ///   Инициализирует экземпляр класса <see cref="HostedSendService"/>
@@ -26,15 +28,17 @@ public class HostedSendService : IHostedService
     {
         // The queue runs on the thread pool and its task is not awaited, so host startup does not wait
         // for queue processing (its loop blocks while the queue is empty). Errors from that task do not
-        // reach the host here.
-        Task.Run(() => _sendQueueService.StartAsync(cancellationToken));
+        // reach the host here. Its token is cancelled by StopAsync.
+        _stoppingCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+        _sendTask = Task.Run(() => _sendQueueService.StartAsync(_stoppingCts.Token));
         return Task.CompletedTask;
     }
 
     /// <inheritdoc />
     public Task StopAsync(CancellationToken cancellationToken)
     {
-        // Nothing is stopped here. The queue service gets no stop signal from this class.
-        return Task.CompletedTask;
+        // The queue loop is told to stop and awaited until it ends, or until the host stops waiting.
+        _stoppingCts?.Cancel();
+        return _sendTask == null ? Task.CompletedTask : Task.WhenAny(_sendTask, Task.Delay(Timeout.Infinite, cancellationToken));
     }
 }

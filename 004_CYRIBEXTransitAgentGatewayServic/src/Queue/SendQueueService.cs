@@ -186,6 +186,7 @@ public class SendQueueService : ISendQueueService, IDisposable
                 try
                 {
                     _queue.Clear();
+                    _mres.Dispose();
                 }
                 catch (Exception e)
                 {

@@ -1,18 +1,25 @@
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
+using CYRIBEX.TransitAgent.Adapter.Configuration;
 using CYRIBEX.TransitAgent.Adapter.Contracts;
 using CYRIBEX.TransitAgent.Adapter.Database.Entities;
 using CYRIBEX.TransitAgent.Adapter.Services.Monitoring;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Common.Gateway;
+using CYRIBEX.TransitAgent.Gateway.Database.Entities;
+using CYRIBEX.TransitAgent.Gateway.Database.Repositories;
+using CYRIBEX.TransitAgent.Gateway.Model;
 using CYRIBEX.TransitAgent.Gateway.Model.Contracts;
 using CYRIBEX.TransitAgent.Gateway.Model.Enums;
 using CYRIBEX.TransitAgent.Gateway.Services.AppInfo;
+using CYRIBEX.TransitAgent.Gateway.Services.Channels;
 using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Message;
 using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Request;
+using CYRIBEX.TransitAgent.Gateway.Services.Queue;
 
 namespace CYRIBEX.TransitAgent.Tests.Gateway;
 
@@ -165,5 +172,65 @@ public class GatewayJobsTests(GatewayFixture gateway) : IClassFixture<GatewayFix
 
         Assert.Equal(new[] { "Fake", "Шлюз" }, entries.Select(e => e.MonitoringSource));
         Assert.Equal(new AppInfoService().Version, entries[1].Version);
+    }
+
+    private sealed class RouteChannel(RouteEntity route) : IChannel, IChannelFactory
+    {
+        public RouteEntity Route => route;
+        public int AdapterId => route.AdapterId;
+        public string ExchangeAddress => route.Address;
+        public string ConfigAddress => route.Address;
+        public IChannel Create(RouteEntity r) => new RouteChannel(r);
+        public Task SendAsync(IServiceScope scope, IExchangeMessage message, CancellationToken cancellationToken = default) => Task.CompletedTask;
+        public Task<AdapterResponse> SendRequestAsync(AdapterRequest request, CancellationToken cancellationToken = default) => Task.FromResult(new AdapterResponse());
+        public void Dispose() { }
+    }
+
+    [Fact]
+    public async Task Routes_AreListedWhileAdaptersRegisterAgain()
+    {
+        var storage = new ChannelStorageService(gateway.Host.Services.GetRequiredService<IUnitOfWorkFactory>(),
+            new ConfigBase(Tests.Adapter.AdapterTestDb.WriteConfig("{}")), new RouteChannel(new RouteEntity()));
+        async Task RegisterAsync(int from, int count)
+        {
+            for (var i = from; i < from + count; i++)
+            {
+                await storage.AddOrUpdateAsync(new RouteEntity { AdapterId = i % 50, Address = "https://localhost", Title = $"{i}" });
+            }
+        }
+
+        await RegisterAsync(0, 50);
+        var registering = Task.Run(() => RegisterAsync(50, 5000));
+        while (!registering.IsCompleted)
+        {
+            Assert.Equal(50, storage.GetRoutes().Length);
+        }
+        await registering;
+    }
+
+    private sealed class RecordingQueue : ISendQueueService
+    {
+        public TaskCompletionSource<CancellationToken> Started { get; } = new();
+
+        public Task StartAsync(CancellationToken cancellationToken = default)
+        {
+            Started.SetResult(cancellationToken);
+            return Task.Delay(Timeout.Infinite, cancellationToken);
+        }
+
+        public void Enqueue(OutboxMessageEntity message) { }
+    }
+
+    [Fact]
+    public async Task SendQueue_StopsWithTheHost()
+    {
+        var queue = new RecordingQueue();
+        var hosted = new HostedSendService(queue);
+
+        await hosted.StartAsync(CancellationToken.None);
+        var token = await queue.Started.Task;
+        await hosted.StopAsync(CancellationToken.None);
+
+        Assert.True(token.IsCancellationRequested);
     }
 }
