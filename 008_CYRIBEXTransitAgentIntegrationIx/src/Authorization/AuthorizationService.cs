@@ -119,21 +119,26 @@ public class AuthorizationService : IAuthorizationService
                 DateTime = DateTime.Now,
                 Description = error
             });
-            // Saving here also writes the user changes queued by CreateOrUpdateUserAsync, because
-            // both go through the same unit of work.
-            await _unitOfWork.RequestMessageRepository.AddAsync(request, cancellationToken);
-            await _unitOfWork.SaveAsync(cancellationToken);
-
-            // Only users who already have an id get a refresh job, with 300 as the delay argument.
-            if (user is not null && user.Id != 0)
+            try
             {
-                await _schedulerService.AddRefreshTokenJob(user.Id,
-                    300, cancellationToken);
-            }
+                // Saving here also writes the user changes queued by CreateOrUpdateUserAsync, because
+                // both go through the same unit of work.
+                await _unitOfWork.RequestMessageRepository.AddAsync(request, cancellationToken);
+                await _unitOfWork.SaveAsync(cancellationToken);
 
-            // This releases the block taken above, or passes 0 when no user was resolved or the
-            // user is new.
-            _blockingUserCollection.Unblock(user?.Id ?? 0);
+                // Only users who already have an id get a refresh job, with 300 as the delay argument.
+                if (user is not null && user.Id != 0)
+                {
+                    await _schedulerService.AddRefreshTokenJob(user.Id,
+                        300, cancellationToken);
+                }
+            }
+            finally
+            {
+                // This releases the block taken above, also when the save fails, or passes 0 when no
+                // user was resolved or the user is new.
+                _blockingUserCollection.Unblock(user?.Id ?? 0);
+            }
         }
     }
 

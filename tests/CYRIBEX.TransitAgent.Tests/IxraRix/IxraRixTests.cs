@@ -6,6 +6,7 @@ using CYRIBEX.TransitAgent.Common.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Message;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Database.Repositories;
+using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Authorization;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Blocker;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Grpc;
 using CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Message;
@@ -74,6 +75,29 @@ public class IxraRixAdapterTests(IxraRixFixture fixture) : IClassFixture<IxraRix
 
         // The bank names the user after the certificate that signed the primary token.
         Assert.Equal(fixture.CertificateSerial.ToLowerInvariant(), reply.Content.ToModel<RalmebexExchangeMessage>().UserHash);
+    }
+
+    [Fact]
+    public async Task SignIn_WhoseRecordCannotBeSaved_LeavesTheUserFreeForLaterCalls()
+    {
+        var user = await fixture.UserAsync(await fixture.SignInAsync());
+        var primary = (await fixture.RequestAsync(AdapterRequestType.GetAapterPrimaryTokenRequest,
+            new { IxraRixFixture.ClientId })).Content.ToModel<AdapterPrimaryTokenResponseContent>();
+        using (var scope = fixture.Services.CreateScope())
+        {
+            // A second organisation with a stored client id makes the sign-in's save fail.
+            await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().OrganizationCredentialsRepository.AddAsync(
+                new OrganizationCredentialsEntity { ClientId = IxraRixFixture.NoCertificateClientId, ClientSecret = "secret" });
+            await Assert.ThrowsAnyAsync<Exception>(() => scope.ServiceProvider.GetRequiredService<IAuthorizationService>()
+                .AuthorizeAsync(new AdapterPrimaryTokenSignatureContent
+                {
+                    ClientId = IxraRixFixture.ClientId, PrimaryToken = primary.PrimaryToken, Signature = "c2lnbmF0dXJl"
+                }));
+        }
+
+        var blocking = fixture.Services.GetRequiredService<BlockingUserCollection>();
+        await blocking.BlockAsync(user.Id).WaitAsync(TimeSpan.FromSeconds(10));
+        blocking.Unblock(user.Id);
     }
 
     [Theory]
