@@ -9,8 +9,8 @@ public partial class ApiClient
 {
 	/// <summary>
 	/// Makes the call with the stored tokens. A 401 means the access token has expired: the tokens are refreshed
-	/// and the call is made once more with the new ones. The caller holds the user block and releases it after a
-	/// result; when the call throws, the caller's Unblock is skipped, so the block is released here.
+	/// and the call is made once more with the new ones. The caller holds the user block and releases it in its
+	/// finally, whether the call returns or throws.
 	/// </summary>
 	private async Task<byte[]> RetryWithEmptyParamAsync(Func<string, string, Task<byte[]>> call,
 		TokenAggregate tokenAggregate, int userId, RequestMessageEntity requestEntity,
@@ -18,34 +18,26 @@ public partial class ApiClient
 	{
 		try
 		{
+			return await call(tokenAggregate.AccessToken, tokenAggregate.IdToken);
+		}
+		catch (HttpResponseException e) when (e.HttpStatusCode == HttpStatusCode.Unauthorized)
+		{
+			_log.Information("The access token of user {UserId} has expired, refreshing it", userId);
+			// UpdateRefreshTokenAsync takes the user block itself, so it is released for the refresh and
+			// taken again for the second call.
+			_blockingUserCollection.Unblock(userId);
+			TokenAggregate refreshed;
 			try
 			{
-				return await call(tokenAggregate.AccessToken, tokenAggregate.IdToken);
+				refreshed = await UpdateRefreshTokenAsync(userId, tokenAggregate.RefreshToken, requestEntity,
+					cancellationToken);
 			}
-			catch (HttpResponseException e) when (e.HttpStatusCode == HttpStatusCode.Unauthorized)
+			finally
 			{
-				_log.Information("The access token of user {UserId} has expired, refreshing it", userId);
-				// UpdateRefreshTokenAsync takes the user block itself, so it is released for the refresh and
-				// taken again for the second call.
-				_blockingUserCollection.Unblock(userId);
-				TokenAggregate refreshed;
-				try
-				{
-					refreshed = await UpdateRefreshTokenAsync(userId, tokenAggregate.RefreshToken, requestEntity,
-						cancellationToken);
-				}
-				finally
-				{
-					await _blockingUserCollection.BlockAsync(userId);
-				}
-
-				return await call(refreshed.AccessToken, refreshed.IdToken);
+				await _blockingUserCollection.BlockAsync(userId);
 			}
-		}
-		catch
-		{
-			_blockingUserCollection.Unblock(userId);
-			throw;
+
+			return await call(refreshed.AccessToken, refreshed.IdToken);
 		}
 	}
 }

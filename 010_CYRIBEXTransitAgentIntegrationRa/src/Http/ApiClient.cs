@@ -33,23 +33,28 @@ public partial class ApiClient : IApiClient
 
 	/// <summary>
 	/// The per-user block keeps this call from overlapping with other calls for the same user while
-	/// the stored tokens are read and used. Unblock must run before the next BlockAsync for this
-	/// user.
+	/// the stored tokens are read and used. The finally releases it on every path, so the next
+	/// BlockAsync for this user does not wait forever.
 	/// </summary>
 	public async Task<byte[]> GetWithAccessTokenAsync(string path, int userId, RequestMessageEntity requestEntity,
 		Dictionary<string, object>? args = null, CancellationToken cancellationToken = default)
 	{
 		await _blockingUserCollection.BlockAsync(userId);
+		try
+		{
+			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
+			var response = await RetryWithEmptyParamAsync(
+				async (accessToken, idToken) => await _httpClient.GetAsync(
+					path, requestEntity, accessToken, idToken, args, cancellationToken),
+				tokenAggregate, userId, requestEntity, cancellationToken
+			);
 
-		var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-		var response = await RetryWithEmptyParamAsync(
-			async (accessToken, idToken) => await _httpClient.GetAsync(
-				path, requestEntity, accessToken, idToken, args, cancellationToken),
-			tokenAggregate, userId, requestEntity, cancellationToken
-		);
-
-		_blockingUserCollection.Unblock(userId);
-		return response;
+			return response;
+		}
+		finally
+		{
+			_blockingUserCollection.Unblock(userId);
+		}
 	}
 
 	public async Task<byte[]> PostWithAccessTokenAsync(string path, byte[] content, ContentType contentType, int userId,
@@ -57,16 +62,21 @@ public partial class ApiClient : IApiClient
 		CancellationToken cancellationToken = default)
 	{
 		await _blockingUserCollection.BlockAsync(userId);
+		try
+		{
+			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
+			var response = await RetryWithEmptyParamAsync(
+				async (accessToken, idToken) => await _httpClient.PostAsync(
+					path, content, contentType, requestEntity, accessToken, idToken, args, cancellationToken),
+				tokenAggregate, userId, requestEntity, cancellationToken
+			);
 
-		var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-		var response = await RetryWithEmptyParamAsync(
-			async (accessToken, idToken) => await _httpClient.PostAsync(
-				path, content, contentType, requestEntity, accessToken, idToken, args, cancellationToken),
-			tokenAggregate, userId, requestEntity, cancellationToken
-		);
-
-		_blockingUserCollection.Unblock(userId);
-		return response;
+			return response;
+		}
+		finally
+		{
+			_blockingUserCollection.Unblock(userId);
+		}
 	}
 
 	/// <summary>
