@@ -57,12 +57,11 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
             statusRequest.Status = messageStatus.BankStatus;
 
             // A rejected group status carries no per-payment entries, so the rejection is copied
-            // onto every child instead.
+            // onto every child instead, stored and in the response.
             if (isGrpSts && messageStatus.BankStatus == BankStatus.Rejected)
             {
-                // With zero or one child the response keeps no child list; the copy runs only for
-                // two or more.
-                if (statusRequest.ChildStatusRequests?.Count() > 1)
+                // With no child the response keeps no child list.
+                if (statusRequest.ChildStatusRequests?.Any() == true)
                 {
                     messageStatus.ChildStatuses = statusRequest.ChildStatusRequests?
                         .Select(cs => new CommonStatus
@@ -72,6 +71,10 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
                             BankStatus = messageStatus.BankStatus
                         })
                         .ToList();
+                    foreach (var child in statusRequest.ChildStatusRequests)
+                    {
+                        child.Status = messageStatus.BankStatus;
+                    }
                 }
             }
             else if (statusRequest.ChildStatusRequests?.Any() == true)
