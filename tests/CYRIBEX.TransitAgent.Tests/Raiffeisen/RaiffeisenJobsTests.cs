@@ -13,6 +13,8 @@ using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Database.Repositories;
+using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Http;
+using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Http.Enums;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Message;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services.Status.Processors.RegularPayment;
 using CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Model.Adapter;
@@ -119,6 +121,8 @@ public sealed class RaiffeisenFixture : IAsyncLifetime
     }
 
     public UnitOfWork NewUnitOfWork() => new(new DataContext(ConnectionString));
+
+    public Bank Bank => _bank!.Services.GetRequiredService<Bank>();
 
     /// <summary>A payment's status asked from the start: the user's status requests for it are removed and the bank's
     /// payments go back to their first step. Returns the user's id.</summary>
@@ -290,6 +294,54 @@ public class RaiffeisenJobsTests(RaiffeisenFixture fixture)
             stored.OrderBy(s => s.ExternalId).Select(s => $"{s.ExternalId}:{s.Status}:{s.Count}"));
         Assert.Equal(["Accepted", "Rejected"], stored.Single(s => s.ExternalId == "RUB-MSG-0001").ChildStatusRequests!
             .OrderBy(c => c.ExternalId).Select(c => c.Status.ToString()));
+    }
+
+    [Fact]
+    public async Task GroupRejection_IsStoredForEveryPayment_AlsoOfAMessageWithOnePayment()
+    {
+        if (RaiffeisenFixture.ConnectionString == null) return;
+        var hash = (await fixture.SignInAsync()).UserHash;
+        fixture.Bank.Messages.Add(new HeldMessage("RUB-MSG-0003", "user-1", false, DateTime.Today, "Подпись не прошла проверку",
+            [new HeldPayment("RUB-MSG-0003-1", "", "RJCT")]));
+        foreach (var (msgId, payments) in new[] { ("RUB-MSG-0002", new[] { "RUB-MSG-0002-1", "RUB-MSG-0002-2" }), ("RUB-MSG-0003", new[] { "RUB-MSG-0003-1" }) })
+        {
+            var userId = await fixture.ForgetPaymentStatusAsync(hash, msgId);
+            using (var scope = fixture.Services.CreateScope())
+            {
+                await scope.ServiceProvider.GetRequiredService<IRegularPaymentDocumentStatusProcessor>().CreateStatusRequestAsync(userId,
+                    Pain002Tests.Pain001(msgId, msgId, payments));
+                await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().SaveAsync();
+            }
+
+            var status = await fixture.PaymentStatusAsync(hash, msgId, RaiffeisenMessageType.PaymentRequest);
+            Assert.Equal(string.Join(",", payments.Select(p => p + ":Rejected")), Children(status));
+            using (var check = fixture.NewUnitOfWork())
+                Assert.Equal(payments.Select(_ => BankStatus.Rejected), (await check.StatusRequestRepository.GetEntityAsync(
+                    s => s.UserId == userId && s.ExternalId == msgId, ["ChildStatusRequests"]))!.ChildStatusRequests!.Select(c => c.Status));
+            await fixture.ForgetPaymentStatusAsync(hash, msgId);
+        }
+    }
+
+    [Fact]
+    public async Task BankCall_ThatFailsForAUser_LeavesTheUserFreeForTheNextCall()
+    {
+        if (RaiffeisenFixture.ConnectionString == null) return;
+        var hash = (await fixture.SignInAsync()).UserHash;
+        using var scope = fixture.Services.CreateScope();
+        var client = scope.ServiceProvider.GetRequiredService<IApiClient>();
+        int userId;
+        using (var unitOfWork = fixture.NewUnitOfWork())
+            userId = (await unitOfWork.UserRepository.GetEntityAsync(u => u.Hash == hash))!.Id;
+
+        async Task FailsAsync(Func<Task> call) =>
+            Assert.IsNotType<TimeoutException>(await Assert.ThrowsAnyAsync<Exception>(() => call().WaitAsync(TimeSpan.FromSeconds(10))));
+
+        // An unknown user (the token lookup fails) and a path the bank does not serve (the request fails), twice each.
+        foreach (var (user, path) in new[] { (-1, "accounts"), (userId, "no/such/path"), (-1, "accounts"), (userId, "no/such/path") })
+        {
+            await FailsAsync(() => client.GetWithAccessTokenAsync(path, user, new RequestMessageEntity()));
+            await FailsAsync(() => client.PostWithAccessTokenAsync(path, [], ContentType.Json, user, new RequestMessageEntity()));
+        }
     }
 
     [Fact]
