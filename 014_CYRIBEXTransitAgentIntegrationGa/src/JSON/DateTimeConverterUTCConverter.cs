@@ -14,8 +14,9 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Model.JSON
         public DateTimeConverterUTCConverter()
         {
             // Fractional seconds are dropped and "Z" is written as a literal suffix, so the output
-            // always ends in Z at whole-second precision.
+            // always ends in Z at whole-second precision; the time is turned to UTC before it is written.
             DateTimeFormat = "yyyy-MM-ddTHH:mm:ssZ";
+            DateTimeStyles = System.Globalization.DateTimeStyles.AdjustToUniversal;
         }
     }
 }

@@ -4,18 +4,24 @@ using CYRIBEX.TransitAgent.Common.Contracts.Adapter;
 using CYRIBEX.TransitAgent.Common.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
 using CYRIBEX.TransitAgent.Gateway.Services.Grpc.Message;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Grpc;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Client;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Status;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.Strategies.Documents;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Adapter;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Adapter.Requests;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Model.JSON;
 using CYRIBEX.TransitAgent.Tests.Adapter;
 using GardeRenBank;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CYRIBEX.TransitAgent.Tests.GardeRen;
@@ -73,6 +79,7 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
     [InlineData(BrasaTroMessageType.OutgoingBankLetterRequest, BankStatus.Error, "Signed call requires")]
     [InlineData(BrasaTroMessageType.BrasaTro_SvoRequest, BankStatus.Sts104, "document.id is required")]
     [InlineData(BrasaTroMessageType.PayrollPaymentImportStrategy, BankStatus.PaymentCreationError, "not found")]
+    [InlineData(BrasaTroMessageType.PaymentRegistryImportStrategy, BankStatus.PaymentCreationError, "Signed call requires")]
     public async Task RejectedDocument_ComesBackWithTheBanksText(BrasaTroMessageType type, BankStatus bankStatus, string text)
     {
         var id = await _f.ReceiveAsync(type, new { paymentRegistryId = "no-such-registry" });
@@ -107,6 +114,38 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
         Assert.Equal(MessageStatus.WaitingSend, (await _f.MessageAsync(second)).Status);
         await DispatchAsync();
         Assert.Equal(MessageStatus.WaitingSend, (await _f.MessageAsync(second)).Status);
+    }
+
+    [Fact]
+    public async Task PaymentRegistry_ThatCannotReachTheBank_EndsItsAttempts()
+    {
+        using var scope = _f.Services.CreateScope();
+        var unitOfWork = scope.ServiceProvider.GetRequiredService<IUnitOfWork>();
+        var strategy = ActivatorUtilities.CreateInstance<PaymentRegistryImportStrategy>(scope.ServiceProvider, new ApiClient(new NoBank(unitOfWork)));
+        var message = new RequestMessageEntity
+        {
+            DocumentNumber = "registry-1", MessageType = BrasaTroMessageType.PaymentRegistryImportStrategy, Content = new { payments = new[] { "c" } }.ToBlob()
+        };
+
+        var userId = (await unitOfWork.UserRepository.GetUserIdAsync(_f.UserHash))!.Value;
+
+        Assert.Equal(MessageStatus.AttemptsCompleted, await strategy.ExecuteAsync(message, userId));
+        Assert.Equal(BankStatus.PaymentCreationError, message.Response!.Content.ToModel<CommonStatus>().BankStatus);
+    }
+
+    /// <summary>The bank's address with nothing listening on it.</summary>
+    private sealed class NoBank(IUnitOfWork unitOfWork) : CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Client.IHttpClientFactory
+    {
+        public IHttpClient Create(long credId, bool secured = false) => new BaseHttpClient(unitOfWork, new HttpClient(), "http://127.0.0.1:1");
+    }
+
+    [Fact]
+    public void UtcDateConverter_WritesALocalTimeInUtc()
+    {
+        // Where the local zone is not UTC (TZ=Asia/Yekaterinburg, say), a local time written as it is comes out shifted.
+        var local = new DateTime(2024, 9, 6, 15, 20, 12, DateTimeKind.Local);
+
+        Assert.Equal($"\"{local.ToUniversalTime():yyyy-MM-ddTHH:mm:ss}Z\"", JsonConvert.SerializeObject(local, new DateTimeConverterUTCConverter()));
     }
 
     [Fact]

@@ -71,8 +71,7 @@ public class PaymentRegistryImportStrategy : IMessageImportStrategy
         }
         catch (HttpRequestException hre)
         {
-            // Unlike the other payment strategies, a transport failure here returns
-            // WaitingConfirmation, though the stored status is an error.
+            // A transport failure is stored as PaymentCreationError and ends the attempts.
             var newStatus = new CommonStatus
             {
                 ParentDocumentNumber = requestMessage.DocumentNumber,
@@ -89,9 +88,9 @@ public class PaymentRegistryImportStrategy : IMessageImportStrategy
 
             Serilog.Log.Information(hre, "HTTP request for document #{DocumentNumber} exception. {message}", requestMessage.DocumentNumber,
                 hre.Message);
-            // No status checks are scheduled on this path, so the message can remain waiting with
-            // only an error response stored.
-            return MessageStatus.WaitingConfirmation;
+            // No status checks are scheduled on this path, so a transport failure ends the
+            // attempts, as in the other payment strategies.
+            return MessageStatus.AttemptsCompleted;
         }
         catch (HttpResponseException e)
         {
@@ -124,9 +123,8 @@ public class PaymentRegistryImportStrategy : IMessageImportStrategy
             _log.Information(e, "HTTP request for document #{DocumentNumber} returned {Status} status", requestMessage.DocumentNumber,
                 e.HttpStatusCode);
             
-            // Any error other than 429 also returns WaitingConfirmation rather than
-            // AttemptsCompleted.
-            return MessageStatus.WaitingConfirmation;
+            // Any error other than 429 ends the attempts.
+            return MessageStatus.AttemptsCompleted;
         }
 
         // Scheduling comes before storing the reply; if it throws, the message keeps its earlier
