@@ -185,10 +185,11 @@ public class BaseHttpClientMock : BaseHttpClient
             {
                 var id = RandomNumberGenerator.GetInt32(1000, 9999).ToString();
                 var requestPackageRoot = (await request.Content!.ReadAsStringAsync(cancellationToken)).ToModel<PackageRoot<LetterFromBankRequest>>();
-                // TryAdd keeps the first mapping if a random id repeats, so a later POST with the
-                // same id does not overwrite it. The dictionary is static, so mappings are shared
-                // by every instance and persist for the process lifetime.
-                _apiData.TryAdd(id, requestPackageRoot.Header.SourceId);
+                // A random id that is already taken is drawn again, so each POST gets an id of its
+                // own. The dictionary is static, so mappings are shared by every instance and
+                // persist for the process lifetime.
+                while (!_apiData.TryAdd(id, requestPackageRoot.Header.SourceId))
+                    id = RandomNumberGenerator.GetInt32(1000, 9999).ToString();
 
                 return await Task.FromResult(new HttpResponseMessage {Content = new StringContent($"{id}")});
             }
@@ -199,10 +200,9 @@ public class BaseHttpClientMock : BaseHttpClient
                                                                                                       Path.Combine(_root,
                                                                                                                    @"Services\Http\Client\Mock\",
                                                                                                                    "letters-response.json")))!;
-                // The id is taken as the first run of four digits anywhere in the URI. An id that
-                // was never posted leaves sourceId null, which is then written into the header as
-                // is.
-                _apiData.TryGetValue(Regex.Match(request.RequestUri!.ToString(), @"\d{4}").Value, out var sourceId);
+                // The id is taken as the four digits after "from-bank/". An id that was never
+                // posted leaves sourceId null, which is then written into the header as is.
+                _apiData.TryGetValue(Regex.Match(request.RequestUri!.ToString(), @"from-bank/(\d{4})").Groups[1].Value, out var sourceId);
                 packageRoot.Header.SourceId = sourceId!;
                 var letterResponse = JsonConvert.DeserializeObject<BaseBankLetterPackageResponse<FromBankLetter>>(
                                                                                                     File.ReadAllText(

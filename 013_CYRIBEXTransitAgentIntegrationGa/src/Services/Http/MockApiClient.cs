@@ -387,18 +387,19 @@ public class MockApiClient : IApiClient
 
         // An empty array gives empty Result and ResultError lists rather than null.
         var ids = content.ToModel<List<string>>();
-        foreach (var id in ids)
+        for (var index = 0; index < ids.Count; index++)
         {
+            var id = ids[index];
             result.Result.Add(new RegistryResult
             {
                 ExternalPaymentId = id,
-                Status = GetStatus(ids.IndexOf(id))
+                Status = GetStatus(index)
             });
 
             result.ResultError.Add(new RegistryResultError
             {
                 ExternalPaymentId = id,
-                ErrorMessage = GetMessage(ids.IndexOf(id))
+                ErrorMessage = GetMessage(index)
             });
         }
             

@@ -56,7 +56,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Cli
             // The path is used as given and is not combined with _baseUrl, unlike the other
             // request methods.
             var request = new HttpRequestMessage(HttpMethod.Post, path);
-            request.Content = new FormUrlEncodedContent(args);
+            request.Content = new FormUrlEncodedContent(args ?? new Dictionary<string, string>());
 
             if (!string.IsNullOrEmpty(bearerToken))
             {
@@ -77,7 +77,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Cli
         {
             var request = new HttpRequestMessage(HttpMethod.Post, UrlHelper.BuildUrl(_baseUrl, path, args));
 
-            request.Content = new StringContent(System.Text.Encoding.UTF8.GetString(content), System.Text.Encoding.UTF8, "application/json");
+            request.Content = new StringContent(System.Text.Encoding.UTF8.GetString(content ?? Array.Empty<byte>()), System.Text.Encoding.UTF8, "application/json");
 
             if (!string.IsNullOrEmpty(bearerToken))
             {
@@ -96,7 +96,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Cli
             Dictionary<string, object>? headers = null,
             CancellationToken cancellationToken = default)
         {
-            var httpContent = new ByteArrayContent(content)
+            var httpContent = new ByteArrayContent(content ?? Array.Empty<byte>())
             {
                 Headers = { ContentType = new MediaTypeHeaderValue("application/octet-stream") }
             };
