@@ -11,8 +11,9 @@ namespace CYRIBEX.TransitAgent.Integration.IxraRix.Model.JSON
         public DateTimeConverterUTCConverter()
         {
             // "Z" here is literal text in the custom format. Seven fractional digits are written,
-            // so .123 seconds becomes ".1230000Z".
+            // so .123 seconds becomes ".1230000Z". The time is turned to UTC before it is written.
             DateTimeFormat = "yyyy-MM-ddTHH:mm:ss.fffffffZ";
+            DateTimeStyles = System.Globalization.DateTimeStyles.AdjustToUniversal;
         }
     }
 }

@@ -140,15 +140,6 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
     }
 
     [Fact]
-    public void UtcDateConverter_WritesALocalTimeInUtc()
-    {
-        // Where the local zone is not UTC (TZ=Asia/Yekaterinburg, say), a local time written as it is comes out shifted.
-        var local = new DateTime(2024, 9, 6, 15, 20, 12, DateTimeKind.Local);
-
-        Assert.Equal($"\"{local.ToUniversalTime():yyyy-MM-ddTHH:mm:ss}Z\"", JsonConvert.SerializeObject(local, new DateTimeConverterUTCConverter()));
-    }
-
-    [Fact]
     public async Task SpdStatus_IsPolledUntilTheBankDecides()
     {
         var id = await _f.ReceiveAsync(BrasaTroMessageType.BrasaTro_SpdCorrectionRequest, new { documentId = Guid.NewGuid().ToString() }, true);
@@ -255,5 +246,30 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
         var reply = await _f.RequestAsync(AdapterRequestType.StatusRequestPeriodsGetRequest, new object());
 
         Assert.Equal("[0]", reply.Content.ToModel<StatusRequestPeriodsResponseContent>().PeriodsJson);
+    }
+}
+
+[Collection("LocalTimeZone")] // sets the process time zone
+public class UtcDateConverterTests
+{
+    [Fact]
+    public void UtcDateConverters_WriteALocalTimeInUtc()
+    {
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", "Asia/Yekaterinburg");
+            TimeZoneInfo.ClearCachedData();
+            var local = new DateTime(2024, 9, 6, 15, 20, 12, DateTimeKind.Local);
+
+            Assert.Equal("\"2024-09-06T10:20:12Z\"", JsonConvert.SerializeObject(local, new DateTimeConverterUTCConverter()));
+            Assert.Equal("\"2024-09-06T10:20:12.0000000Z\"",
+                JsonConvert.SerializeObject(local, new Integration.IxraRix.Model.JSON.DateTimeConverterUTCConverter()));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 }
