@@ -18,6 +18,7 @@ using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Common;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.Enums;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Model.JSON;
 using CYRIBEX.TransitAgent.Tests.Adapter;
+using CYRIBEX.TransitAgent.Tests.Mapping;
 using GardeRenBank;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -253,23 +254,12 @@ public class GardeRenJobsTests : IClassFixture<GardeRenFixture>
 public class UtcDateConverterTests
 {
     [Fact]
-    public void UtcDateConverters_WriteALocalTimeInUtc()
+    public void UtcDateConverters_WriteALocalTimeInUtc() => LocalTimeZoneCollection.InZone("Asia/Yekaterinburg", () =>
     {
-        var zone = Environment.GetEnvironmentVariable("TZ");
-        try
-        {
-            Environment.SetEnvironmentVariable("TZ", "Asia/Yekaterinburg");
-            TimeZoneInfo.ClearCachedData();
-            var local = new DateTime(2024, 9, 6, 15, 20, 12, DateTimeKind.Local);
+        var local = new DateTime(2024, 9, 6, 15, 20, 12, DateTimeKind.Local);
 
-            Assert.Equal("\"2024-09-06T10:20:12Z\"", JsonConvert.SerializeObject(local, new DateTimeConverterUTCConverter()));
-            Assert.Equal("\"2024-09-06T10:20:12.0000000Z\"",
-                JsonConvert.SerializeObject(local, new Integration.IxraRix.Model.JSON.DateTimeConverterUTCConverter()));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("TZ", zone);
-            TimeZoneInfo.ClearCachedData();
-        }
-    }
+        Assert.Equal("\"2024-09-06T10:20:12Z\"", JsonConvert.SerializeObject(local, new DateTimeConverterUTCConverter()));
+        Assert.Equal("\"2024-09-06T10:20:12.0000000Z\"",
+            JsonConvert.SerializeObject(local, new Integration.IxraRix.Model.JSON.DateTimeConverterUTCConverter()));
+    });
 }

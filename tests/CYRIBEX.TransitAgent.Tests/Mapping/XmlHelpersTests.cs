@@ -4,7 +4,25 @@ using CYRIBEX.TransitAgent.Mapping.Helpers;
 namespace CYRIBEX.TransitAgent.Tests.Mapping;
 
 [CollectionDefinition("LocalTimeZone", DisableParallelization = true)]
-public class LocalTimeZoneCollection;
+public class LocalTimeZoneCollection
+{
+    /// <summary>Runs the test with the process time zone set to the one given, then puts it back.</summary>
+    public static void InZone(string zone, Action test)
+    {
+        var previous = Environment.GetEnvironmentVariable("TZ");
+        try
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            test();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", previous);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+}
 
 [Collection("LocalTimeZone")] // one test sets the process time zone
 public class XmlHelpersTests
@@ -118,23 +136,12 @@ public class XmlHelpersTests
     }
 
     [Fact]
-    public void GetTypedValue_KeepsTheDateOfALateHour_EastOfUtc()
+    public void GetTypedValue_KeepsTheDateOfALateHour_EastOfUtc() => LocalTimeZoneCollection.InZone("Asia/Yekaterinburg", () =>
     {
-        var zone = Environment.GetEnvironmentVariable("TZ");
-        try
-        {
-            Environment.SetEnvironmentVariable("TZ", "Asia/Yekaterinburg");
-            TimeZoneInfo.ClearCachedData();
-            var prop = typeof(DatedModel).GetProperty(nameof(DatedModel.Date))!;
-            var model = new DatedModel();
-            ReflectionMapping.SetTypedValue(prop, model, "2024-03-02T23:30:00+05:00");
+        var prop = typeof(DatedModel).GetProperty(nameof(DatedModel.Date))!;
+        var model = new DatedModel();
+        ReflectionMapping.SetTypedValue(prop, model, "2024-03-02T23:30:00+05:00");
 
-            Assert.Equal("2024-03-02", ReflectionMapping.GetTypedValue(prop, model));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("TZ", zone);
-            TimeZoneInfo.ClearCachedData();
-        }
-    }
+        Assert.Equal("2024-03-02", ReflectionMapping.GetTypedValue(prop, model));
+    });
 }
