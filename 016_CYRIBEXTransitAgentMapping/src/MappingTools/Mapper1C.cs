@@ -1,6 +1,5 @@
 using CYRIBEX.TransitAgent.Mapping.MappingTools.Fields;
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
