@@ -7,7 +7,7 @@ set -euo pipefail
 root=$(cd "$(dirname "$0")/../.." && pwd)
 work=$(mktemp -d); trap 'rm -rf "$work"' EXIT
 gateway_serial=$(grep -oP 'GATEWAY_CERTIFICATE_SERIAL_NUMBER = "\K[0-9A-F]+' \
-  "$root/003_CYRIBEXTransitAgentCommon/src/Gateway/Consts.cs")
+  "$root/CYRIBEX.TransitAgent.Common/src/Gateway/Consts.cs")
 
 declare -A dirs=(
   [gateway]=004_CYRIBEXTransitAgentGatewayServic
