@@ -10,7 +10,7 @@ gateway_serial=$(grep -oP 'GATEWAY_CERTIFICATE_SERIAL_NUMBER = "\K[0-9A-F]+' \
   "$root/CYRIBEX.TransitAgent.Common/src/Gateway/Consts.cs")
 
 declare -A dirs=(
-  [gateway]=004_CYRIBEXTransitAgentGatewayServic
+  [gateway]=CYRIBEX.TransitAgent.Gateway.Service
   [ixrarix]=008_CYRIBEXTransitAgentIntegrationIx
   [raiffeisen]=010_CYRIBEXTransitAgentIntegrationRa
   [garderen]=013_CYRIBEXTransitAgentIntegrationGa
