@@ -12,7 +12,7 @@ gateway_serial=$(grep -oP 'GATEWAY_CERTIFICATE_SERIAL_NUMBER = "\K[0-9A-F]+' \
 declare -A dirs=(
   [gateway]=CYRIBEX.TransitAgent.Gateway.Service
   [ixrarix]=CYRIBEX.TransitAgent.Integration.IxraRix.Middleware
-  [raiffeisen]=010_CYRIBEXTransitAgentIntegrationRa
+  [raiffeisen]=CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware
   [garderen]=013_CYRIBEXTransitAgentIntegrationGa
   [terminal]=stubs/Terminal
 )
