@@ -13,7 +13,7 @@ declare -A dirs=(
   [gateway]=CYRIBEX.TransitAgent.Gateway.Service
   [ixrarix]=CYRIBEX.TransitAgent.Integration.IxraRix.Middleware
   [raiffeisen]=CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware
-  [garderen]=013_CYRIBEXTransitAgentIntegrationGa
+  [garderen]=CYRIBEX.TransitAgent.Integration.GardeRen.Middleware
   [terminal]=stubs/Terminal
 )
 declare -A serials
