@@ -15,7 +15,7 @@ public class BankLetterRequestImportStrategy : BaseDocumentImportStrategy
     public override RalmebexMessageType MessageType => RalmebexMessageType.BE031;
 
     /// <inheritdoc />
-    public BankLetterRequestImportStrategy(IApiClient client, IStatusService statusProcessor) : base(client, statusProcessor)
+    public BankLetterRequestImportStrategy(IApiClient client, IStatusService statusService) : base(client, statusService)
     {
     }
 }

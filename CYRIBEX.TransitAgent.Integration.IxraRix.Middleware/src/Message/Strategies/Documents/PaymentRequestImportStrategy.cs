@@ -15,7 +15,7 @@ public class PaymentRequestImportStrategy : BaseDocumentImportStrategy
     public override RalmebexMessageType MessageType => RalmebexMessageType.PI001;
 
     /// <inheritdoc />
-    public PaymentRequestImportStrategy(IApiClient client, IStatusService statusProcessor) : base(client, statusProcessor)
+    public PaymentRequestImportStrategy(IApiClient client, IStatusService statusService) : base(client, statusService)
     {
     }
 }

@@ -15,7 +15,7 @@ public class RevokeRequestImportStrategy : BaseDocumentImportStrategy
     public override RalmebexMessageType MessageType => RalmebexMessageType.PI015;
 
     /// <inheritdoc />
-    public RevokeRequestImportStrategy(IApiClient client, IStatusService statusProcessor) : base(client, statusProcessor)
+    public RevokeRequestImportStrategy(IApiClient client, IStatusService statusService) : base(client, statusService)
     {
     }
 }
