@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 namespace CYRIBEX.TransitAgent.Integration.IxraRix.Middleware.Services.Requests.Strategies;
 
 /// <summary>
-/// An organisation's credentials as the terminal sends them: the 002 fields plus the head client, the certificate
+/// An organisation's credentials as the terminal sends them: the base fields plus the head client, the certificate
 /// the sign-in is signed with and where it is signed.
 /// </summary>
 public class OrganizationCredentialsDto : IOrganizationCredentialsDto

@@ -105,8 +105,7 @@ public abstract class BaseDocumentImportStrategy : IMessageImportStrategy
             requestMessage.DocumentNumber,
             userId);
 
-        // Any message type other than ExportDocumentRequest gets a contract response. Adding a
-        // third subclass would therefore produce contract responses unless this check changes.
+        // Any message type other than ExportDocumentRequest gets a contract response.
         requestMessage.Response = new ResponseMessageEntity
         {
             MessageType = MessageType == RalmebexMessageType.ExportDocumentRequest
