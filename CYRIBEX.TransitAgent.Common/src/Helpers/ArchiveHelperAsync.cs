@@ -54,12 +54,12 @@ public static class ArchiveHelperAsync
             // Folder entries have an empty name and no content, so they are skipped.
             foreach (var entry in zip.Entries.Where(e => e.Name.Length > 0))
             {
-                using var entryMemeoryStream = new MemoryStream();
+                using var entryMemoryStream = new MemoryStream();
                 using var entryStream = entry.Open();
-                entryStream.CopyTo(entryMemeoryStream);
+                entryStream.CopyTo(entryMemoryStream);
                 // The key is the entry name without its folder path, so two entries with the same
                 // name in different folders throw on Add.
-                items.Add(entry.Name, entryMemeoryStream.ToArray());
+                items.Add(entry.Name, entryMemoryStream.ToArray());
             }
         }
 
@@ -82,12 +82,12 @@ public static class ArchiveHelperAsync
             // Folder entries have an empty name and no content, so they are skipped.
             foreach (var entry in archive.Entries.Where(e => e.Name.Length > 0))
             {
-                using var entryMemeoryStream = new MemoryStream();
+                using var entryMemoryStream = new MemoryStream();
                 using var entryStream = entry.Open();
-                await entryStream.CopyToAsync(entryMemeoryStream, token);
+                await entryStream.CopyToAsync(entryMemoryStream, token);
                 // The key is the entry name without its folder path, so two entries with the same
                 // name in different folders throw on Add.
-                result.Add(entry.Name, entryMemeoryStream.ToArray());
+                result.Add(entry.Name, entryMemoryStream.ToArray());
             }
         }
 
