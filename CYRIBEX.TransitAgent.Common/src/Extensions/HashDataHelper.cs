@@ -16,11 +16,11 @@ public static class HashDataHelper
     {
         using HashAlgorithm hashAlgorithm = algorithmName switch
         {
-            _ when algorithmName == HashAlgorithmName.MD5 => MD5.Create(),
-            _ when algorithmName == HashAlgorithmName.SHA1 => SHA1.Create(),
-            _ when algorithmName == HashAlgorithmName.SHA256 => SHA256.Create(),
-            _ when algorithmName == HashAlgorithmName.SHA384 => SHA384.Create(),
-            _ when algorithmName == HashAlgorithmName.SHA512 => SHA512.Create(),
+            HashAlgorithmName.MD5 => MD5.Create(),
+            HashAlgorithmName.SHA1 => SHA1.Create(),
+            HashAlgorithmName.SHA256 => SHA256.Create(),
+            HashAlgorithmName.SHA384 => SHA384.Create(),
+            HashAlgorithmName.SHA512 => SHA512.Create(),
             _ => throw new NotImplementedException()
         };
         // The instance is disposed at the end of the method through the using declaration.
