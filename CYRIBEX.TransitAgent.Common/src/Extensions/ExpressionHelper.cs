@@ -12,7 +12,7 @@ public static class ExpressionHelper
         if (string.IsNullOrWhiteSpace(propertyPath))
             return null;
 
-        var pathParts = propertyPath.Split('.').ToArray();
+        var pathParts = propertyPath.Split('.');
 
         // Each dot-separated segment must name a property of the previous type, or
         // Expression.Property throws.
