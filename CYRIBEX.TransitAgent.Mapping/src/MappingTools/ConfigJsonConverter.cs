@@ -80,8 +80,8 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
 
                 foreach (JToken sectionFieldToken in sectionFields)
                 {
-                    JProperty properyField = sectionFieldToken as JProperty; 
-                    JToken field = properyField.Value;
+                    JProperty propertyField = sectionFieldToken as JProperty; 
+                    JToken field = propertyField.Value;
 
                     IConfigField fieldProcessedItem = null;
                     // If a field has more than one of Const, Script and Path, the last match wins:
@@ -103,7 +103,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
 
                     // Dictionary.Add throws on a repeated field name, which ends the section
                     // through the catch below.
-                    section.Fields.Add(properyField.Name, fieldProcessedItem);
+                    section.Fields.Add(propertyField.Name, fieldProcessedItem);
                 }
 
                 section.NewLine = sectionJToken.SelectToken("AppendNewLine")?.ToObject<bool>() ?? false;

@@ -81,14 +81,14 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
         }
 
         // Заполняем третий раздел - Учет по счету (в данном формате может быть пустым)
-        protected List<string> FillCheckingAccountGroup(IElementWrapper groupHeaderSection)
+        protected List<string> FillCheckingAccountGroup(IElementWrapper checkingAccountSection)
         {
             var section = new List<string>();
             
             if (Fields.CheckingAccountGroup != null)
             {
                 section.Add("СекцияРасчСчет" + Environment.NewLine);
-                section.AddRange(FillSection(groupHeaderSection, Fields.CheckingAccountGroup));
+                section.AddRange(FillSection(checkingAccountSection, Fields.CheckingAccountGroup));
                 section.Add("КонецРасчСчет" + Environment.NewLine);
                 if (Fields.CheckingAccountGroup.NewLine)
                 {

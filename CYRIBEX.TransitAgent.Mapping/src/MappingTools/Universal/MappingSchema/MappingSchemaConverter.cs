@@ -156,9 +156,9 @@ public class MappingSchemaConverter : JsonConverter
                     {
                         // The const is converted now, so a bad value fails while the schema loads
                         // rather than during mapping.
-                        var value2 =
+                        var convertedValue =
                             JsonDocumentReader.JValueToObject(constValue, valueMappingSchema.Type);
-                        valueMappingSchema.ValueProvider = new ConstValueProvider(value2);
+                        valueMappingSchema.ValueProvider = new ConstValueProvider(convertedValue);
                     }
                     catch (Exception ex)
                     {

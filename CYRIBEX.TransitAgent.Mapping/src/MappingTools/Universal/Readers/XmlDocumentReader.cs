@@ -64,17 +64,17 @@ public class XmlDocumentReader : IDocumentReader, IArrayIterator
         // The first match is the innermost open array, because the stack enumerates from the most
         // recently pushed item. StartsWith is a plain prefix test, so a path that only shares the
         // text prefix also matches.
-        var itemList = _arrays.FirstOrDefault(a => path.StartsWith(a.Path));
+        var openArray = _arrays.FirstOrDefault(a => path.StartsWith(a.Path));
         IEnumerable<XElement> elements;
-        if (itemList != null)
+        if (openArray != null)
         {
             // Inside an array the rest of the path is taken relative to the current item, skipping
             // the array path and its separator.
-            elements = path == itemList.Path
-                ? new[] {itemList.CurrentNode}
-                : itemList.CurrentNode.GetXPathElements(
-                    path.Substring(itemList.Path.Length + 1,
-                        path.Length - (itemList.Path.Length + 1)));
+            elements = path == openArray.Path
+                ? new[] {openArray.CurrentNode}
+                : openArray.CurrentNode.GetXPathElements(
+                    path.Substring(openArray.Path.Length + 1,
+                        path.Length - (openArray.Path.Length + 1)));
         }
         else
         {
