@@ -115,9 +115,9 @@ public class UniversalMapper
     {
         var documentSplitter = GetDocumentSplitter(_mappingSchema.SourceFormat);
         var documents = new List<UniversalDocument>();
-        var splitedDocuments = documentSplitter.Split(source, _mappingSchema.SourceEncoding);
+        var splitDocuments = documentSplitter.Split(source, _mappingSchema.SourceEncoding);
 
-        foreach (var sourceDocument in splitedDocuments)
+        foreach (var sourceDocument in splitDocuments)
         {
             var writer = new JsonDocumentWriter();
             var errorInfos = new Dictionary<string, ErrorInfo>();
@@ -172,7 +172,7 @@ public class UniversalMapper
 
     private IDocumentSplitter GetDocumentSplitter(MappingDocumentFormat documentFormat)
     {
-        IDocumentSplitter documentSplitter = documentFormat switch
+        return documentFormat switch
         {
             MappingDocumentFormat.Json => new JsonDocumentSplitter(),
             MappingDocumentFormat.Xml => new XmlDocumentSplitter(),
@@ -182,7 +182,6 @@ public class UniversalMapper
             MappingDocumentFormat.Xlsx => new XlsxDocumentSplitter(),
             _ => throw new Exception($"Format {documentFormat} is not supported")
         };
-        return documentSplitter;
     }
 
     /// <summary>
@@ -344,9 +343,9 @@ public class UniversalMapper
         // other reader they are processed as ordinary elements.
         if (name.StartsWith('$'))
         {
-            if (reader is IDeclarationStore valueProvider)
+            if (reader is IDeclarationStore declarationStore)
             {
-                valueProvider.AddDeclaration(schema);
+                declarationStore.AddDeclaration(schema);
                 return true;
             }
         }
