@@ -166,8 +166,7 @@ public static class XDocumentExtension
         if (parts.Length == 2)
         {
             var element = GetXElementByPath(document, parts[0]);
-            var value = element?.Attribute(parts[1])?.Value;
-            return value;
+            return element?.Attribute(parts[1])?.Value;
         }
         else
         {

@@ -113,7 +113,7 @@ public static class XElementExtension
         if (element == null)
             return Array.Empty<XElement>();
 
-        XNamespace ns = (XNamespace)element.Name.NamespaceName;
+        XNamespace ns = element.Name.NamespaceName;
         return element.Descendants(ns + elementName);
     }
 

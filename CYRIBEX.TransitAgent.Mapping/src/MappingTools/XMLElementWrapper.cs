@@ -39,8 +39,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools
             var attributeValue = _element.GetXPathAttributeValue(path);
             // An attribute path always gives exactly one result, even when the attribute is
             // missing.
-            IEnumerable<IElementWrapper> result = new[] { new XMLElementWrapper(new XElement("value", attributeValue)) };
-            return result;
+            return new[] { new XMLElementWrapper(new XElement("value", attributeValue)) };
         }
 
         public string Value => _element?.Value;

@@ -10,7 +10,7 @@ public static class FormatHelper
     {
         // Chooses the format from the extension alone, case-insensitively; ".txt" means the 1C
         // exchange text format.
-        var documentSplitter = Path.GetExtension(fileName).ToLower() switch
+        return Path.GetExtension(fileName).ToLower() switch
         {
             ".txt" => MappingDocumentFormat.OneC,
             ".xml" => MappingDocumentFormat.Xml,
@@ -19,7 +19,5 @@ public static class FormatHelper
             ".xlsx" => MappingDocumentFormat.Xlsx,
             _ => throw new NotImplementedException()
         };
-        
-        return documentSplitter;
     }
 }

@@ -76,7 +76,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
         public static object JValueToObject(JValue jValue, ValueType type)
         {
             // Blank or whitespace values are treated as absent for every type.
-            var actual = (string?)jValue.ToString(CultureInfo.InvariantCulture);
+            var actual = jValue.ToString(CultureInfo.InvariantCulture);
             if (string.IsNullOrWhiteSpace(actual))
             {
                 return null;

@@ -90,7 +90,7 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
 
             // Formula and blank cells give null; numbers are returned as text only when text is
             // requested.
-            object value = cell.CellType switch
+            return cell.CellType switch
             {
                 CellType.Unknown => cell.StringCellValue,
                 CellType.Numeric when valueType is ValueType.String => cell.NumericCellValue.ToString(CultureInfo.InvariantCulture),
@@ -99,8 +99,6 @@ namespace CYRIBEX.TransitAgent.Mapping.MappingTools.Universal.Readers
                 CellType.Boolean => cell.BooleanCellValue,
                 _ => null
             };
-
-            return value;
         }
 
         private ICell GetCellWithDeclaration(string path)
