@@ -214,9 +214,9 @@ public static class XElementExtension
         // throws a NullReferenceException.
         if (xpath.Contains('@'))
         {
-            var pathSplited = xpath.Split('@');
-            xpath = pathSplited.FirstOrDefault()?.TrimEnd('/')!;
-            var attribute = new XAttribute(pathSplited.Last(), value);
+            var pathParts = xpath.Split('@');
+            xpath = pathParts.FirstOrDefault()?.TrimEnd('/')!;
+            var attribute = new XAttribute(pathParts.Last(), value);
             element.GetXPathElement(xpath)!.SetAttributeValue(attribute.Name, attribute.Value);
         }
         else
