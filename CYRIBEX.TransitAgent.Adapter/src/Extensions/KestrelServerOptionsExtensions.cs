@@ -46,15 +46,15 @@ namespace CYRIBEX.TransitAgent.Adapter.Extensions
             }
 
             // Any value that is not an integer makes int.Parse throw FormatException.
-            var cooperationPort = int.Parse(config["CONFIGURATION_PORT"], CultureInfo.InvariantCulture);
-            options.Listen(IPAddress.Any, cooperationPort,
+            var configurationPort = int.Parse(config["CONFIGURATION_PORT"], CultureInfo.InvariantCulture);
+            options.Listen(IPAddress.Any, configurationPort,
                 listenOptions =>
                 {
                     listenOptions.Protocols = HttpProtocols.Http2;
                     listenOptions.UseHttps(certificates.Certificate);
                 });
             
-            Log.Information("Now listening for configuration on: {Address}", $"{IPAddress.Any}:{cooperationPort}");
+            Log.Information("Now listening for configuration on: {Address}", $"{IPAddress.Any}:{configurationPort}");
             
             if (!configurationMode)
             {

@@ -49,13 +49,13 @@ namespace CYRIBEX.TransitAgent.Adapter.Helpers
                 {
                     foreach (var entry in archive.Entries.Where(e => e.Name.Length > 0))
                     {
-                        await using (var entryMemeoryStream = new MemoryStream())
+                        await using (var entryMemoryStream = new MemoryStream())
                         {
                             await using (var entryStream = entry.Open())
                             {
-                                await entryStream.CopyToAsync(entryMemeoryStream, cancellationToken);
+                                await entryStream.CopyToAsync(entryMemoryStream, cancellationToken);
 
-                                result.Add(entry.Name, entryMemeoryStream.ToArray());
+                                result.Add(entry.Name, entryMemoryStream.ToArray());
                             }
                         }
                     }

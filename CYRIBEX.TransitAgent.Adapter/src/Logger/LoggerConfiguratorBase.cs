@@ -36,7 +36,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Logger
                 Log.CloseAndFlush();
             }
 
-            var appVerison = typeof(App).Assembly.GetName().Version.ToString(3);
+            var appVersion = typeof(App).Assembly.GetName().Version.ToString(3);
             
             // The trailing space lets the template put {AdapterName} straight before {Prefix}; for
             // "Sync" this gives "[Sync] ".
@@ -58,7 +58,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Logger
             var logger = loggerConfiguration.WriteTo.Logger(c => c
                   .MinimumLevel.Debug()
                   .WriteTo.File(Path.Combine(logDirPath, "log.log"),
-                  hooks: new HeaderWriter("Version: "+appVerison), // в лог будет добавляться информация о версии
+                  hooks: new HeaderWriter("Version: "+appVersion), // в лог будет добавляться информация о версии
                   outputTemplate: "[{Timestamp} {Level:u3}]: #{ThreadId} {AdapterName}{Prefix}{Message:lj}{NewLine}{Exception}",
                   shared: false,
                   fileSizeLimitBytes: 1024 * 1024 * 128, // 128MB
