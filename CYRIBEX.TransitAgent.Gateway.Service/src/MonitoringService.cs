@@ -41,7 +41,7 @@ public class MonitoringService : IMonitoringServiceBase
             CpuUsage = await GetCpuUsageAsync(cancellationToken),
             RamUsage = GetRAMUsage(),
             MonitoringSource = _configurationService.Title,
-            QueueSize = await GetQueueSignAsync(cancellationToken)
+            QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
 
         return info;
@@ -58,7 +58,7 @@ public class MonitoringService : IMonitoringServiceBase
     ///   Получить размер очереди
     /// </summary>
     /// <param name="cancellationToken"> Токен отмены </param>
-    protected virtual async Task<int> GetQueueSignAsync(CancellationToken cancellationToken)
+    protected virtual async Task<int> GetQueueSizeAsync(CancellationToken cancellationToken)
     {
         // Any failure, including cancellation, is logged and reported as zero instead of breaking
         // the whole report.

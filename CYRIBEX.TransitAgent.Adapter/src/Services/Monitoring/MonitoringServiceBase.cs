@@ -35,7 +35,7 @@ public class MonitoringServiceBase : IMonitoringServiceBase
             CpuUsage = await GetCpuUsageAsync(cancellationToken),
             RamUsage = GetRAMUsage(),
             MonitoringSource = _configurationService.Title,
-            QueueSize = await GetQueueSignAsync(cancellationToken)
+            QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
 
         return monitoringInfoContract;
@@ -46,7 +46,7 @@ public class MonitoringServiceBase : IMonitoringServiceBase
         return Task.FromResult(Array.Empty<Adapter.Contracts.HealthCheckMetricContract>());
     }
 
-    protected virtual async Task<int> GetQueueSignAsync(CancellationToken cancellationToken)
+    protected virtual async Task<int> GetQueueSizeAsync(CancellationToken cancellationToken)
     {
         int queueSize = 0;
         try
