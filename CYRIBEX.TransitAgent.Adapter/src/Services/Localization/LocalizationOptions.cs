@@ -9,12 +9,10 @@ public static class LocalizationOptions
     {
         get
         {
-            var options = new RequestLocalizationOptions()
+            return new RequestLocalizationOptions()
                 .SetDefaultCulture(SupportedCultures[0])
                 .AddSupportedCultures(SupportedCultures)
                 .AddSupportedUICultures(SupportedCultures);
-
-            return options;
         }
     }
 }

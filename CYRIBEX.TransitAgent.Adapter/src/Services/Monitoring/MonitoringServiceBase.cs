@@ -27,7 +27,7 @@ public class MonitoringServiceBase : IMonitoringServiceBase
 
     public virtual async Task<MonitoringInfoContract> GetCurrentAdapterMonitoringInfoAsync(CancellationToken cancellationToken)
     {
-        var monitoringInfoContract = new MonitoringInfoContract
+        return new MonitoringInfoContract
         {
             DateTime = DateTime.Now,
             Version = typeof(App).Assembly.GetName().Version.ToString(3),
@@ -37,8 +37,6 @@ public class MonitoringServiceBase : IMonitoringServiceBase
             MonitoringSource = _configurationService.Title,
             QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
-
-        return monitoringInfoContract;
     }
 
     public virtual Task<Adapter.Contracts.HealthCheckMetricContract[]> GetHealthCheckMetricsAsync(CancellationToken cancellationToken)

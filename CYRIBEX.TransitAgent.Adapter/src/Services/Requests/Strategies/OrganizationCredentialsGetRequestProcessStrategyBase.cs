@@ -91,7 +91,7 @@ public abstract class OrganizationCredentialsGetRequestProcessStrategyBase<TUnit
 
         // The response type differs from the request type: a Get request is answered with
         // OrganizationCredentialsGetResponse, whose content is the serialized single item.
-        AdapterRequestContent response = new()
+        return new AdapterRequestContent
         {
             Type = AdapterRequestType.OrganizationCredentialsGetResponse,
             Content = new OrganizationCredentialsGetResponseContent
@@ -99,7 +99,5 @@ public abstract class OrganizationCredentialsGetRequestProcessStrategyBase<TUnit
                 Item = MapToResponseItem(entity)
             }.ToBlob()
         };
-
-        return response;
     }
 }

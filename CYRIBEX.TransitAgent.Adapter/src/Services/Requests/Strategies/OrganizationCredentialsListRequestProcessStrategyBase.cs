@@ -69,7 +69,7 @@ public abstract class OrganizationCredentialsListRequestProcessStrategyBase<TUni
                                               );
 
         // An empty table yields a List response with an empty Items array, not an error.
-        AdapterRequestContent response = new()
+        return new AdapterRequestContent
         {
             Type = AdapterRequestType.OrganizationCredentialsListResponse,
             Content = new OrganizationCredentialsResponseContent
@@ -79,7 +79,5 @@ public abstract class OrganizationCredentialsListRequestProcessStrategyBase<TUni
                        .ToArray()
             }.ToBlob()
         };
-
-        return response;
     }
 }
