@@ -1,3 +1,5 @@
+using CYRIBEX.TransitAgent.Adapter.Configuration;
+
 namespace CYRIBEX.TransitAgent.Adapter.Helpers
 {
     public static class SecretHelper
@@ -8,7 +10,7 @@ namespace CYRIBEX.TransitAgent.Adapter.Helpers
         /// </summary>
         public static bool IsChanged(string value)
         {
-            return !String.IsNullOrEmpty(value) && value != "Encrypted";
+            return !String.IsNullOrEmpty(value) && value != ConfigBase.ENCRYPTED;
         }
     }
 }

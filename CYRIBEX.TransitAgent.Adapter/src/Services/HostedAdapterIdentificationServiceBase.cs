@@ -26,7 +26,7 @@ public class HostedAdapterIdentificationServiceBase : IHostedService, IDisposabl
     {
         // Not awaited, so the host keeps starting while the first report and any retries run in
         // the background.
-        var task = ExecuteAsync(cancellationToken);
+        _ = ExecuteAsync(cancellationToken);
 
         return Task.CompletedTask;
     }
