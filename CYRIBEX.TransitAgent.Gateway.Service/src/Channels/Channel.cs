@@ -134,7 +134,7 @@ public class Channel : IChannel, IDisposable
 
         var limit = int.TryParse(_config["REQUEST_MESSAGES_LIMIT"], out var value) ? value : DEFAULT_REQUEST_MESSAGES_LIMIT;
 
-        var messages = await grpcMessageService.GetMessagsAsync(ExchangeAddress, AdapterId, limit, cancellationToken);
+        var messages = await grpcMessageService.GetMessagesAsync(ExchangeAddress, AdapterId, limit, cancellationToken);
 
         _log.Information("{Count} messages received from adapter, adapter id #{AdapterId}", messages.Count(), AdapterId);
 

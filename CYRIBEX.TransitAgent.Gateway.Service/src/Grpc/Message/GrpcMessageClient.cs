@@ -51,7 +51,7 @@ public class GrpcMessageClient : GrpcClientBase, IGrpcMessageClient
       execute: async client => await client.SendMessageAsync(request, cancellationToken: cancellationToken));
   }
 
-  public async Task<IEnumerable<IExchangeMessage>> GetMessagsAsync(string address,
+  public async Task<IEnumerable<IExchangeMessage>> GetMessagesAsync(string address,
     int adapterId,
     int limit,
     CancellationToken cancellationToken = default)

@@ -15,7 +15,7 @@ public interface IGrpcMessageClient
     /// <summary>
     /// Получить от адаптера не более limit сообщений.
     /// </summary>
-    Task<IEnumerable<IExchangeMessage>> GetMessagsAsync(string address, int adapterId, int limit, CancellationToken cancellationToken = default);
+    Task<IEnumerable<IExchangeMessage>> GetMessagesAsync(string address, int adapterId, int limit, CancellationToken cancellationToken = default);
 
     /// <summary>
     /// Подтвердить адаптеру получение сообщений.
