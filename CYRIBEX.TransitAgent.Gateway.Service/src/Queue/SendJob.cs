@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Common.Gateway;
 using CYRIBEX.TransitAgent.Gateway.Database.Entities;
 using CYRIBEX.TransitAgent.Gateway.Database.Repositories;
 using CYRIBEX.TransitAgent.Gateway.Model.Contracts;
@@ -95,7 +96,7 @@ public class SendJob
         var inboxMessage = new InboxMessageEntity()
         {
             ExternalId = message.ExternalId,
-            AdapterId = 1001,
+            AdapterId = Consts.GATEWAY_ID,
             Content = new GatewayStatusMessage()
             {
                 ConversationId = message.ExternalId,
