@@ -33,7 +33,7 @@ public class MonitoringService : IMonitoringServiceBase
     {
         // The async metrics run one after another, so the CPU sample adds about a second to each
         // call.
-        var info = new MonitoringInfoContract
+        return new MonitoringInfoContract
         {
             DateTime = DateTime.Now,
             Version = typeof(App).Assembly.GetName().Version!.ToString(3),
@@ -43,8 +43,6 @@ public class MonitoringService : IMonitoringServiceBase
             MonitoringSource = _configurationService.Title,
             QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
-
-        return info;
     }
     
     /// <inheritdoc />

@@ -39,11 +39,9 @@ public class MessageStorageService : IMessageStorageService
             cancellationToken: cancellationToken);
 
         // Getting unique messages
-        var result = entries
+        return entries
             .DistinctBy(e => (e.ExternalId, e.AdapterId))
             .ToArray();
-
-        return result;
     }
 
     /// <summary>
