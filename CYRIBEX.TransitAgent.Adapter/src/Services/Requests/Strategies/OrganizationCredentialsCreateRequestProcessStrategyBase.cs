@@ -72,7 +72,7 @@ public abstract class OrganizationCredentialsCreateRequestProcessStrategyBase<TU
         OrganizationCredentialsUpsertRequestContent request = content.ToModel<OrganizationCredentialsUpsertRequestContent>();
         // The payload is treated as a JToken and converted to TDto; the null-forgiving operator
         // means a null payload result is not checked here, so a null dto fails on the next line.
-        TDto dto = ((JToken)request.Payload).ToObject<TDto>()!;
+        TDto dto = request.Payload.ToObject<TDto>()!;
 
         // Whitespace-only identifiers are rejected as well as null and empty ones, so "  " never
         // reaches the lookup or the insert.

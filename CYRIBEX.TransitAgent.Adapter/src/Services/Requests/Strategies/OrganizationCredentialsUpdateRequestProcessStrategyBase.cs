@@ -32,7 +32,7 @@ public abstract class OrganizationCredentialsUpdateRequestProcessStrategyBase<TU
     {
         var request = content.ToModel<OrganizationCredentialsUpsertRequestContent>();
 
-        var dto = ((JToken)request.Payload).ToObject<TDto>();
+        var dto = request.Payload.ToObject<TDto>();
 
         var clientId = string.IsNullOrWhiteSpace(request.ClientId) ? dto.ClientId : request.ClientId;
         if (string.IsNullOrWhiteSpace(clientId))
