@@ -33,7 +33,7 @@ public class MonitoringService : IMonitoringServiceBase
     {
         // The async metrics run one after another, so the CPU sample adds about a second to each
         // call.
-        var info = new MonitoringInfoContract
+        return new MonitoringInfoContract
         {
             DateTime = DateTime.Now,
             Version = typeof(App).Assembly.GetName().Version!.ToString(3),
@@ -41,10 +41,8 @@ public class MonitoringService : IMonitoringServiceBase
             CpuUsage = await GetCpuUsageAsync(cancellationToken),
             RamUsage = GetRAMUsage(),
             MonitoringSource = _configurationService.Title,
-            QueueSize = await GetQueueSignAsync(cancellationToken)
+            QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
-
-        return info;
     }
     
     /// <inheritdoc />
@@ -58,7 +56,7 @@ public class MonitoringService : IMonitoringServiceBase
     ///   Получить размер очереди
     /// </summary>
     /// <param name="cancellationToken"> Токен отмены </param>
-    protected virtual async Task<int> GetQueueSignAsync(CancellationToken cancellationToken)
+    protected virtual async Task<int> GetQueueSizeAsync(CancellationToken cancellationToken)
     {
         // Any failure, including cancellation, is logged and reported as zero instead of breaking
         // the whole report.

@@ -27,7 +27,7 @@ public class MonitoringServiceBase : IMonitoringServiceBase
 
     public virtual async Task<MonitoringInfoContract> GetCurrentAdapterMonitoringInfoAsync(CancellationToken cancellationToken)
     {
-        var monitoringInfoContract = new MonitoringInfoContract
+        return new MonitoringInfoContract
         {
             DateTime = DateTime.Now,
             Version = typeof(App).Assembly.GetName().Version.ToString(3),
@@ -35,10 +35,8 @@ public class MonitoringServiceBase : IMonitoringServiceBase
             CpuUsage = await GetCpuUsageAsync(cancellationToken),
             RamUsage = GetRAMUsage(),
             MonitoringSource = _configurationService.Title,
-            QueueSize = await GetQueueSignAsync(cancellationToken)
+            QueueSize = await GetQueueSizeAsync(cancellationToken)
         };
-
-        return monitoringInfoContract;
     }
 
     public virtual Task<Adapter.Contracts.HealthCheckMetricContract[]> GetHealthCheckMetricsAsync(CancellationToken cancellationToken)
@@ -46,7 +44,7 @@ public class MonitoringServiceBase : IMonitoringServiceBase
         return Task.FromResult(Array.Empty<Adapter.Contracts.HealthCheckMetricContract>());
     }
 
-    protected virtual async Task<int> GetQueueSignAsync(CancellationToken cancellationToken)
+    protected virtual async Task<int> GetQueueSizeAsync(CancellationToken cancellationToken)
     {
         int queueSize = 0;
         try
