@@ -98,7 +98,7 @@ namespace CYRIBEX.TransitAgent.Security.CryptoPro
         /// </summary>
         public static int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
 
             return val - (val < 58 ? 48 : (val < 97 ? 55 : 87));
         }

@@ -332,19 +332,19 @@ public sealed class CryptoProServiceWindows : CryptoProService
 
         try
         {
-            var stringWriter = string.Empty;
+            var xmlText = string.Empty;
 
             // The writer reports the declared encoding, so Save writes a declaration that matches
             // it instead of the UTF-16 default of StringWriter.
             using (var writer = CreateDeclarationMatchingWriter(xml))
             {
                 xml.Save(writer, SaveOptions.DisableFormatting);
-                stringWriter = writer.ToString();
+                xmlText = writer.ToString();
             }
 
             using (new CryptoOperationTimer("COM SignedXML.Verify"))
             {
-                signedXml.Verify(stringWriter, xpath);
+                signedXml.Verify(xmlText, xpath);
             }
 
             var signers = scope.Track(signedXml.Signers);
@@ -658,9 +658,9 @@ public sealed class CryptoProServiceWindows : CryptoProService
     private static CAPICOM.Store OpenStore(CertificateLocation location)
     {
         // Any location other than CurrentUser is mapped to the local machine store.
-        var storeLocation = (CAPICOM.CAPICOM_STORE_LOCATION)(location.Location == StoreLocation.CurrentUser
+        var storeLocation = location.Location == StoreLocation.CurrentUser
             ? CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE
-            : CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_LOCAL_MACHINE_STORE);
+            : CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_LOCAL_MACHINE_STORE;
 
         var storeName = location.Store.ToString("G");
         var certificateStore = new CAPICOM.Store();
