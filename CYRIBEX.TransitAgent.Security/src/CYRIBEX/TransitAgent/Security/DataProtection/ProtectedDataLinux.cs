@@ -16,15 +16,13 @@ namespace CYRIBEX.TransitAgent.Security.DataProtection
         public byte[] Protect(byte[] userData, byte[] optionalEntropy, DataProtectionScope scope)
         {
             var protector = CreateProtector(optionalEntropy, scope);
-            var protectedData = protector.Protect(userData);
-            return protectedData;
+            return protector.Protect(userData);
         }
 
         public byte[] Unprotect(byte[] encryptedData, byte[] optionalEntropy, DataProtectionScope scope)
         {
             var protector = CreateProtector(optionalEntropy, scope);
-            var data = protector.Unprotect(encryptedData);
-            return data;
+            return protector.Unprotect(encryptedData);
         }
 
         /// <summary>

@@ -132,9 +132,7 @@ public class Session : ISession, IDisposable
                 SessionId = _sessionId,
                 Params = param
             });
-            var response =
-                await _bifitRestClient.ExecuteRequest<BifitResponse<TResult>>(request, cancellationToken);
-            return response;
+            return await _bifitRestClient.ExecuteRequest<BifitResponse<TResult>>(request, cancellationToken);
         }
         catch(Exception ex)
         {
