@@ -169,7 +169,7 @@ public class CYRIBEXCryptoService : ICryptographyService
     {
       // Asks the fixed gate port for the working port. The port number it returns becomes the base
       // of every later URL.
-      using (var response = await HttpClient.GetAsync($"{"https://127.0.0.1:"}{GatePort}/api/gate"))
+      using (var response = await HttpClient.GetAsync($"https://127.0.0.1:{GatePort}/api/gate"))
       {
         var content = await response.Content.ReadAsStringAsync();
         var portContainer = JsonConvert.DeserializeObject<CYRIBEXCryptoResponse<int>>(content);
@@ -183,7 +183,7 @@ public class CYRIBEXCryptoService : ICryptographyService
       }
     }
 
-    return $"{"https://127.0.0.1:"}{_port}/api";
+    return $"https://127.0.0.1:{_port}/api";
   }
 
   private async Task<TResponse> SessionPost<TResponse>(string path, dynamic data, string profile,
