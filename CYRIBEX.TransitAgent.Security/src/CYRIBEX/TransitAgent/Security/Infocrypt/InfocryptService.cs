@@ -272,15 +272,15 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
 
         private async Task<(string base64HeadOfCMS, string base64SuffixOfCMS)> GetSignAsync(string sid2, string ctxHandle)
         {
-            var calcSignResult = await ExecuteQuery<GetSignRequest, GetSignResponse>(sid2, new GetSignRequest()
+            var signResult = await ExecuteQuery<GetSignRequest, GetSignResponse>(sid2, new GetSignRequest()
             {
                 CtxHandle = ctxHandle,
             });
 
             // Head and suffix are padded separately because each is decoded on its own before the
             // bytes are joined.
-            var base64Head = calcSignResult.Base64Head;
-            var base64Suffix = calcSignResult.Base64Suffix;
+            var base64Head = signResult.Base64Head;
+            var base64Suffix = signResult.Base64Suffix;
             // добиваем до нужного кратного кол-ва знаков, чтобы base64 успешно конвертился
             if (base64Head.Length % 4 != 0)
             {
@@ -333,8 +333,8 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
 
         private async Task<string> GetSignDIdAsync(string sid2)
         {//Запрос полученной подписи (быстрый запрос)
-            var calcSignResult = await ExecuteQuery<GetSignDIdRequest, GetSignDIdResponse>(sid2, new GetSignDIdRequest());
-            return calcSignResult.Base64Data;
+            var signResult = await ExecuteQuery<GetSignDIdRequest, GetSignDIdResponse>(sid2, new GetSignDIdRequest());
+            return signResult.Base64Data;
         }
 
         private void EnsureInfocryptIsEnabled()
