@@ -12,22 +12,22 @@ public static class SecurityHelper
         // [1,3], giving "31".
         var result = new List<int> { 0 };
 
-        foreach (var t in hex)
+        foreach (var hexDigit in hex)
         {
             // Each character must be a hex digit or Convert throws; an empty string returns "0".
-            var b = Convert.ToInt32(t.ToString(), 16);
+            var carry = Convert.ToInt32(hexDigit.ToString(), 16);
 
             for (var j = 0; j < result.Count; j++)
             {
-                var temp = result[j] * 16 + b;
+                var temp = result[j] * 16 + carry;
                 result[j] = temp % 10;
-                b = temp / 10;
+                carry = temp / 10;
             }
 
-            while (b > 0)
+            while (carry > 0)
             {
-                result.Add(b % 10);
-                b /= 10;
+                result.Add(carry % 10);
+                carry /= 10;
             }
         }
 
