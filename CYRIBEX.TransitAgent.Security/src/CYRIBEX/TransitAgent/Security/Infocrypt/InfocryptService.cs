@@ -237,7 +237,7 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
         
         /// <summary>
         /// DataSize must cover the Base64 length of all data sent later, between 4 and 108 per the
-        /// InitCtxRequest notes. AddData and CertCount are sent as 0.
+        /// InitCtxRequest notes. HasData and HasCertificate are sent as 0.
         /// </summary>
         private async Task<string> InitCtxAsync(string sid2, int dataSize)
         {
@@ -246,8 +246,8 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
             var initCtxResult = await ExecuteQuery<InitCtxRequest, InitCtxResponse>(sid2, new InitCtxRequest()
             {
                 DataSize = dataSize,
-                AddData = 0, // подписываемых данных ранее не получали
-                CertCount = 0, // к подписи ранее сертификат не прикладывали
+                HasData = 0, // подписываемых данных ранее не получали
+                HasCertificate = 0, // к подписи ранее сертификат не прикладывали
             });
             return initCtxResult.CtxHandle;
         }

@@ -21,13 +21,13 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
         /// <summary> Наличие сертификата для подписи (1: сертификат подписи будет указан в запросах SET_SIGN_DATA_H_ID;
         /// 0 : сертификат для подписи отсутствует).</summary>
         [InfocryptField("hascert")]
-        public int CertCount { get; set; }
+        public int HasCertificate { get; set; }
 
 
         /// <summary> Наличие данных для подписи (1: блоки с данными для подписи будут получены с помощью запросов SET_SIGN_DATA_H_ID;
         /// 0 : отдельные блоки с данными для подписи отсутствуют). </summary>
         [InfocryptField("hasdata")]
-        public int AddData { get; set; }
+        public int HasData { get; set; }
 
 
     }
