@@ -152,7 +152,7 @@ public class BifitSignerService : ICryptographyService
             return (false, Array.Empty<string>());
         }
 
-        var certificates = parseCmsResult.Result.SignerInfos?
+        var serialNumbers = parseCmsResult.Result.SignerInfos?
             .Select(x => x.X509)
             .Where(x => !string.IsNullOrWhiteSpace(x))
             .Select(x => session.ParseCertificate(x!, CancellationToken.None).GetAwaiter().GetResult())
@@ -160,7 +160,7 @@ public class BifitSignerService : ICryptographyService
             .Select(x => x.Result!.SerialNumber)
             .ToArray() ?? Array.Empty<string>();
 
-        return (true, certificates);
+        return (true, serialNumbers);
     }
 
     public (bool isValid, string[] serialNumberSigners) VerifyXml(XDocument xml, string xpath = "")
