@@ -237,7 +237,7 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
         
         /// <summary>
         /// DataSize must cover the Base64 length of all data sent later, between 4 and 108 per the
-        /// InitCtxRequest notes. AddData and CertCount are sent as 0.
+        /// InitCtxRequest notes. HasData and HasCertificate are sent as 0.
         /// </summary>
         private async Task<string> InitCtxAsync(string sid2, int dataSize)
         {
@@ -246,8 +246,8 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
             var initCtxResult = await ExecuteQuery<InitCtxRequest, InitCtxResponse>(sid2, new InitCtxRequest()
             {
                 DataSize = dataSize,
-                AddData = 0, // подписываемых данных ранее не получали
-                CertCount = 0, // к подписи ранее сертификат не прикладывали
+                HasData = 0, // подписываемых данных ранее не получали
+                HasCertificate = 0, // к подписи ранее сертификат не прикладывали
             });
             return initCtxResult.CtxHandle;
         }
@@ -272,15 +272,15 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
 
         private async Task<(string base64HeadOfCMS, string base64SuffixOfCMS)> GetSignAsync(string sid2, string ctxHandle)
         {
-            var calcSignResult = await ExecuteQuery<GetSignRequest, GetSignResponse>(sid2, new GetSignRequest()
+            var signResult = await ExecuteQuery<GetSignRequest, GetSignResponse>(sid2, new GetSignRequest()
             {
                 CtxHandle = ctxHandle,
             });
 
             // Head and suffix are padded separately because each is decoded on its own before the
             // bytes are joined.
-            var base64Head = calcSignResult.Base64Head;
-            var base64Suffix = calcSignResult.Base64Suffix;
+            var base64Head = signResult.Base64Head;
+            var base64Suffix = signResult.Base64Suffix;
             // добиваем до нужного кратного кол-ва знаков, чтобы base64 успешно конвертился
             if (base64Head.Length % 4 != 0)
             {
@@ -333,8 +333,8 @@ namespace CYRIBEX.TransitAgent.Security.Infocrypt
 
         private async Task<string> GetSignDIdAsync(string sid2)
         {//Запрос полученной подписи (быстрый запрос)
-            var calcSignResult = await ExecuteQuery<GetSignDIdRequest, GetSignDIdResponse>(sid2, new GetSignDIdRequest());
-            return calcSignResult.Base64Data;
+            var signResult = await ExecuteQuery<GetSignDIdRequest, GetSignDIdResponse>(sid2, new GetSignDIdRequest());
+            return signResult.Base64Data;
         }
 
         private void EnsureInfocryptIsEnabled()
