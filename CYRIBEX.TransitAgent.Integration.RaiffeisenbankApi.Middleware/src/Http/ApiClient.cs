@@ -43,13 +43,11 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			var response = await RetryWithEmptyParamAsync(
+			return await RetryWithEmptyParamAsync(
 				async (accessToken, idToken) => await _httpClient.GetAsync(
 					path, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
 			);
-
-			return response;
 		}
 		finally
 		{
@@ -65,13 +63,11 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			var response = await RetryWithEmptyParamAsync(
+			return await RetryWithEmptyParamAsync(
 				async (accessToken, idToken) => await _httpClient.PostAsync(
 					path, content, contentType, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
 			);
-
-			return response;
 		}
 		finally
 		{
@@ -143,8 +139,7 @@ public partial class ApiClient : IApiClient
 			["code_verifier"] = codeVerifier
 		};
 
-		var content = await _httpClient.PostAsync(TokenEndpoint, requestEntity, token, requestBody, cancellationToken);
-		return content;
+		return await _httpClient.PostAsync(TokenEndpoint, requestEntity, token, requestBody, cancellationToken);
 	}
 
 	/// <summary>
