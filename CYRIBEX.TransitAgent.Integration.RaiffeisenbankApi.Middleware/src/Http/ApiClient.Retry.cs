@@ -12,7 +12,7 @@ public partial class ApiClient
 	/// and the call is made once more with the new ones. The caller holds the user block and releases it in its
 	/// finally, whether the call returns or throws.
 	/// </summary>
-	private async Task<byte[]> RetryWithEmptyParamAsync(Func<string, string, Task<byte[]>> call,
+	private async Task<byte[]> RetryOnUnauthorizedAsync(Func<string, string, Task<byte[]>> call,
 		TokenAggregate tokenAggregate, int userId, RequestMessageEntity requestEntity,
 		CancellationToken cancellationToken)
 	{

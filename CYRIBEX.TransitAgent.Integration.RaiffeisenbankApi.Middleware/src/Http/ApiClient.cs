@@ -43,7 +43,7 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			return await RetryWithEmptyParamAsync(
+			return await RetryOnUnauthorizedAsync(
 				async (accessToken, idToken) => await _httpClient.GetAsync(
 					path, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
@@ -63,7 +63,7 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			return await RetryWithEmptyParamAsync(
+			return await RetryOnUnauthorizedAsync(
 				async (accessToken, idToken) => await _httpClient.PostAsync(
 					path, content, contentType, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
