@@ -169,21 +169,21 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
     {
         // Read relative to the given element; a null element yields null.
         var operationDateValue = xml?.GetXPathElement("./TxInfAndSts/SplmtryData/Envlp/ReceiptDate")?.Value;
-        return !DateTime.TryParse(operationDateValue, out DateTime operationDateValue1) ? null : operationDateValue1;
+        return !DateTime.TryParse(operationDateValue, out DateTime operationDate) ? null : operationDate;
     }
     
     private static DateTime? GetValDate(XElement? xml)
     {
         var operationDateValue = xml?.GetXPathElement("./TxInfAndSts/SplmtryData/Envlp/OperationDate")?.Value;
-        return !DateTime.TryParse(operationDateValue, out DateTime operationDateValue1) ? null : operationDateValue1;
+        return !DateTime.TryParse(operationDateValue, out DateTime valDate) ? null : valDate;
     }
 
     private static DateTime GetCreateDateTime(XElement? document)
     {
-        var creationDateElement = document.FindElement("GrpHdr").FindElement("CreDtTm")?.Value;
+        var creationDateValue = document.FindElement("GrpHdr").FindElement("CreDtTm")?.Value;
         // A missing or unparsable creation time falls back to the local current time, so the value
         // is never null.
-        return !DateTime.TryParse(creationDateElement, out DateTime creationTime) ? DateTime.Now : creationTime;
+        return !DateTime.TryParse(creationDateValue, out DateTime creationTime) ? DateTime.Now : creationTime;
     }
 
     private static string? GetStatusDescription(XElement? xml)
