@@ -69,8 +69,6 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
         out bool isGrpSts)
     {
         isGrpSts = false;
-        DateTime? operationDate = null;
-        DateTime? valDate = null;
         using var stream = new MemoryStream(content);
         var xml = XDocument.Load(stream);
         // The detailed per-status count takes precedence; the group status is a fallback, and only
@@ -92,16 +90,14 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
 
         // Dates come from the first OrgnlPmtInfAndSts only; missing or unparsable dates stay null.
         var statusElement = xml.GetXPathElement("/Document/CstmrPmtStsRpt/OrgnlPmtInfAndSts");
-        operationDate = GetOperationDate(statusElement);
-        valDate = GetValDate(statusElement);
 
         return new PackageStatus
         {
             PackageDocumentNumber = number,
             BankStatus = MapStatus(txSts),
             CreateDateTime = GetCreateDateTime(xml.Root),
-            OperationDate = operationDate,
-            ValDate = valDate,
+            OperationDate = GetOperationDate(statusElement),
+            ValDate = GetValDate(statusElement),
             Message = GetStatusDescription(xml.Root),
             ChildStatuses = new List<CommonStatus>()
         };
@@ -128,7 +124,7 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
         // Each OrgnlPmtInfAndSts becomes one child status, matched later by its OrgnlPmtInfId.
         var txElements = xml.GetXPathElements("/Document/CstmrPmtStsRpt/OrgnlPmtInfAndSts");
             
-        var packageStatus = new PackageStatus
+        return new PackageStatus
         {
             PackageDocumentNumber = number,
             BankStatus = MapStatus(txSts),
@@ -136,8 +132,6 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
             Message = GetStatusDescription(xml.Root),
             ChildStatuses = txElements.Select(GetChildStatus).ToList()
         };
-
-        return packageStatus;
     }
 
     /// <inheritdoc />
@@ -152,7 +146,7 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
         var txSts = xml.GetXPathElement("/Document/CstmrPmtStsRpt/OrgnlPmtInfAndSts/TxInfAndSts/TxSts")?.Value ?? xml.GetXPathElement("/Document/CstmrPmtStsRpt/OrgnlPmtInfAndSts/PmtInfSts")?.Value;
         var statusElement = xml.GetXPathElement("/Document/CstmrPmtStsRpt/OrgnlPmtInfAndSts");
 
-        var packageStatus = new CommonStatus
+        return new CommonStatus
         {
             ParentDocumentNumber = number,
             BankStatus = MapStatus(txSts),
@@ -161,8 +155,6 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
             ValDate = GetValDate(statusElement),
             Message = GetStatusDescription(xml.Root)
         };
-
-        return packageStatus;
     }
 
     private static DateTime? GetOperationDate(XElement? xml)
@@ -205,9 +197,7 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
                 : b.Value));
         
         // With no reason elements this returns an empty string, not null.
-        var description = string.Concat(finalDescription);
-
-        return description;
+        return string.Concat(finalDescription);
     }
 
     #region Helpers
@@ -215,7 +205,7 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
     private static BankStatus MapStatus(string? statusCode)
     {
         // Unknown, null or empty codes map to Default. CANC is treated the same as RJCT.
-        var status = statusCode switch
+        return statusCode switch
         {
             "RJCT" => BankStatus.Rejected,
             "PDNG" => BankStatus.Pending,
@@ -233,8 +223,6 @@ public class RegularPaymentDocumentStatusProcessor : IRegularPaymentDocumentStat
             "CANC" => BankStatus.Rejected,
             _ => BankStatus.Default
         };
-
-        return status;
     }
 
     /// <summary>
