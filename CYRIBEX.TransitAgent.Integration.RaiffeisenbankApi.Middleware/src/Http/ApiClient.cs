@@ -20,7 +20,7 @@ public partial class ApiClient : IApiClient
 	/// <summary>
 	/// The token URL is rebuilt from configuration on every access.
 	/// </summary>
-	private string TokenEndpoint => UrlHelper.BuildUrl(_config["CLIENT_AUTH_SERVICE_URL"], "/token").ToString();
+	private string TokenEndpoint => UrlHelper.BuildUrl(_config[DefaultConfigKeys.CLIENT_AUTH_SERVICE_URL], "/token").ToString();
 
 	private readonly ILogger _log = Serilog.Log.ForContext<ApiClient>();
 
@@ -135,7 +135,7 @@ public partial class ApiClient : IApiClient
 			["grant_type"] = "authorization_code",
 			["client_id"] = clientId,
 			["code"] = authCode,
-			["redirect_uri"] = _config["CLIENT_REDIRECT_URI"],
+			["redirect_uri"] = _config[DefaultConfigKeys.CLIENT_REDIRECT_URI],
 			["code_verifier"] = codeVerifier
 		};
 

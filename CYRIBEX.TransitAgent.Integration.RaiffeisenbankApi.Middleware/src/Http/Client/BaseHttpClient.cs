@@ -33,7 +33,7 @@ public class BaseHttpClient : IHttpClient
     public Task<byte[]> GetAsync(string path, RequestMessageEntity requestEntity, string accessToken, string idToken,
         Dictionary<string, object>? args = null, CancellationToken cancellationToken = default)
     {
-        var request = new HttpRequestMessage(HttpMethod.Get, UrlHelper.BuildUrl(_config["CLIENT_SERVICE_URL"], path, args));
+        var request = new HttpRequestMessage(HttpMethod.Get, UrlHelper.BuildUrl(_config[DefaultConfigKeys.CLIENT_SERVICE_URL], path, args));
         return ExecuteAsync(request, requestEntity, accessToken, idToken, cancellationToken);
     }
 
@@ -41,7 +41,7 @@ public class BaseHttpClient : IHttpClient
         string accessToken, string idToken, Dictionary<string, object>? args = null,
         CancellationToken cancellationToken = default)
     {
-        var request = new HttpRequestMessage(HttpMethod.Post, UrlHelper.BuildUrl(_config["CLIENT_SERVICE_URL"], path, args))
+        var request = new HttpRequestMessage(HttpMethod.Post, UrlHelper.BuildUrl(_config[DefaultConfigKeys.CLIENT_SERVICE_URL], path, args))
         {
             Content = new ByteArrayContent(content)
             {
