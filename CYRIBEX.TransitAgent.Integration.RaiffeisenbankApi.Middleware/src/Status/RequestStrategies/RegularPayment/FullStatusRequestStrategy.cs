@@ -19,7 +19,7 @@ namespace CYRIBEX.TransitAgent.Integration.RaiffeisenbankApi.Middleware.Services
         public int Priority => 1;
         
         /// <inheritdoc />
-        public Func<int, bool, bool> Expression => (c, r) => c >= 100 || !r;
+        public Func<int, bool, bool> Expression => (count, isFinal) => count >= 100 || !isFinal;
 
         /// <inheritdoc />
         public RaiffeisenMessageType MessageType => RaiffeisenMessageType.GetFullPaymentStatusRequest;
