@@ -20,7 +20,7 @@ public partial class ApiClient : IApiClient
 	/// <summary>
 	/// The token URL is rebuilt from configuration on every access.
 	/// </summary>
-	private string TokenEndpoint => UrlHelper.BuildUrl(_config["CLIENT_AUTH_SERVICE_URL"], "/token").ToString();
+	private string TokenEndpoint => UrlHelper.BuildUrl(_config[DefaultConfigKeys.CLIENT_AUTH_SERVICE_URL], "/token").ToString();
 
 	private readonly ILogger _log = Serilog.Log.ForContext<ApiClient>();
 
@@ -43,13 +43,11 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			var response = await RetryWithEmptyParamAsync(
+			return await RetryOnUnauthorizedAsync(
 				async (accessToken, idToken) => await _httpClient.GetAsync(
 					path, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
 			);
-
-			return response;
 		}
 		finally
 		{
@@ -65,13 +63,11 @@ public partial class ApiClient : IApiClient
 		try
 		{
 			var tokenAggregate = await _blockingUserCollection.GetTokenAggregateAsync(userId);
-			var response = await RetryWithEmptyParamAsync(
+			return await RetryOnUnauthorizedAsync(
 				async (accessToken, idToken) => await _httpClient.PostAsync(
 					path, content, contentType, requestEntity, accessToken, idToken, args, cancellationToken),
 				tokenAggregate, userId, requestEntity, cancellationToken
 			);
-
-			return response;
 		}
 		finally
 		{
@@ -139,12 +135,11 @@ public partial class ApiClient : IApiClient
 			["grant_type"] = "authorization_code",
 			["client_id"] = clientId,
 			["code"] = authCode,
-			["redirect_uri"] = _config["CLIENT_REDIRECT_URI"],
+			["redirect_uri"] = _config[DefaultConfigKeys.CLIENT_REDIRECT_URI],
 			["code_verifier"] = codeVerifier
 		};
 
-		var content = await _httpClient.PostAsync(TokenEndpoint, requestEntity, token, requestBody, cancellationToken);
-		return content;
+		return await _httpClient.PostAsync(TokenEndpoint, requestEntity, token, requestBody, cancellationToken);
 	}
 
 	/// <summary>
