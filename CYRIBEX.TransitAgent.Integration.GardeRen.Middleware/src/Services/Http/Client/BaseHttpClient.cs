@@ -1,3 +1,4 @@
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Exceptions;
@@ -213,7 +214,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http.Cli
             var responseByte = await response.Content.ReadAsByteArrayAsync(cancellationToken);
             // GET requests to file endpoints keep their binary body out of the error text and the
             // stored event, so Response stays null for downloads.
-            var responseString = request.Method == HttpMethod.Get && request.RequestUri.AbsolutePath.Contains("/api/v1/files")
+            var responseString = request.Method == HttpMethod.Get && request.RequestUri.AbsolutePath.Contains(EndPoints.FILES)
                                 ? null
                                 : await response.Content.ReadAsStringAsync(cancellationToken);
             // 202 Accepted is a success code but is still treated as an error, so callers never

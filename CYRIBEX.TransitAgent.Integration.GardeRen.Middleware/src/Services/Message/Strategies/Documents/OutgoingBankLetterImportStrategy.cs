@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
@@ -69,7 +70,7 @@ public class OutgoingBankLetterImportStrategy : IMessageImportStrategy
             // The letter goes to the mails endpoint with the sign fields prepared from the
             // message; the body is the stored content as is.
             response = await _client.SecuredPostWithAccessTokenAsync(
-                  "/api/internal/v1/mails/incoming",
+                  EndPoints.OUTGOING_BANK_LETTER,
                    requestMessage.Content,
                    user.AccessToken,
                    user.OrganizationCredentialsId,

@@ -1,5 +1,6 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
@@ -24,7 +25,7 @@ public class PaymentImportStrategy : IMessageImportStrategy
     #endregion
 
     #region ' Properties '
-    public static string Endpoint => "/api/v1/payment/ruble-transfer/pay";
+    public static string Endpoint => EndPoints.PAYMENTS;
     public BrasaTroMessageType MessageType => BrasaTroMessageType.PaymentImportStrategy;
     /// <summary>
     /// This logger takes its context from PayrollImportStrategy, so its entries are tagged with

@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
@@ -27,7 +28,7 @@ public class PaymentRegistryImportStrategy : IMessageImportStrategy
     #endregion
 
     #region ' Properties '
-    public static string Endpoint => "/api/v1/payments-orders/payments-by-requisites/submit";
+    public static string Endpoint => EndPoints.PAYMENT_REGISTRY;
 
     public BrasaTroMessageType MessageType => BrasaTroMessageType.PaymentRegistryImportStrategy;
     private readonly ILogger _log = Log.ForContext<PaymentRegistryImportStrategy>();

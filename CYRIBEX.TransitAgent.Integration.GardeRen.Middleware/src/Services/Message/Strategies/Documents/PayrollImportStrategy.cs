@@ -1,5 +1,6 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
@@ -28,7 +29,7 @@ public class PayrollImportStrategy : IMessageImportStrategy
     /// This endpoint is an instance property here, while the payment strategies expose a static
     /// one.
     /// </summary>
-    public string Endpoint => "/api/v1/salary/payment-registry/create-submit";
+    public string Endpoint => EndPoints.CREATE_AND_SUBMIT_PAYROLL;
     public BrasaTroMessageType MessageType => BrasaTroMessageType.PayrollImportStrategy;
     private readonly ILogger _log = Log.ForContext<PayrollImportStrategy>();
     #endregion

@@ -1,5 +1,6 @@
 using CYRIBEX.TransitAgent.Adapter.Enums;
 using CYRIBEX.TransitAgent.Common.Extensions;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http;
@@ -23,7 +24,7 @@ public class PayrollPaymentStrategy : IMessageImportStrategy
     #endregion
 
     #region ' Properties '
-    public string Endpoint => "/api/v1/payment/payment-registry/pay";
+    public string Endpoint => EndPoints.SEND_TO_PAYMENT_PAYROLL;
     public BrasaTroMessageType MessageType => BrasaTroMessageType.PayrollPaymentImportStrategy;
     private readonly ILogger _log = Serilog.Log.ForContext<PayrollPaymentStrategy>();
     #endregion

@@ -1,4 +1,5 @@
 using CYRIBEX.TransitAgent.Common;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using Serilog;
@@ -23,7 +24,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.
 /// </summary>
 public class RstsPaymentImportStrategy : BaseImportStrategy
 {
-    public override string Endpoint => "/api/v1/currency/order";
+    public override string Endpoint => EndPoints.RSTS_PAYMENT;
 
     public override BrasaTroMessageType MessageType => BrasaTroMessageType.BrasaTro_RstsPaymentRequest;
 

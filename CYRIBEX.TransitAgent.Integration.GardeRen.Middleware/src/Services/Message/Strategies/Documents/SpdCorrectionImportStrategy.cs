@@ -1,4 +1,5 @@
 using CYRIBEX.TransitAgent.Common;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using Serilog;
@@ -21,7 +22,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.
 /// </summary>
 public class SpdCorrectionImportStrategy : BaseImportStrategy
 {
-    public override string Endpoint => "/api/v2/openapi/amendment";
+    public override string Endpoint => EndPoints.SPD_CORRECTION_ENDPOINT;
 
     public override BrasaTroMessageType MessageType => BrasaTroMessageType.BrasaTro_SpdCorrectionRequest;
 
