@@ -410,9 +410,9 @@ public class MockApiClient : IApiClient
     /// Maps a position to a status: 0 to 6 walk through the listed states, and any position from 7
     /// up gives EXECUTED.
     /// </summary>
-    private BankStatus GetStatus(int id)
+    private BankStatus GetStatus(int index)
     {
-        return id switch
+        return index switch
         {
             0 => BankStatus.DRAFT,
             1 => BankStatus.DELETED,
@@ -428,9 +428,9 @@ public class MockApiClient : IApiClient
     /// <summary>
     /// Keep this in step with GetStatus: the message names the status given to the same position.
     /// </summary>
-    private string GetMessage(int id)
+    private string GetMessage(int index)
     {
-        return id switch
+        return index switch
         {
             0 => "BankStatus.DRAFT",
             1 => "BankStatus.DELETED",

@@ -131,20 +131,20 @@ public class OutgoingBankLetterImportStrategy : IMessageImportStrategy
         }
 
         // Only the record id is taken from a successful reply; the rest of the body is not kept.
-        var response2 = response.ToModel<OutgoingBankLetterResponse>();
+        var letterResponse = response.ToModel<OutgoingBankLetterResponse>();
         
-        var newStatus2 = new CommonStatus
+        var successStatus = new CommonStatus
         {
             ParentDocumentNumber = requestMessage.DocumentNumber,
             BankStatus = BankStatus.Success,
             CreateDateTime = DateTime.Now,
-            RecordId = response2.Id
+            RecordId = letterResponse.Id
         };
 
         requestMessage.Response = new ResponseMessageEntity
         {
             MessageType = BrasaTroMessageType.CommonStatus,
-            Content = newStatus2.ToBlob()
+            Content = successStatus.ToBlob()
         };
 
         // No status checks are scheduled for letters, so the message is finished as soon as the

@@ -50,7 +50,7 @@ public class RstsPaymentImportStrategy : BaseImportStrategy
 
     protected override byte[] GetResponseBlob(RequestMessageEntity request, byte[] response)
     {
-        var svoResponse = response.ToModel<RstsPaymentResponse>();
+        var rstsResponse = response.ToModel<RstsPaymentResponse>();
         var requestId = request.Content.ToModel<RstsPaymentRequestId>();
         // The status points back to the request by document number and by the same Document.Id
         // that GetApiId reads. Meta keeps the bank's reply re-serialized as JSON.
@@ -59,7 +59,7 @@ public class RstsPaymentImportStrategy : BaseImportStrategy
             ParentDocumentNumber = request.DocumentNumber,
             BankStatus = BankStatus.Sts105,
             CreateDateTime = DateTime.Now,
-            Meta = svoResponse.ToJsonString(),
+            Meta = rstsResponse.ToJsonString(),
             RecordId = requestId.Document.Id
         }.ToBlob();
     }
