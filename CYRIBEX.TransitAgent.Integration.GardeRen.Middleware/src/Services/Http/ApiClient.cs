@@ -134,9 +134,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Http
         {
             // The whole response object is returned rather than its Content, because downloads
             // need the headers alongside the file bytes.
-            var httpResponseMessage = await _httpClientFactory.Create(credId, false).GetFileAsync(path, requestEntity, accessToken, args, headers, cancellationToken);
-
-            return httpResponseMessage;
+            return await _httpClientFactory.Create(credId, false).GetFileAsync(path, requestEntity, accessToken, args, headers, cancellationToken);
         }
 
     }
