@@ -1,4 +1,5 @@
 using CYRIBEX.TransitAgent.Common;
+using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Consts;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Entities;
 using CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Database.Repositories;
 using Serilog;
@@ -23,7 +24,7 @@ namespace CYRIBEX.TransitAgent.Integration.GardeRen.Middleware.Services.Message.
 /// </summary>
 public class RstsPaymentImportStrategy : BaseImportStrategy
 {
-    public override string Endpoint => "/api/v1/currency/order";
+    public override string Endpoint => EndPoints.RSTS_PAYMENT;
 
     public override BrasaTroMessageType MessageType => BrasaTroMessageType.BrasaTro_RstsPaymentRequest;
 
@@ -49,7 +50,7 @@ public class RstsPaymentImportStrategy : BaseImportStrategy
 
     protected override byte[] GetResponseBlob(RequestMessageEntity request, byte[] response)
     {
-        var svoResponse = response.ToModel<RstsPaymentResponse>();
+        var rstsResponse = response.ToModel<RstsPaymentResponse>();
         var requestId = request.Content.ToModel<RstsPaymentRequestId>();
         // The status points back to the request by document number and by the same Document.Id
         // that GetApiId reads. Meta keeps the bank's reply re-serialized as JSON.
@@ -58,7 +59,7 @@ public class RstsPaymentImportStrategy : BaseImportStrategy
             ParentDocumentNumber = request.DocumentNumber,
             BankStatus = BankStatus.Sts105,
             CreateDateTime = DateTime.Now,
-            Meta = svoResponse.ToJsonString(),
+            Meta = rstsResponse.ToJsonString(),
             RecordId = requestId.Document.Id
         }.ToBlob();
     }
